@@ -1,6 +1,7 @@
 using System.Drawing;
 using System.Drawing.Imaging;
 using DataReports.Barcodes;
+using Orientation = DataReports.Barcodes.Orientation;
 
 namespace DataReports
 {

@@ -25,6 +25,9 @@ namespace DataReports
         internal MarginChanged Margin;
         internal CrossSectionChanged CrossSection;
 
+        // Every flag group is compared with this: the C# compiler takes a constant 0 for any enum.
+        internal const int NoChange = 0;
+
         internal PropertiesChanged()
         {
             this.Bound = BoundChanged.None;

@@ -4,6 +4,7 @@ using DataReports.Barcodes;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Drawing;
+using Orientation = DataReports.Barcodes.Orientation;
 
 namespace DataReports {
     /// <summary>

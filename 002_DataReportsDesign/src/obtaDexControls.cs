@@ -59,7 +59,7 @@ namespace DataReports.Design
 		{
 			// The enumerator is given the count so it stops at the live entries, not the array
 			// length.
-			return new DataReports.ArrayEnumerator_zm(_c_pm, _size_pm);
+			return new DataReports.ArrayEnumerator(_c_pm, _size_pm);
 		}
 	}
 }

@@ -58,7 +58,7 @@ namespace DataReports.Design
 		}
 		public IEnumerator GetEnumerator()
 		{
-			return new DataReports.ArrayEnumerator_zm(_s_pm, _size_pm);
+			return new DataReports.ArrayEnumerator(_s_pm, _size_pm);
 		}
 
 	}
