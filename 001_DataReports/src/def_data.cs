@@ -255,9 +255,10 @@ namespace DataReports
             {
                 try
                 {
-                    int data_pm = 0;
-                    int sumvalue2_pm = 0;
-                    int sumvalue_pm = 0;
+                    // The sums are long: the squares leave the int range long before the result.
+                    long data_pm = 0;
+                    long sumvalue2_pm = 0;
+                    long sumvalue_pm = 0;
                     int stdvalue_pm = 0;
 
                     int [] values_pm = int32storage_pm.Values;
@@ -290,15 +291,15 @@ namespace DataReports
                     else
                         if(summfx_pm == AggregateType.Var)
                     {
-                        stdvalue_pm = (nRecs_pm * sumvalue2_pm - sumvalue_pm * sumvalue_pm)/  
-                            (nRecs_pm * (nRecs_pm - 1));
+                        stdvalue_pm = (int)((nRecs_pm * sumvalue2_pm - sumvalue_pm * sumvalue_pm)/  
+                            (nRecs_pm * (nRecs_pm - 1)));
                     }
                     else
                     {
                         // This branch serves VarP. Aggregate reaches Stat_pm only with the four
                         // statistic types.
-                        stdvalue_pm = (nRecs_pm * sumvalue2_pm - sumvalue_pm * sumvalue_pm)/  
-                            (nRecs_pm*nRecs_pm);
+                        stdvalue_pm = (int)((nRecs_pm * sumvalue2_pm - sumvalue_pm * sumvalue_pm)/  
+                            (nRecs_pm*nRecs_pm));
                     }
 
                     return stdvalue_pm;
@@ -621,17 +622,17 @@ namespace DataReports
 
         static private object Stat_pm(SingleStorage singleStorage_pm, int index_pm, int endIndex_pm, AggregateType summfx_pm)
         {
-            // The record count is held as a float so that the formulas below use float arithmetic
-            // throughout.
-            float nRecs_pm = endIndex_pm - index_pm + 1;
+            // The record count and the sums are held as doubles: in float the sum of squares loses
+            // the digits the difference below needs (already for 10000, 10001, 10002).
+            double nRecs_pm = endIndex_pm - index_pm + 1;
 
             if(nRecs_pm > 1)
             {
                 try
                 {
-                    float data_pm = 0.0F;
-                    float sumvalue2_pm = 0.0F;
-                    float sumvalue_pm = 0.0F;
+                    double data_pm = 0.0;
+                    double sumvalue2_pm = 0.0;
+                    double sumvalue_pm = 0.0;
                     float stdvalue_pm = 0.0F;
 
                     float [] values_pm = singleStorage_pm.Values;
@@ -659,13 +660,13 @@ namespace DataReports
                     else
                         if(summfx_pm == AggregateType.Var)
                     {
-                        stdvalue_pm = (nRecs_pm * sumvalue2_pm - sumvalue_pm * sumvalue_pm)/  
-                                      (nRecs_pm * (nRecs_pm - 1));
+                        stdvalue_pm = (float)((nRecs_pm * sumvalue2_pm - sumvalue_pm * sumvalue_pm)/  
+                                      (nRecs_pm * (nRecs_pm - 1)));
                     }
                     else
                     {
-                        stdvalue_pm = (nRecs_pm * sumvalue2_pm - sumvalue_pm * sumvalue_pm)/  
-                            (nRecs_pm*nRecs_pm);
+                        stdvalue_pm = (float)((nRecs_pm * sumvalue2_pm - sumvalue_pm * sumvalue_pm)/  
+                            (nRecs_pm*nRecs_pm));
                     }
 
                     return stdvalue_pm;
