@@ -1,0 +1,56 @@
+using System;
+using System.Collections;
+
+namespace DataReports {
+	/// <summary>
+	/// The report's data fields in column order. Names are looked up without regard to case.
+	/// </summary>
+	public class FieldsCollection : IEnumerable {
+		private ArrayList _list_pm = new ArrayList();
+
+		public int Count { get { return _list_pm.Count; } }
+
+		public obtaDexField this[int index] { get { return (obtaDexField)_list_pm[index]; } }
+
+		/// <summary>Null when no field has this name.</summary>
+		public obtaDexField this[string name] {
+			get {
+				int i = IndexOf_pm(name);
+				return i < 0 ? null : (obtaDexField)_list_pm[i];
+			}
+		}
+
+		internal obtaDexField Add(string name, int colIndex, TypeCode typecode, bool isDBValue) {
+			obtaDexField f = new obtaDexField(name, colIndex, typecode, isDBValue);
+			Add(f);
+			return f;
+		}
+
+		/// <summary>A field of the same name is replaced (a source or layout initialized again).</summary>
+		public void Add(obtaDexField field) {
+			int i = IndexOf_pm(field.Name);
+			if (i < 0)
+				_list_pm.Add(field);
+			else
+				_list_pm[i] = field;
+		}
+
+		public void Clear() {
+			_list_pm.Clear();
+		}
+
+		public IEnumerator GetEnumerator() {
+			return _list_pm.GetEnumerator();
+		}
+
+		private int IndexOf_pm(string name) {
+			if (name == null)
+				return -1;
+			for (int i = 0; i < _list_pm.Count; i++) {
+				if (string.Compare(((obtaDexField)_list_pm[i]).Name, name, true) == 0)
+					return i;
+			}
+			return -1;
+		}
+	}
+}
