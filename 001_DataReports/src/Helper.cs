@@ -63,6 +63,15 @@ namespace DataReports
         }
 
         /// <summary>
+        /// True when all four sides share one style and one colour.
+        /// </summary>
+        internal static bool IsSymmetric(Border b)
+        {
+            return b.BorderLeftStyle == b.BorderTopStyle && b.BorderRightStyle == b.BorderTopStyle && b.BorderBottomStyle == b.BorderTopStyle
+                && b.BorderLeftColor == b.BorderTopColor && b.BorderRightColor == b.BorderTopColor && b.BorderBottomColor == b.BorderTopColor;
+        }
+
+        /// <summary>
         /// The image encoded as PNG, at position 0; null without an image.
         /// </summary>
         internal static Stream SaveImageToStream_zm(Image image)
