@@ -1,4 +1,7 @@
+using System;
 using System.ComponentModel;
+using System.Globalization;
+using System.Reflection;
 
 namespace DataReports
 {
@@ -7,6 +10,7 @@ namespace DataReports
     /// are alias members with the same value, hidden from the property grid; the first name of a
     /// value is the canonical one.
     /// </summary>
+    [TypeConverter(typeof(AliasEnumConverter_zm))]
     public enum ControlType
     {
         TextBox,
@@ -34,6 +38,26 @@ namespace DataReports
         [Browsable(false)] ImageBox = Barcode,
         [Browsable(false)] ChartBox = Chart,
         [Browsable(false)] Horizontal_Line = CrossSectionLine
+    }
+
+    /// <summary>
+    /// Names a value of an enum with aliases by its canonical (first declared) name: Enum.ToString
+    /// may pick any alias. Text is parsed as usual, so every alias is accepted.
+    /// </summary>
+    public class AliasEnumConverter_zm : EnumConverter
+    {
+        public AliasEnumConverter_zm(Type type) : base(type)
+        {
+        }
+
+        public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
+        {
+            if (destinationType == typeof(string) && value != null && value.GetType() == EnumType)
+                foreach (FieldInfo f in EnumType.GetFields(BindingFlags.Public | BindingFlags.Static))
+                    if (f.GetValue(null).Equals(value))
+                        return f.Name;
+            return base.ConvertTo(context, culture, value, destinationType);
+        }
     }
 
     public enum SectionType
@@ -98,6 +122,7 @@ namespace DataReports
         Ellipse
     }
 
+    [TypeConverter(typeof(AliasEnumConverter_zm))]
     public enum SizeMode
     {
         Clip,
@@ -121,6 +146,7 @@ namespace DataReports
     /// <summary>
     /// Text rotation, counter-clockwise. Angle0 must stay 0: the engine tests (int)Angle == 0.
     /// </summary>
+    [TypeConverter(typeof(AliasEnumConverter_zm))]
     public enum Angle
     {
         Angle0 = 0,
@@ -142,6 +168,7 @@ namespace DataReports
     /// Which piece of a cross-section control a row holds: None the middle (sides only), Top the
     /// start (top edge drawn), Bottom the end (bottom edge drawn), Both a closed box.
     /// </summary>
+    [TypeConverter(typeof(AliasEnumConverter_zm))]
     public enum CrossSectionVertex_zm
     {
         None,
@@ -166,6 +193,7 @@ namespace DataReports
         vbnet
     }
 
+    [TypeConverter(typeof(AliasEnumConverter_zm))]
     public enum ReportUnits
     {
         Inch,
