@@ -152,9 +152,9 @@ namespace DataReports
                     // The name is the first 8 of the 32 hex characters from CreateUniqueID. The
                     // file gets a ".bmp" extension whatever format the bytes are in.
                     string w_FileName = this.CreateUniqueID().Substring(0, 8);
-                    if (!w_PathName.EndsWith("\\"))
+                    if (!w_PathName.EndsWith(Path.DirectorySeparatorChar.ToString()))
                     {
-                        w_FileName = w_PathName + "\\";
+                        w_PathName = w_PathName + Path.DirectorySeparatorChar;
                     }
                     w_FileName = w_PathName + w_FileName + ".bmp";
                     // File.WriteAllBytes overwrites any file of the same name and throws on a null
@@ -191,9 +191,9 @@ namespace DataReports
                 {
                     string w_PathName = Path.GetTempPath();
                     string w_FileName = this.CreateUniqueID().Substring(0, 8);
-                    if (!w_PathName.EndsWith("\\"))
+                    if (!w_PathName.EndsWith(Path.DirectorySeparatorChar.ToString()))
                     {
-                        w_FileName = w_PathName + "\\";
+                        w_PathName = w_PathName + Path.DirectorySeparatorChar;
                     }
                     w_FileName = w_PathName + w_FileName + ".bmp";
                     File.WriteAllBytes(w_FileName, value);
@@ -226,9 +226,9 @@ namespace DataReports
                 {
                     string w_PathName = Path.GetTempPath();
                     string w_FileName = this.CreateUniqueID().Substring(0, 8);
-                    if (!w_PathName.EndsWith("\\"))
+                    if (!w_PathName.EndsWith(Path.DirectorySeparatorChar.ToString()))
                     {
-                        w_FileName = w_PathName + "\\";
+                        w_PathName = w_PathName + Path.DirectorySeparatorChar;
                     }
                     w_FileName = w_PathName + w_FileName + ".bmp";
                     File.WriteAllBytes(w_FileName, value);
@@ -260,9 +260,9 @@ namespace DataReports
                 {
                     string w_PathName = Path.GetTempPath();
                     string w_FileName = this.CreateUniqueID().Substring(0, 8);
-                    if (!w_PathName.EndsWith("\\"))
+                    if (!w_PathName.EndsWith(Path.DirectorySeparatorChar.ToString()))
                     {
-                        w_FileName = w_PathName + "\\";
+                        w_PathName = w_PathName + Path.DirectorySeparatorChar;
                     }
                     w_FileName = w_PathName + w_FileName + ".bmp";
                     File.WriteAllBytes(w_FileName, value);
@@ -293,9 +293,9 @@ namespace DataReports
                 {
                     string w_PathName = Path.GetTempPath();
                     string w_FileName = this.CreateUniqueID().Substring(0, 8);
-                    if (!w_PathName.EndsWith("\\"))
+                    if (!w_PathName.EndsWith(Path.DirectorySeparatorChar.ToString()))
                     {
-                        w_FileName = w_PathName + "\\";
+                        w_PathName = w_PathName + Path.DirectorySeparatorChar;
                     }
                     w_FileName = w_PathName + w_FileName + ".bmp";
                     File.WriteAllBytes(w_FileName, value);
