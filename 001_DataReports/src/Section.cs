@@ -174,7 +174,10 @@ namespace DataReports
             return true;
         }
 
-        internal bool CallOnPrint(SectionContext sc)
+        /// <summary>
+        /// sc is the section's SectionContext, handed to the handlers as sender.
+        /// </summary>
+        internal bool CallOnPrint(object sc)
         {
             if (onPrint == null)
                 return false;
