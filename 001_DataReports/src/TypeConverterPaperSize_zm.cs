@@ -12,8 +12,10 @@ namespace DataReports
     {
         private static float Factor_pm(ITypeDescriptorContext context)
         {
-            obtaDexReport report_pm = context == null ? null : context.Instance as obtaDexReport;
-            return (report_pm != null && report_pm.ReportUnits != ReportUnits.Inch) ? 2.54f / 100f : 1f / 100f;
+            // The instance is the report; its ReportUnits decide.
+            PropertyDescriptor units_pm = (context == null || context.Instance == null) ? null
+                : TypeDescriptor.GetProperties(context.Instance)["ReportUnits"];
+            return (units_pm != null && !ReportUnits.Inch.Equals(units_pm.GetValue(context.Instance))) ? 2.54f / 100f : 1f / 100f;
         }
 
         public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)
