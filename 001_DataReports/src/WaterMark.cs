@@ -103,8 +103,9 @@ namespace DataReports
         {
             // Natural size: image pixels at their resolution, in the units of g.
             float unitsPerInch_pm = g.PageUnit == GraphicsUnit.Inch ? 1f : 96f * obtaDexGraphics_zm.GetScaleDpi();
-            SizeF size_pm = new SizeF(_image_pm.Width / _image_pm.HorizontalResolution * unitsPerInch_pm,
-                _image_pm.Height / _image_pm.VerticalResolution * unitsPerInch_pm);
+            float dpiX_pm = _image_pm.HorizontalResolution > 0 ? _image_pm.HorizontalResolution : 96f;
+            float dpiY_pm = _image_pm.VerticalResolution > 0 ? _image_pm.VerticalResolution : 96f;
+            SizeF size_pm = new SizeF(_image_pm.Width / dpiX_pm * unitsPerInch_pm, _image_pm.Height / dpiY_pm * unitsPerInch_pm);
             if (_imageSizeMode_pm == SizeMode.StretchImage)
                 size_pm = bounds.Size;
             else if (_imageSizeMode_pm == SizeMode.Zoom)
