@@ -1,0 +1,239 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.Drawing.Design;
+using System.Windows.Forms;
+using DataReports;
+using Xunit;
+
+namespace DataReports.Tests
+{
+    public class ControlTests
+    {
+        // ---- J11: setters raise the property group the engine's per-row copies listen to ----
+
+        public static IEnumerable<object[]> Changes()
+        {
+            yield return Row(new obtaDexTextBox(), c => ((obtaDexTextBox)c).Size = new SizeF(30, 40), Properties_zm.Size_zm, PropertyChangeType.Bound, new SizeF(30, 40));
+            yield return Row(new obtaDexTextBox(), c => ((obtaDexTextBox)c).OutputFormat = "N2", Properties_zm.OutputFormat_zm, PropertyChangeType.TextFormat, "N2");
+            yield return Row(new obtaDexLine(), c => ((obtaDexLine)c).LineWeight = 3f, Properties_zm.LineWeight_zm, PropertyChangeType.Line, 3f);
+            yield return Row(new obtaDexPicture(), c => ((obtaDexPicture)c).BackColor = Color.Red, Properties_zm.BackColor_zm, PropertyChangeType.Image, Color.Red);
+            yield return Row(new obtaDexShape(), c => ((obtaDexShape)c).Style = ShapeStyle.Ellipse, Properties_zm.ShapeStyle_zm, PropertyChangeType.Shape, ShapeStyle.Ellipse);
+            yield return Row(new obtaDexCheckBox(), c => ((obtaDexCheckBox)c).CheckAlignment = ContentAlignment.TopRight, Properties_zm.TextAlign_zm, PropertyChangeType.Check, ContentAlignment.TopRight);
+            yield return Row(new obtaDexRichText(), c => ((obtaDexRichText)c).ForeColor = Color.Blue, Properties_zm.ForeColor_zm, PropertyChangeType.Color, Color.Blue);
+        }
+
+        private static object[] Row(obtaDexControl c, Action<obtaDexControl> change, Properties_zm p, PropertyChangeType t, object newValue)
+        {
+            return new object[] { c, change, p, t, newValue };
+        }
+
+        [Theory]
+        [MemberData(nameof(Changes))]
+        public void Setter_raises_its_group_with_the_boxed_new_value(obtaDexControl c, Action<obtaDexControl> change, Properties_zm property, PropertyChangeType type, object newValue)
+        {
+            var seen = new List<(Properties_zm, PropertyChangeType, object)>();
+            c.OnPropertyChanged += (s, e) => seen.Add((e.Property, e.Type, e.NewValue));
+
+            change(c);
+            change(c); // an equal value raises nothing
+
+            Assert.Equal(new[] { (property, type, newValue) }, seen);
+        }
+
+        [Fact]
+        public void Moving_a_line_moves_both_end_points_and_keeps_its_direction()
+        {
+            var line = new obtaDexLine { X1 = 50, Y1 = 10, X2 = 20, Y2 = 40 };
+            var seen = new List<Properties_zm>();
+            line.OnPropertyChanged += (s, e) => { Assert.Equal(PropertyChangeType.LineBase, e.Type); seen.Add(e.Property); };
+
+            line.Left = 0;
+            line.Width = 10;
+
+            Assert.Equal(new[] { 10f, 10f, 0f, 40f }, new[] { line.X1, line.Y1, line.X2, line.Y2 });
+            Assert.Equal(new[] { Properties_zm.X1_zm, Properties_zm.X2_zm, Properties_zm.X1_zm }, seen.ToArray());
+        }
+
+        [Fact]
+        public void ConvertToInch_divides_once()
+        {
+            var line = new obtaDexLine { X1 = 96, Y1 = 192, X2 = 288, Y2 = 192 };
+            line.ConvertToInch_zm();
+            line.ConvertToInch_zm();
+            Assert.Equal(new[] { 1f, 2f, 3f, 2f }, new[] { line.X1, line.Y1, line.X2, line.Y2 });
+
+            var box = new obtaDexTextBox { Location = new PointF(48, 96), Size = new SizeF(192, 24) };
+            box.ConvertToInch_zm();
+            box.ConvertToInch_zm();
+            Assert.Equal(new RectangleF(0.5f, 1f, 2f, 0.25f), box.Bounds);
+        }
+
+        // ---- J7: check-box layout follows CheckAlignment and the control's units ----
+
+        [Theory]
+        [InlineData(ContentAlignment.MiddleLeft, 2, 14, 16, 84)]
+        [InlineData(ContentAlignment.BottomRight, 86, 26, 0, 84)]
+        [InlineData(ContentAlignment.TopCenter, 44, 2, 0, 100)]
+        public void Check_box_layout_places_box_and_caption(ContentAlignment a, float boxX, float boxY, float textX, float textW)
+        {
+            var cbx = new obtaDexCheckBox { Size = new SizeF(100, 40), CheckAlignment = a };
+            Assert.Equal(new RectangleF(boxX, boxY, 12, 12), cbx.CheckLayout_zm);
+            Assert.Equal(new RectangleF(textX, 0, textW, 40), cbx.StringLayout_zm);
+
+            cbx.ConvertToInch_zm();
+            Assert.Equal(boxX / 96, cbx.CheckLayout_zm.X, 4);
+            Assert.Equal(12f / 96, cbx.CheckLayout_zm.Width, 4);
+        }
+
+        [Fact]
+        public void Collection_sorts_by_top_stably_and_by_index()
+        {
+            var a = new obtaDexLabel("a") { Top = 20 };
+            var b = new obtaDexLabel("b") { Top = 10 };
+            var c = new obtaDexLabel("c") { Top = 20 };
+            var coll = new obtaDexControlCollection();
+            coll.Add(a); coll.Add(b); coll.Add(c);
+            coll.SetIndex();
+
+            coll.SortByTop(out obtaDexControl[] sorted);
+            Assert.Equal(new[] { b, a, c }, sorted);
+
+            a.Index = 5;
+            coll.SortByIndex();
+            Assert.Equal(new obtaDexControl[] { b, c, a }, new[] { coll[0], coll[1], coll[2] });
+        }
+
+        // ---- J8: picture placement; Border sides ----
+
+        [Theory]
+        [InlineData(SizeMode.Clip, "BottomRight", 35, 5)]
+        [InlineData(SizeMode.Zoom, "TopLeft", 20, 1)]
+        public void Picture_is_aligned_and_sized(SizeMode mode, string align, int inside, int outside)
+        {
+            using (var img = new Bitmap(10, 5))
+            using (var page = new Bitmap(40, 40))
+            using (var g = Graphics.FromImage(page))
+            {
+                img.SetResolution(96, 96);
+                using (var gi = Graphics.FromImage(img)) gi.Clear(Color.Red);
+                g.Clear(Color.White);
+                Image image = img;
+                new obtaDexPicture().Render_zm(g, new RectangleF(0, 0, 40, 40), ref image, null,
+                    (PictureAlignment)Enum.Parse(typeof(PictureAlignment), align), mode, Color.Transparent);
+
+                // Clip: 10x5 in the bottom-right corner. Zoom: 40x20 centred vertically.
+                Assert.Equal(Color.Red.ToArgb(), page.GetPixel(inside, mode == SizeMode.Zoom ? 20 : 37).ToArgb());
+                Assert.Equal(Color.White.ToArgb(), page.GetPixel(outside, outside).ToArgb());
+            }
+        }
+
+        [Fact]
+        public void Border_draws_only_sides_with_a_style_and_a_colour()
+        {
+            var border = new Border
+            {
+                BorderTopStyle = BorderLineStyle.Solid,
+                BorderLeftStyle = BorderLineStyle.None,
+                BorderRightStyle = BorderLineStyle.Solid,
+                BorderRightColor = Color.Transparent,
+                BorderBottomStyle = BorderLineStyle.ThickSolid,
+                BorderBottomColor = Color.Red,
+            };
+            using (var bmp = new Bitmap(40, 40))
+            using (var g = Graphics.FromImage(bmp))
+            {
+                g.Clear(Color.White);
+                border.Render(g, new RectangleF(5, 5, 30, 30));
+                Assert.Equal(Color.Black.ToArgb(), bmp.GetPixel(20, 5).ToArgb());
+                Assert.Equal(Color.White.ToArgb(), bmp.GetPixel(5, 20).ToArgb());
+                Assert.Equal(Color.White.ToArgb(), bmp.GetPixel(35, 20).ToArgb());
+                Assert.Equal(Color.Red.ToArgb(), bmp.GetPixel(20, 35).ToArgb());
+            }
+        }
+
+        // ---- J14: string[] editor ----
+
+        private class FakeListDialog : IListEditorDialog
+        {
+            public string CaptionSeen;
+            public DialogResult Result;
+            public string Caption { set { CaptionSeen = value; } }
+            public string[] ListData { get; set; }
+            public DialogResult ShowDialogEx() { if (Result == DialogResult.OK) ListData = new[] { "System.Data.dll" }; return Result; }
+        }
+
+        private class GridContext : ITypeDescriptorContext, IServiceProvider
+        {
+            public IContainer Container => null;
+            public object Instance => new object();
+            public PropertyDescriptor PropertyDescriptor => TypeDescriptor.GetProperties(typeof(Margins))["Left"];
+            public object GetService(Type t) => null;
+            public bool OnComponentChanging() => true;
+            public void OnComponentChanged() { }
+        }
+
+        [Theory]
+        [InlineData(DialogResult.OK)]
+        [InlineData(DialogResult.Cancel)]
+        public void List_editor_returns_the_edited_list_only_on_OK(DialogResult result)
+        {
+            var dlg = new FakeListDialog { Result = result };
+            var old = new[] { "a.dll" };
+            UITypeEditorList.frmListEditor = dlg;
+            try
+            {
+                var ctx = new GridContext();
+                object edited = new UITypeEditorList().EditValue(ctx, ctx, old);
+                Assert.Equal(result == DialogResult.OK ? new[] { "System.Data.dll" } : old, edited);
+                Assert.EndsWith("Left", dlg.CaptionSeen);
+            }
+            finally
+            {
+                UITypeEditorList.frmListEditor = null;
+            }
+        }
+
+        [Fact]
+        public void List_editor_form_keeps_one_trimmed_item_per_non_blank_line()
+        {
+            using (var form = new frmUIListEditor())
+            {
+                form.ListData = new[] { " System.dll ", "", "System.Xml.dll" };
+                Assert.Equal(new[] { "System.dll", "System.Xml.dll" }, form.ListData);
+            }
+        }
+
+        // ---- J12/J13: themed button ----
+
+        private class HoverButton : obtaDexButton
+        {
+            public HoverButton() : base("b", "tip", new Size(24, 24)) { }
+            public Bitmap PaintHovered()
+            {
+                OnMouseMove(new MouseEventArgs(MouseButtons.None, 0, 5, 5, 0));
+                var bmp = new Bitmap(24, 24);
+                using (var g = Graphics.FromImage(bmp))
+                    OnPaint(new PaintEventArgs(g, ClientRectangle));
+                return bmp;
+            }
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void Hovered_button_uses_the_theme_unless_its_colours_are_empty(bool themed)
+        {
+            var table = new UIColorTable();
+            if (themed) table.SchemeOffice2007(); else table.SchemeDefault();
+            using (var button = new HoverButton { ColorTable = table, ControlStyle = FlatStyle.Standard, ColorSelected = Color.Lime })
+            using (Bitmap bmp = button.PaintHovered())
+            {
+                Color expected = themed ? table.m_ItemHotBackground : Color.Lime;
+                Color got = bmp.GetPixel(12, 2);
+                Assert.True(Math.Abs(got.R - expected.R) + Math.Abs(got.G - expected.G) + Math.Abs(got.B - expected.B) < 30, got + " vs " + expected);
+            }
+        }
+    }
+}
