@@ -126,8 +126,9 @@ namespace DataReports
             if (mode == SizeMode.StretchImage)
                 return bound;
             float perInch = Border.UnitsPerPoint_zm(g) * 72;
-            float w = image.Width / image.HorizontalResolution * perInch;
-            float h = image.Height / image.VerticalResolution * perInch;
+            // New bitmaps may report no resolution (libgdiplus): take them as 96 dpi.
+            float w = image.Width / (image.HorizontalResolution > 0 ? image.HorizontalResolution : 96f) * perInch;
+            float h = image.Height / (image.VerticalResolution > 0 ? image.VerticalResolution : 96f) * perInch;
             if (mode == SizeMode.Zoom)
             {
                 float f = Math.Min(bound.Width / w, bound.Height / h);
