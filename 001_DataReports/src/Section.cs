@@ -62,7 +62,7 @@ namespace DataReports
         }
 
         /// <summary>
-        /// A section created by a designer host shows its site name.
+        /// A section created by a designer host shows its site name; setting it renames the site.
         /// </summary>
         [XmlSerializeAttribute_zm(XmlSerializationVisibility_zm.Visible_zm)]
         [Category("Design"), Description("Indicates the name used to identify the section.")]
@@ -74,7 +74,12 @@ namespace DataReports
                     return Site.Name;
                 return _Name_zm;
             }
-            set { _Name_zm = value; }
+            set
+            {
+                _Name_zm = value;
+                if (Site != null)
+                    Site.Name = value;
+            }
         }
 
         [XmlSerializeAttribute_zm(XmlSerializationVisibility_zm.Visible_zm)]
