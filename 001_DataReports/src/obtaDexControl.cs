@@ -187,11 +187,10 @@ namespace DataReports
         }
 
         /// <summary>
-        /// The Section that holds the control (cross-section controls have none). Typed object so
-        /// the control family does not depend on the section model.
+        /// The section that holds the control (cross-section controls have none).
         /// </summary>
         [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public object Parent { get; set; }
+        public Section Parent { get; set; }
 
         /// <summary>
         /// Name of the data field the control shows; null or empty binds nothing.

@@ -21,6 +21,7 @@ namespace DataReports.Tests
             yield return Row(new obtaDexPicture(), c => ((obtaDexPicture)c).BackColor = Color.Red, Properties_zm.BackColor_zm, PropertyChangeType.Image, Color.Red);
             yield return Row(new obtaDexShape(), c => ((obtaDexShape)c).Style = ShapeStyle.Ellipse, Properties_zm.ShapeStyle_zm, PropertyChangeType.Shape, ShapeStyle.Ellipse);
             yield return Row(new obtaDexCheckBox(), c => ((obtaDexCheckBox)c).CheckAlignment = ContentAlignment.TopRight, Properties_zm.TextAlign_zm, PropertyChangeType.Check, ContentAlignment.TopRight);
+            yield return Row(new CrossSectionLine(), c => ((CrossSectionControl)c).LineStyle = LineStyle.Dot, Properties_zm.LineStyle_zm, PropertyChangeType.CrossSection, LineStyle.Dot);
             yield return Row(new obtaDexRichText(), c => ((obtaDexRichText)c).ForeColor = Color.Blue, Properties_zm.ForeColor_zm, PropertyChangeType.Color, Color.Blue);
         }
 
