@@ -72,7 +72,7 @@ namespace DataReports
         [Browsable(false)]
         public string Name
         {
-            get { return (Site != null) ? Site.Name : _Name_zm; }
+            get { return (Site != null && !string.IsNullOrEmpty(Site.Name)) ? Site.Name : _Name_zm; }
             set
             {
                 _Name_zm = value;
