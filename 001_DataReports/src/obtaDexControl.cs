@@ -72,7 +72,7 @@ namespace DataReports
         [Browsable(false)]
         public string Name
         {
-            get { return (Site != null) ? Site.Name : _Name_zm; }
+            get { return (Site != null && !string.IsNullOrEmpty(Site.Name)) ? Site.Name : _Name_zm; }
             set
             {
                 _Name_zm = value;
@@ -187,11 +187,10 @@ namespace DataReports
         }
 
         /// <summary>
-        /// The Section that holds the control (cross-section controls have none). Typed object so
-        /// the control family does not depend on the section model.
+        /// The section that holds the control (cross-section controls have none).
         /// </summary>
         [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public object Parent { get; set; }
+        public Section Parent { get; set; }
 
         /// <summary>
         /// Name of the data field the control shows; null or empty binds nothing.
