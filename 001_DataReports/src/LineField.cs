@@ -44,7 +44,7 @@ namespace DataReports
 				line2.linedata = new LineData(ref line);
 
 			if (propertieschanged.LineBase == 0)
-				line2.linebasedata = (colIdx_pm > 0) && (mPField.colBoundData != null) ? mPField.colLineBaseData[colIdx_pm] : linfield.linebasedata;
+				line2.linebasedata = (colIdx_pm > 0) && (mPField.colLineBaseData != null) ? mPField.colLineBaseData[colIdx_pm] : linfield.linebasedata;
 			else
 				line2.linebasedata = new LineBaseData(ref line, true);
 
