@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
+using System.ComponentModel.Design;
 using System.Drawing.Design;
 using System.Windows.Forms;
 using DataReports;
@@ -151,6 +152,45 @@ namespace DataReports.Tests
                 Assert.Equal(Color.White.ToArgb(), bmp.GetPixel(5, 20).ToArgb());
                 Assert.Equal(Color.White.ToArgb(), bmp.GetPixel(35, 20).ToArgb());
                 Assert.Equal(Color.Red.ToArgb(), bmp.GetPixel(20, 35).ToArgb());
+            }
+        }
+
+        // ---- J15: margins shown in the report's units ----
+
+        public class RootDesigner : ComponentDesigner, IRootDesigner
+        {
+            public ViewTechnology[] SupportedTechnologies => new[] { ViewTechnology.Default };
+            public object GetView(ViewTechnology t) => null;
+        }
+
+        [Designer(typeof(RootDesigner), typeof(IRootDesigner))]
+        public class CentimetreReport : Component
+        {
+            public ReportUnits ReportUnits => ReportUnits.Centimeter;
+        }
+
+        private class HostContext : ITypeDescriptorContext
+        {
+            public IServiceProvider Services;
+            public IContainer Container => null;
+            public object Instance => null;
+            public PropertyDescriptor PropertyDescriptor => null;
+            public object GetService(Type t) => Services?.GetService(t);
+            public bool OnComponentChanging() => true;
+            public void OnComponentChanged() { }
+        }
+
+        [Theory]
+        [InlineData(true, "2.54 cm")]
+        [InlineData(false, "1 in")]
+        public void Margin_is_shown_and_read_in_the_designed_report_units(bool centimetres, string text)
+        {
+            using (var surface = centimetres ? new DesignSurface(typeof(CentimetreReport)) : null)
+            {
+                var ctx = new HostContext { Services = surface };
+                var conv = new TypeConverterMargin_zm();
+                Assert.Equal(text, conv.ConvertTo(ctx, System.Globalization.CultureInfo.InvariantCulture, 1f, typeof(string)));
+                Assert.Equal(1f, (float)conv.ConvertFrom(ctx, System.Globalization.CultureInfo.InvariantCulture, text), 4);
             }
         }
 
