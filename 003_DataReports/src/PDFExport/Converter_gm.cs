@@ -304,7 +304,7 @@ namespace DataReports.PDFExport
             Bitmap
                 image_l = new Bitmap( 1, 1 );
 
-            using( Graphics g = Graphics.FromImage( image_l ) )
+            using( System.Drawing.Graphics g = System.Drawing.Graphics.FromImage( image_l ) )
             {
                 PointF[]
                     pts = { new PointF( 1, 1 ) };

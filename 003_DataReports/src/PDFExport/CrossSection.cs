@@ -36,7 +36,7 @@ namespace DataReports.PDFExport
                 DRGraphicElement.ConvertLineStyle(context_pm.LineStyle), ref info_pm, ref cs_pm);
 
             // Line Process
-            if (context_pm.ControlType == ControlType.Line)
+            if (context_pm.ControlType == ControlType.CrossSectionLine)
             {
                 GraphicsElement.MoveToPoint_gm((BufferStream_gm)cs_pm, x, info_pm.InvertY_gm(y));
                 GraphicsElement.LineTo_gm((BufferStream_gm)cs_pm, x, info_pm.InvertY_gm(y + height));

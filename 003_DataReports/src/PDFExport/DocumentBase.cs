@@ -852,8 +852,7 @@ namespace DataReports.PDFExport
                 bs_pm.Write13_gm(">>");
             }
             bs_pm.Write13_gm("startxref");
-            // Written through the float formatter, so a very large offset may lose precision.
-            bs_pm.Write13_gm(Converter_gm.ToString_gm((float)rootstartXref_l_lm, false));
+            bs_pm.Write13_gm(rootstartXref_l_lm.ToString(Helper_gm.InvariantCulture));
             bs_pm.Write13_gm("%%EOF");
         }
     }

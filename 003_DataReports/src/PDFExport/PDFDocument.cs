@@ -507,9 +507,12 @@ namespace DataReports.PDFExport
                     this.OpenActionJavaScript = OpenActionJS;
 
                 // A new trailer is created on every call, and the document info is recreated if an
-                // earlier export disposed it. This lets the same PDFDocument be exported more than
-                // once.
+                // earlier export disposed it. Offsets of an earlier export are dropped, so objects
+                // not written again become free entries. This lets the same PDFDocument be
+                // exported more than once.
                 trailer_gm = new PdfTrailer(this, true);
+                foreach (XRef_gm xref in xrefTable_gm)
+                    xref.newByteOffset_gm = -1;
                 if (docInfo_gm == null)
                     docInfo_gm = new DocInfo_gm(this);
 
@@ -596,6 +599,7 @@ namespace DataReports.PDFExport
                 // This frees the per-export resource state. The info is recreated on the next
                 // export (see above).
                 this.docInfo_gm.Dispose_gm();
+                this.docInfo_gm = null;
             }
             catch(Exception e)
             {

@@ -382,7 +382,7 @@ namespace DataReports.PDFExport
         }
         internal static void WriteResources_gm(ref PageInfo_gm pageInfo_pm, ref BufferStream_gm bs_pm)
         {
-            DocInfo_gm docInfo_pm = pageInfo_pm.Document_gm;
+            var docInfo_pm = pageInfo_pm.Document_gm;
             bs_pm.Write13_gm("/Resources <<");
             // The procedure set list is constant, and each of the following resource
             // subdictionaries is emitted only when it has entries.

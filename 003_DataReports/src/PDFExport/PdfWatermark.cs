@@ -104,8 +104,8 @@ namespace DataReports.PDFExport
         internal void Draw(ref PageInfo_gm info_pm,
             ref ContentStream_gm cs_pm)
         {
-           // The watermark content stream is rebuilt only when the watermark's state id differs
-           // from the one last seen. Otherwise the existing stream is kept.
+           // The watermark is drawn into each page's own stream, so the page lists the fonts and
+           // images it uses; the state id only tells when the watermark changed.
            if (_stateId_pm == -1 ||
                _stateId_pm != wMark.StateId_zm)
            {
@@ -115,6 +115,25 @@ namespace DataReports.PDFExport
 
                _stateId_pm = wMark.StateId_zm;
            }
+           WMContext context = new WMContext(wMark, _printBound_pm);
+           if (context.Image != null)
+               DrawPart_pm(context.ImageTransparency, false, context, ref info_pm, ref cs_pm);
+           if (!Helper.IsNullString(context.Text))
+               DrawPart_pm(context.TextTransparency, true, context, ref info_pm, ref cs_pm);
+        }
+
+        /// <summary>Transparency is a percentage: 0 opaque, 100 invisible.</summary>
+        private static void DrawPart_pm(int transparency, bool text, WMContext context, ref PageInfo_gm info_pm, ref ContentStream_gm cs_pm)
+        {
+            GraphicsElement.SaveState_gm(ref info_pm, ref cs_pm);
+            ExtGState gs = transparency > 0 ? info_pm.AddExtGState_gm(1f - System.Math.Min(100, transparency) / 100f, 1f - System.Math.Min(100, transparency) / 100f) : null;
+            if (gs != null)
+                cs_pm.Write10_gm("/" + gs.NameRef_gm + " gs");
+            if (text)
+                TextBox.Draw(0, 0, context, ref info_pm, ref cs_pm);
+            else
+                ImageBox.Draw(0, 0, context, ref info_pm, ref cs_pm);
+            GraphicsElement.RestoreState_gm(ref info_pm, ref cs_pm);
         }
 
     }

@@ -37,9 +37,9 @@ namespace DataReports.PDFExport
 				float x_extent = Width / 2;
 				float y_extent = Height / 2;
 
-				// The centre is half the width and height in from X,Y; Y is already inverted above
-				// and goes through InvertY_gm again here.
-				Graphics.GraphicsElement.DrawCircle_gm(ref cs_pm, X + x_extent, info_pm.InvertY_gm(Y + y_extent), x_extent, y_extent, mode);
+				// The centre is half the width and height in from X,Y; Y is already in PDF space,
+				// where the box extends downward.
+				Graphics.GraphicsElement.DrawCircle_gm(ref cs_pm, X + x_extent, Y - y_extent, x_extent, y_extent, mode);
 			}
 		}
 	}
