@@ -11,13 +11,16 @@ namespace DataReports.PDFExport
 		{ }
 
 		/// <summary>
-		/// Only metafile images are drawn; any other image, or none, leaves the page unchanged.
+		/// A metafile becomes a form XObject; a bitmap (rich text rendered where metafiles record
+		/// nothing) is placed like a picture; no image leaves the page unchanged.
 		/// Inch positions become points by multiplying by 72.
 		/// </summary>
 		internal static void Draw(float left_pm, float top_pm, ControlContext context_pm, ref PageInfo_gm info_pm, ref ContentStream_gm cs_pm)
 		{
 			if (!(context_pm.Image is Metafile))
 			{
+				if (context_pm.Image != null)
+					ImageBox.Draw(left_pm, top_pm, context_pm, ref info_pm, ref cs_pm);
 				return;
 			}
 
