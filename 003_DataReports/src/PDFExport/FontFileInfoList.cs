@@ -79,7 +79,9 @@ namespace DataReports.PDFExport {
     public string GetFontFile(Font font) {
       FontFileInfo fontInfo = GetFontFileInfo_pm(font.Name);
       if (fontInfo != null) {
-        if (font.Style == FontStyle.Regular) return fontInfo.Regular;
+        // Underline and strikeout are drawn lines, not font files.
+        FontStyle style = font.Style & (FontStyle.Bold | FontStyle.Italic);
+        if (style == FontStyle.Regular) return fontInfo.Regular;
         if ((font.Style & FontStyle.Bold) == FontStyle.Bold) {
           if ((font.Style & FontStyle.Italic) == FontStyle.Italic)
             return fontInfo.BoldItalic;
@@ -87,7 +89,7 @@ namespace DataReports.PDFExport {
             return fontInfo.Bold;
           }
         }
-        if (font.Style == FontStyle.Italic) return fontInfo.Italic;
+        if (style == FontStyle.Italic) return fontInfo.Italic;
       }
       return null;
     }
