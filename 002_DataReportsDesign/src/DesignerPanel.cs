@@ -365,6 +365,9 @@ namespace DataReports.Design
             Report.Sections.Add(psect);
             Report.Sections.Add(dsect);
             Report.Sections.Add(pfsect);
+            // Sited like the sections CreateSection_pm makes, so their changes reach the designer.
+            foreach (Section s in new Section[] { psect, dsect, pfsect })
+                _RD_pm.Host.Container.Add(s, s.Name);
             DoLoadLayout_pm();
         }
 
@@ -1940,16 +1943,9 @@ namespace DataReports.Design
                 if (_Sections_pm.GetItem(SectionType.PageHeader) != null)
                     return;
 
-                if (_Sections_pm.GetItem(SectionType.ReportHeader) != null)
-                {
-                    sIndex = 1; // insert after report header
-                    eIndex = count;
-                }
-                else
-                {
-                    sIndex = 0;
-                    eIndex = count + 1;
-                }
+                // The page footer goes last, after a report footer.
+                sIndex = _Sections_pm.GetItem(SectionType.ReportHeader) != null ? 1 : 0;
+                eIndex = count + 1;
             }
             //ReportHeader, PageHeader
             else if (addSectStart.Type == SectionType.ReportHeader)
@@ -1957,8 +1953,9 @@ namespace DataReports.Design
                 if (_Sections_pm.GetItem(SectionType.ReportHeader) != null)
                     return;
 
+                // The report footer goes before a page footer.
                 sIndex = 0;
-                eIndex = count + 1;
+                eIndex = _Sections_pm.GetItem(SectionType.PageFooter) != null ? count : count + 1;
             }
             //PageHeader, Detail, GroupHeader, GroupFooter, PageFooter
             else if (addSectStart.Type == SectionType.GroupHeader)
@@ -2036,21 +2033,15 @@ namespace DataReports.Design
             }
             else if (removeSectStart.Type == SectionType.ReportHeader)
             {
+                // The report footer is before a page footer, which is last.
                 sIndex = 0;
-                eIndex = count - 2;
+                eIndex = _Sections_pm.GetItem(SectionType.PageFooter) != null ? count - 3 : count - 2;
             }
             else if (removeSectStart.Type == SectionType.PageHeader)
             {
-                if (_Sections_pm.GetItem(SectionType.ReportHeader) != null) // If Report Header Exists
-                {
-                    sIndex = 1;
-                    eIndex = count - 3;
-                }
-                else
-                {
-                    sIndex = 0;
-                    eIndex = count - 2;
-                }
+                // The page footer is last; the header is after a report header.
+                sIndex = _Sections_pm.GetItem(SectionType.ReportHeader) != null ? 1 : 0;
+                eIndex = count - 2;
             }
             else
             {
@@ -2086,7 +2077,13 @@ namespace DataReports.Design
             Section curSection = null;
             foreach (obtaDexControl c_pm in _ControlsAdded_pm)
             {
-                if (c_pm != null)
+                if (c_pm is CrossSectionControl)
+                {
+                    // Cross-section controls have no parent section: they belong to the report.
+                    Report.CrossSectionControls.Add(c_pm);
+                    this.Invalidate();
+                }
+                else if (c_pm != null)
                 {
                     curSection = (Section)c_pm.Parent;
                     // Only controls not already in their section are re-inserted, at their stored
