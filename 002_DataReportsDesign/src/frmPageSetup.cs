@@ -28,7 +28,7 @@ namespace DataReports.Design
             FormBorderStyle = FormBorderStyle.FixedDialog;
             StartPosition = FormStartPosition.CenterParent;
             MinimizeBox = MaximizeBox = ShowInTaskbar = false;
-            ClientSize = new Size(330, 260);
+            ClientSize = new Size(330, 215);
 
             _Paper_pm = new ComboBox();
             _Paper_pm.DropDownStyle = ComboBoxStyle.DropDownList;
@@ -56,11 +56,11 @@ namespace DataReports.Design
             Button ok = new Button();
             ok.Text = "OK";
             ok.DialogResult = DialogResult.OK;
-            ok.SetBounds(150, 220, 80, 26);
+            ok.SetBounds(150, 180, 80, 26);
             Button cancel = new Button();
             cancel.Text = "Cancel";
             cancel.DialogResult = DialogResult.Cancel;
-            cancel.SetBounds(240, 220, 80, 26);
+            cancel.SetBounds(240, 180, 80, 26);
             Controls.Add(ok);
             Controls.Add(cancel);
             AcceptButton = ok;
