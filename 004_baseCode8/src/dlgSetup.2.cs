@@ -367,7 +367,7 @@ namespace baseCode8
 				// SECURITY SETTINGS
 				isSecOn = gBase.SecurityEnabled();
 				// The security boxes show as checked only for an admin. For a non-admin both read
-				// unchecked, so saving "General" afterwards stores "0" for both.
+				// unchecked, which is why SaveSettings saves them for an admin only.
 				chkSecurityEnable.Checked = isSecOn && isSecAdmin;
 				chkSecurityWinLogin.Enabled = isSecOn && isSecAdmin;
 				if (gBase.SecurityWindowsLoginEnabled())
@@ -500,7 +500,9 @@ namespace baseCode8
 									lstValues = null;
 								}
 								withBlock2 = null;
+								lstBox.DoubleClick -= ListBoxDoubleClick;
 								lstBox.DoubleClick += ListBoxDoubleClick;
+								lstBox.MouseUp -= ListBoxShowMenu;
 								lstBox.MouseUp += ListBoxShowMenu;
 							}
 						}
@@ -545,13 +547,15 @@ namespace baseCode8
 							{
 								netCaption = "1";
 							}
-							gBase.SaveSystemSetting("NetBIOS", netCaption, false, "", false);
+							if (gBase.UserIsAdmin())
+								gBase.SaveSystemSetting("NetBIOS", netCaption, false, "", false);
 							netCaption = "0";
 							if (chkSecurityWinLogin.Checked)
 							{
 								netCaption = "1";
 							}
-							gBase.SaveSystemSetting("WinBIOS", netCaption, false, "", false);
+							if (gBase.UserIsAdmin())
+								gBase.SaveSystemSetting("WinBIOS", netCaption, false, "", false);
 							_generalChanged = false;
 							break;
 						}

@@ -465,17 +465,15 @@ namespace baseCode8
             int i = 0;
             try
             {
-                this.SaveSettings("General");
+                bSaved = this.SaveSettings("General");
                 // With no list tables, loopTo is -1 and the loop does not run.
                 int loopTo = checked(_listTables.Count - 1);
                 for (i = 0; i <= loopTo; i++)
                 {
-                    // A false result stops the remaining tables from being saved.
+                    // A false result keeps the dialog open; the remaining tables are still saved.
                     if (!this.SaveSettings(_listTables[i]))
-                        break;
+                        bSaved = false;
                 }
-
-                bSaved = true;
             }
             catch (Exception)
             {

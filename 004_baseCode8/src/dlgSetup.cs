@@ -619,7 +619,7 @@ namespace baseCode8
                 {
                     strMsg = "Please enter your street address.";
                 }
-                else if (contactCity.Length == 0 & contactState.Length == 0)
+                else if (contactCity.Length == 0 | contactState.Length == 0)
                 {
                     strMsg = "Please enter both your City and select your State Name.";
                 }

@@ -29,7 +29,9 @@ namespace baseCode8
                 string names = tbl._fldNames, types = tbl._fldTypes;
                 _row = mData.CreateEmptyTable(ref names, ref types, tbl._tableName, true).Rows[0];
             }
-            var grid = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 2, AutoScroll = true, Padding = new Padding(8) };
+            var grid = new TableLayoutPanel { Dock = DockStyle.Top, ColumnCount = 2, AutoSize = true, Padding = new Padding(8) };
+            var scroller = new Panel { Dock = DockStyle.Fill, AutoScroll = true };
+            scroller.Controls.Add(grid);
             grid.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 150));
             grid.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100));
             string[] fields = tbl._fldNames.Split('|'), ctrls = tbl._fldControls.Split('|'), labels = tbl._fldLabels.Split('|');
@@ -78,7 +80,7 @@ namespace baseCode8
             btnSave.Click += btnSave_Click;
             buttons.Controls.Add(btnClose);
             buttons.Controls.Add(btnSave);
-            Controls.Add(grid);
+            Controls.Add(scroller);
             Controls.Add(buttons);
             CancelButton = btnClose;
         }
