@@ -424,7 +424,7 @@ namespace baseCode8
 
         private static Label NewLabel(string name, string text, int x = 0, int y = 0)
         {
-            return new Label { Name = name, Text = text, AutoSize = true, Location = new Point(x, y), Anchor = AnchorStyles.Left };
+            return new Label { Name = name, Text = text, AutoSize = true, Location = new Point(x, y), Anchor = x == 0 && y == 0 ? AnchorStyles.Left : AnchorStyles.Top | AnchorStyles.Left };
         }
 
         /// <summary>Enables the import button when an old version and its file are chosen.</summary>
@@ -486,7 +486,9 @@ namespace baseCode8
 
         private void chkSecurity_CheckedChanged(object sender, EventArgs e)
         {
-            chkSecurityWinLogin.Enabled = chkSecurityEnable.Checked;
+            bool isOn = chkSecurityEnable.Checked && gBase.UserIsAdmin();
+            chkSecurityWinLogin.Enabled = isOn;
+            btnSecurity.Enabled = isOn;
             if (_isLoaded)
                 _generalChanged = true;
         }

@@ -138,9 +138,11 @@ namespace baseCode8
             }
         }
 
-        /// <summary>Replaces the values of a custom setting; the single value "DELETE" removes them.</summary>
+        /// <summary>Replaces the values of a custom setting; the single value "DELETE" removes them, no values change nothing.</summary>
         internal static bool SysSaveCustomSetting(string keyName, string tableName, string fldName, string sectionTag, ArrayList values)
         {
+            if (values.Count == 0)
+                return true;
             try
             {
                 using (var con = gData.OpenConnection(mData.CurrentConnectionString))

@@ -136,6 +136,24 @@ namespace baseCode8.Tests
         }
 
         [Fact]
+        public void Closing_the_window_with_unsaved_lists_asks_first()
+        {
+            Wizard.NewDatabase();
+            bool openAfterNo = false;
+            var w = new Wizard().Run(x =>
+            {
+                x.Dlg.TabControl1.SelectedTab = x.Dlg.TabPage3;
+                ((Button)x.Dlg.pnlLists.Controls["btnUnit_Type"]).PerformClick();
+                x.Dlg.Close();
+                openAfterNo = x.Dlg.Visible;
+                x.Dlg.Close();
+            }, "=Pallet", "No", "Yes");
+            Assert.Equal(new[] { "Add List Value", "Close?", "Close?" }, w.Shown);
+            Assert.True(openAfterNo);
+            Assert.DoesNotContain("Pallet", gBase.SysLookupsCustomSetting(gBase.LKUP_FILLIST, "Inventory_Items", "Unit_Type").Cast<string>());
+        }
+
+        [Fact]
         public void OK_stays_open_when_a_table_failed_to_save_and_the_others_are_still_saved()
         {
             Wizard.NewDatabase();
