@@ -38,6 +38,7 @@ namespace baseCode8
             try
             {
                 _grid.EndEdit();
+                BindingContext[_users].EndCurrentEdit();
                 string con = mData.CurrentConnectionString;
                 foreach (DataRow row in _users.Rows)
                 {
