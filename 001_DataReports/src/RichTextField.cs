@@ -35,11 +35,11 @@ namespace DataReports
             charTo = -1;
         }
 
-        internal static RichTextBox GetRichTextBox()
+        internal static obtaDexGraphics_zm.RichTextBox_zm GetRichTextBox()
         {
             // Scroll bars are turned off so that they never take up space while the box is being
             // measured or rendered.
-            return new RichTextBox() { ScrollBars = RichTextBoxScrollBars.None };
+            return new obtaDexGraphics_zm.RichTextBox_zm() { ScrollBars = RichTextBoxScrollBars.None };
         }
 
         /// <summary>
