@@ -269,7 +269,7 @@ namespace DataReports {
             }
             set {
                 if (_codeTextVisible_pm != value) {
-                    PropertyChangedEvent.SetValue(Properties_zm.CodeTextVisible_zm, PropertyChangeType.Bar, _codeTextVisible_pm, value);
+                    PropertyChangedEvent.SetValue(Properties_zm.CodeTextVisible_zm, PropertyChangeType.BarText, _codeTextVisible_pm, value);
                     _codeTextVisible_pm = value;
                     RaiseOnPropertyChanged_zm(this);
                     PropertyChanged_pm();
@@ -286,7 +286,7 @@ namespace DataReports {
             }
             set {
                 if (_codeTextSpace_pm != value) {
-                    PropertyChangedEvent.SetValue(Properties_zm.CodeTextSpace_zm, PropertyChangeType.Bar, _codeTextSpace_pm, value);
+                    PropertyChangedEvent.SetValue(Properties_zm.CodeTextSpace_zm, PropertyChangeType.BarText, _codeTextSpace_pm, value);
                     _codeTextSpace_pm = value;
                     RaiseOnPropertyChanged_zm(this);
                     PropertyChanged_pm();
@@ -305,7 +305,7 @@ namespace DataReports {
                 // Font does not overload the equality operator, so this compares references. A
                 // different Font instance with the same face and size still counts as a change.
                 if (_codeTextFont_pm != value) {
-                    PropertyChangedEvent.SetValue(Properties_zm.CodeTextFont_zm, PropertyChangeType.Bar, _codeTextFont_pm, value);
+                    PropertyChangedEvent.SetValue(Properties_zm.CodeTextFont_zm, PropertyChangeType.BarText, _codeTextFont_pm, value);
                     _codeTextFont_pm = value;
                     RaiseOnPropertyChanged_zm(this);
                     PropertyChanged_pm();
@@ -322,7 +322,7 @@ namespace DataReports {
             }
             set {
                 if (_codeTextAsSymbol_pm != value) {
-                    PropertyChangedEvent.SetValue(Properties_zm.CodeTextAsSymbol_zm, PropertyChangeType.Bar, _codeTextAsSymbol_pm, value);
+                    PropertyChangedEvent.SetValue(Properties_zm.CodeTextAsSymbol_zm, PropertyChangeType.BarText, _codeTextAsSymbol_pm, value);
                     _codeTextAsSymbol_pm = value;
                     RaiseOnPropertyChanged_zm(this);
                     PropertyChanged_pm();
@@ -339,7 +339,7 @@ namespace DataReports {
             }
             set {
                 if (_codeTextAlignment_pm != value) {
-                    PropertyChangedEvent.SetValue(Properties_zm.CodeTextAlignment_zm, PropertyChangeType.Bar, _codeTextAlignment_pm, value);
+                    PropertyChangedEvent.SetValue(Properties_zm.CodeTextAlignment_zm, PropertyChangeType.BarText, _codeTextAlignment_pm, value);
                     _codeTextAlignment_pm = value;
                     RaiseOnPropertyChanged_zm(this);
                     PropertyChanged_pm();
@@ -780,8 +780,8 @@ namespace DataReports {
                         }
                         else {
                             // フォーマットされたサイズで描画する.
-                            float height = bitmap.Height;
-                            float width = bitmap.Width;
+                            float height = obtaDexGraphics_zm.ScaleToDpi_zm(bitmap.Height / _dpiY_pm * 96);
+                            float width = obtaDexGraphics_zm.ScaleToDpi_zm(bitmap.Width / _dpiX_pm * 96);
                             // Only the dimension along the bars is limited: the width for 0 and
                             // 180 degrees, the height for the turned orientations. The limited
                             // side is squeezed by the sized DrawImage below, while the other side

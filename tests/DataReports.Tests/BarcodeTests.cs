@@ -150,9 +150,8 @@ namespace DataReports.Tests
         [InlineData(BarCodeType.Interleaved2of5, "", false)]
         public void ValidData(BarCodeType type, string data, bool valid)
         {
-            BarcodeGraphics g = New(type);
-            Assert.Equal(valid, g.IsValidData(data));
-            Assert.Equal(valid, g.SaveAsBitmap(data, 96, 96) != null);
+            Assert.Equal(valid, new obtaDexBarcode { BarcodeType = type }.IsValidCode(data));
+            Assert.Equal(valid, New(type).SaveAsBitmap(data, 96, 96) != null);
         }
 
         [Theory]
@@ -162,7 +161,7 @@ namespace DataReports.Tests
         [InlineData(UPCSupplement.Digits5, "1234a", false)]
         public void ValidSupplement(UPCSupplement kind, string data, bool valid)
         {
-            Assert.Equal(valid, EAN13Graphics.IsValidSupplement(kind, data));
+            Assert.Equal(valid, new obtaDexBarcode { UPCSupplement = kind }.IsValidSupplement(data));
             var g = new EAN13Graphics { UPCSupplement = kind, UPCSupplementText = data };
             Assert.Equal(valid, g.SaveAsBitmap("590123412345", 96, 96) != null);
         }
@@ -186,6 +185,46 @@ namespace DataReports.Tests
                 Assert.Equal(300f, turned.HorizontalResolution);
                 Assert.InRange(turned.Width - inch.Height * 300, -1, 1);
                 Assert.InRange(turned.Height - inch.Width * 150, -1, 1);
+            }
+        }
+    
+        /// <summary>Code-text settings belong to the BarText group the engine copies per row.</summary>
+        [Theory]
+        [InlineData("CodeTextVisible", true)]
+        [InlineData("CodeTextSpace", 1f)]
+        [InlineData("CodeTextFont", null)]
+        [InlineData("CodeTextAsSymbol", true)]
+        [InlineData("CodeTextAlignment", TextAlignment.Left)]
+        public void CodeTextChangeRaisesBarText(string property, object value)
+        {
+            var bc = new obtaDexBarcode();
+            PropertyChangeType? raised = null;
+            bc.OnPropertyChanged += (s, e) => raised = e.Type;
+            typeof(obtaDexBarcode).GetProperty(property).SetValue(bc, value ?? new Font(FontFamily.GenericSansSerif, 8));
+            Assert.Equal(PropertyChangeType.BarText, raised);
+        }
+
+        static int LastDarkColumn(Bitmap b)
+        {
+            for (int x = b.Width - 1; x >= 0; x--)
+                for (int y = 0; y < b.Height; y++)
+                    if (b.GetPixel(x, y).R < 128) return x;
+            return -1;
+        }
+
+        [Fact]
+        public void DesignViewWithoutAutoSizeDrawsAtDpi()
+        {
+            var bc = new obtaDexBarcode { BarcodeType = BarCodeType.Code39, CodeText = "AB", AutoSize = false, DpiX = 300, DpiY = 300, Width = 650, Height = 280 };
+            float expected;
+            using (Bitmap b = new Code39Graphics().SaveAsBitmap("AB", 300, 300))
+                expected = obtaDexGraphics_zm.ScaleToDpi_zm(LastDarkColumn(b) * 96f / 300);
+            using (var page = new Bitmap(700, 300))
+            using (Graphics g = Graphics.FromImage(page))
+            {
+                g.Clear(Color.White);
+                bc.OnPaint_zm(null, new System.Windows.Forms.PaintEventArgs(g, new Rectangle(0, 0, 700, 300)));
+                Assert.InRange(LastDarkColumn(page), expected - 2, expected + 2);
             }
         }
     }
