@@ -409,14 +409,38 @@ namespace DataReports
             int n = Math.Min(Math.Max(textLength, 0), text.Length);
             rtl = rtl || rtb.RightToLeft == RightToLeft.Yes;
 
+            // Fonts and colours are read character by character from a copy without a handle:
+            // with a handle every Select of Mono's RichTextBox costs a round trip to the display.
+            // The copy's RTF turns the automatic colour into black, so the colour of each run is
+            // read once from the box itself; automatic (system) colours take its ForeColor.
             var fonts = new Font[n];
             var colors = new Color[n];
-            for (int i = 0; i < n; i++)
+            using (var copy = new RichTextBox())
             {
+                copy.Rtf = rtb.Rtf;
+                int m = Math.Min(n, copy.TextLength);
+                for (int i = 0; i < n; i++)
+                {
+                    if (i < m)
+                        copy.Select(i, 1);
+                    Font f = i < m ? copy.SelectionFont : null;
+                    fonts[i] = f ?? (i > 0 ? fonts[i - 1] : rtb.Font);
+                    Color c = i < m ? copy.SelectionColor : Color.Empty;
+                    colors[i] = !c.IsEmpty ? c : i > 0 ? colors[i - 1] : rtb.ForeColor;
+                }
+            }
+            for (int i = 0; i < n; )
+            {
+                int e = i + 1;
+                while (e < n && fonts[e] == fonts[i] && colors[e] == colors[i]) e++;
                 rtb.Select(i, 1);
-                fonts[i] = rtb.SelectionFont ?? (i > 0 ? fonts[i - 1] : rtb.Font);
                 Color c = rtb.SelectionColor;
-                colors[i] = (c.IsEmpty || c.IsSystemColor) ? rtb.ForeColor : c;
+                if (c.IsEmpty || c.IsSystemColor)
+                {
+                    for (int j = i; j < e; j++)
+                        colors[j] = rtb.ForeColor;
+                }
+                i = e;
             }
 
             Graphics g = GetGraphics_zm();
