@@ -348,6 +348,8 @@ namespace DataReports
         /// Mono's RichTextBox sets every character to the control's Font and ForeColor when either
         /// changes (or when its handle is created after a change), which would wipe the RTF's own
         /// formatting, and its Find does not select the match that the mail merge then replaces.
+        /// The fields hand it their BackColor, Transparent by default, which a plain RichTextBox
+        /// refuses.
         /// </summary>
         internal class RichTextBox_zm : RichTextBox
         {
@@ -703,7 +705,7 @@ namespace DataReports
         /// drawToInputGraphics they are drawn into g at bound (back colour first, border last) and
         /// null is returned; otherwise the range comes back as a Metafile (useMetafile) or as a
         /// 96-dpi Bitmap of the bound's size, without the border (the exporters draw it). A null
-        /// g means the bound is in inches.
+        /// g means the bound is in inches. b is unused: its one caller passes false.
         /// </summary>
         public static Image RenderRTF(Graphics g, IntPtr hwnd, Color back, Border border, RectangleF bound, bool b, bool rtl,
             int charFrom, int charTo, bool useMetafile, bool drawToInputGraphics)
