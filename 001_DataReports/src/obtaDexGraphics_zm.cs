@@ -348,6 +348,8 @@ namespace DataReports
         /// Mono's RichTextBox sets every character to the control's Font and ForeColor when either
         /// changes (or when its handle is created after a change), which would wipe the RTF's own
         /// formatting, and its Find does not select the match that the mail merge then replaces.
+        /// The fields hand it their BackColor, Transparent by default, which a plain RichTextBox
+        /// refuses.
         /// </summary>
         internal class RichTextBox_zm : RichTextBox
         {
@@ -409,14 +411,38 @@ namespace DataReports
             int n = Math.Min(Math.Max(textLength, 0), text.Length);
             rtl = rtl || rtb.RightToLeft == RightToLeft.Yes;
 
+            // Fonts and colours are read character by character from a copy without a handle:
+            // with a handle every Select of Mono's RichTextBox costs a round trip to the display.
+            // The copy's RTF turns the automatic colour into black, so the colour of each run is
+            // read once from the box itself; automatic (system) colours take its ForeColor.
             var fonts = new Font[n];
             var colors = new Color[n];
-            for (int i = 0; i < n; i++)
+            using (var copy = new RichTextBox())
             {
+                copy.Rtf = rtb.Rtf;
+                int m = Math.Min(n, copy.TextLength);
+                for (int i = 0; i < n; i++)
+                {
+                    if (i < m)
+                        copy.Select(i, 1);
+                    Font f = i < m ? copy.SelectionFont : null;
+                    fonts[i] = f ?? (i > 0 ? fonts[i - 1] : rtb.Font);
+                    Color c = i < m ? copy.SelectionColor : Color.Empty;
+                    colors[i] = !c.IsEmpty ? c : i > 0 ? colors[i - 1] : rtb.ForeColor;
+                }
+            }
+            for (int i = 0; i < n; )
+            {
+                int e = i + 1;
+                while (e < n && fonts[e] == fonts[i] && colors[e] == colors[i]) e++;
                 rtb.Select(i, 1);
-                fonts[i] = rtb.SelectionFont ?? (i > 0 ? fonts[i - 1] : rtb.Font);
                 Color c = rtb.SelectionColor;
-                colors[i] = (c.IsEmpty || c.IsSystemColor) ? rtb.ForeColor : c;
+                if (c.IsEmpty || c.IsSystemColor)
+                {
+                    for (int j = i; j < e; j++)
+                        colors[j] = rtb.ForeColor;
+                }
+                i = e;
             }
 
             Graphics g = GetGraphics_zm();
@@ -679,7 +705,7 @@ namespace DataReports
         /// drawToInputGraphics they are drawn into g at bound (back colour first, border last) and
         /// null is returned; otherwise the range comes back as a Metafile (useMetafile) or as a
         /// 96-dpi Bitmap of the bound's size, without the border (the exporters draw it). A null
-        /// g means the bound is in inches.
+        /// g means the bound is in inches. b is unused: its one caller passes false.
         /// </summary>
         public static Image RenderRTF(Graphics g, IntPtr hwnd, Color back, Border border, RectangleF bound, bool b, bool rtl,
             int charFrom, int charTo, bool useMetafile, bool drawToInputGraphics)
