@@ -1,5 +1,30 @@
+using System.Drawing;
+
 namespace DataReports
 {
+    /// <summary>
+    /// One search and its position: fill Text (and the options), give the page to start on, and
+    /// call Document.Find again with the same object to go on from the last hit. Step is 1 forward,
+    /// -1 backward. Bound is the hit in 96-dpi pixels on its page.
+    /// </summary>
+    public class FindInfo
+    {
+        public string Text;
+        public Page page;
+        public int Step = 1;
+        public bool IsMatchCase;
+        public bool IsMatchWhole;
+        internal FindRowInfo Row = new FindRowInfo();
+        internal FindFieldInfo Field;
+
+        public RectangleF Bound { get; internal set; }
+
+        internal void SetBound(RectangleF bound_pm)
+        {
+            Bound = bound_pm;
+        }
+    }
+
     class FindFieldInfo
     {
         internal PageField PF;

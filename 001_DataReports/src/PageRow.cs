@@ -27,6 +27,7 @@ namespace DataReports
 
 		internal PageFields CrossSectionFields;
 		internal SplitInfoPR SplitInfo;
+		internal TextBoxField[] FxTextFields;
 
 		/// <summary>
 		/// Only PFields is set; the caller fills in the rest.
