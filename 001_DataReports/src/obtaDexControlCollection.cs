@@ -43,10 +43,12 @@ namespace DataReports
         }
 
         /// <summary>
-        /// The controls ordered by Top; controls with equal Top keep their order.
+        /// The controls ordered by Top; controls with equal Top keep their order. The controls are
+        /// numbered first: the engine puts each one's page field in the slot of its Index.
         /// </summary>
         public void SortByTop(out obtaDexControl[] sorted)
         {
+            SetIndex();
             sorted = InnerList.Cast<obtaDexControl>().OrderBy(c => c.Top).ToArray();
         }
 

@@ -1,0 +1,99 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Drawing;
+using System.Linq;
+using DataReports;
+using Xunit;
+
+namespace DataReports.Tests
+{
+    /// <summary>
+    /// Page generation, drawing, printing, find and thumbnails on reports built in code (core.md J4-J20).
+    /// </summary>
+    public class EngineTests
+    {
+        static DataTable Table(int rows, int perGroup = 20)
+        {
+            var t = new DataTable("t");
+            t.Columns.Add("Cat", typeof(string));
+            t.Columns.Add("Item", typeof(string));
+            t.Columns.Add("Qty", typeof(int));
+            for (int i = 0; i < rows; i++)
+                t.Rows.Add("Cat" + (i / perGroup), "Item " + i, i);
+            return t;
+        }
+
+        static obtaDexTextBox Box(string name, string field, float x, float w = 100, float h = 24)
+        {
+            return new obtaDexTextBox { Name = name, DataField = field, Location = new PointF(x, 0), Size = new SizeF(w, h) };
+        }
+
+        static T Add<T>(obtaDexReport r, T s, float height, params obtaDexControl[] controls) where T : Section
+        {
+            s.Height = height;
+            foreach (var c in controls) s.Controls.Add(c);
+            r.Sections.Add(s);
+            return s;
+        }
+
+        /// <summary>RH, PH, GH on Cat, Detail (Item, Qty), GF with a Qty total, PF, RF with a grand total.</summary>
+        static obtaDexReport Grouped(DataTable t, AggregateType fx = AggregateType.Sum)
+        {
+            var r = new obtaDexReport();
+            Add(r, new ReportHeader("RH"), 40, new obtaDexLabel("title") { Text = "Inventory", Location = new PointF(0, 0), Size = new SizeF(300, 36) });
+            Add(r, new PageHeader("PH"), 30, new obtaDexLabel("head") { Text = "Item", Size = new SizeF(200, 24) });
+            Add(r, new GroupHeader("GH"), 30, Box("cat", "Cat", 0, 200));
+            Add(r, new Detail("Detail"), 26, Box("item", "Item", 20, 200), Box("qty", "Qty", 300));
+            var gsum = Box("gsum", "Qty", 300); gsum.SummaryFunc = fx;
+            Add(r, new GroupFooter("GF"), 30, gsum);
+            Add(r, new PageFooter("PF"), 30, new obtaDexLabel("foot") { Text = "footer", Size = new SizeF(200, 24) });
+            var total = Box("total", "Qty", 300); total.SummaryFunc = fx;
+            Add(r, new ReportFooter("RF"), 30, total);
+            r.DataSource = t;
+            return r;
+        }
+
+        static IEnumerable<PageRow> Rows(Page p) { return p.PageRows.Cast<PageRow>(); }
+
+        static string Text(PageField f)
+        {
+            return f is TextBoxField ? Convert.ToString(((TextBoxField)f).Value) : f is LabelField ? Convert.ToString(((LabelField)f).Value) : "";
+        }
+
+        /// <summary>Each page as "T[first field text]" per row, e.g. "R G D D ... F[190]".</summary>
+        static List<string> Layout(Document doc, params SectionType[] shown)
+        {
+            var pages = new List<string>();
+            foreach (Page p in doc.Pages)
+                pages.Add(string.Join(" ", Rows(p).Select(row => row.Type.ToString().Substring(0, 1) + row.Type.ToString().Substring(5 < row.Type.ToString().Length ? 5 : 0, 1)
+                    + (shown.Contains(row.Type) ? "[" + Text(row.PFields[0]) + "]" : ""))));
+            return pages;
+        }
+
+        static float Bottom(Page p) { return Rows(p).Max(row => row.Top + row.Height); }
+
+        [Fact]
+        public void Generates_groups_details_and_totals_over_pages()
+        {
+            var r = Grouped(Table(60));
+            r.Generate();
+            Document doc = r.Document;
+
+            var rows = doc.Pages.Cast<Page>().SelectMany(Rows).ToList();
+            Assert.Equal(3, doc.Pages.Count);
+            Assert.Equal(3L, doc.MaxPages);
+            Assert.Equal(new[] { "Cat0", "Cat1", "Cat2" }, rows.Where(x => x.Type == SectionType.GroupHeader).Select(x => Text(x.PFields[0])));
+            Assert.Equal(new[] { "190", "590", "990" }, rows.Where(x => x.Type == SectionType.GroupFooter).Select(x => Text(x.PFields[0])));
+            Assert.Equal("1770", Text(rows.Last().PFields[0]));
+            Assert.Equal(SectionType.ReportHeader, rows[0].Type);
+            // a detail row cut by the page bottom goes on, split, at the top of the next page
+            Assert.Equal(60, rows.Where(x => x.Type == SectionType.Detail).Select(x => x.RowIndex).Distinct().Count());
+            foreach (Page p in doc.Pages)
+            {
+                Assert.NotNull(p.PageHeaderRow);
+                Assert.True(Bottom(p) <= p.PageFooterRow.Top + 1e-4, "rows end above the page footer");
+            }
+        }
+    }
+}
