@@ -2180,9 +2180,9 @@ namespace DataReports
 
             // The search starts at pageno. If nothing is found there and pageno is not 1, it
             // restarts from the first page.
-            if (pageno + 1 <= _Report_pm.MaxPages)
+            if (pageno >= 1 && pageno <= _Report_pm.MaxPages)
             {
-                info.page = this._Pages_pm.GetPage(pageno);
+                info.page = this._Pages_pm.GetPage(pageno - 1);
                 if (this.Find(info))
                 {
                     pageno = info.page.PageIndex;
@@ -2578,7 +2578,7 @@ namespace DataReports
         {
             if (findInfo_pm.IsMatchWhole)
             {
-                if (string.Compare(strInput_pm, findInfo_pm.Text, findInfo_pm.IsMatchCase) == 0)
+                if (string.Compare(strInput_pm, findInfo_pm.Text, !findInfo_pm.IsMatchCase) == 0)
                     return true;
 
                 return false;
@@ -2586,12 +2586,12 @@ namespace DataReports
             else if (findInfo_pm.IsMatchCase)
             {
                 return System.Text.RegularExpressions.Regex.IsMatch
-                    (strInput_pm, findInfo_pm.Text, System.Text.RegularExpressions.RegexOptions.None);
+                    (strInput_pm, System.Text.RegularExpressions.Regex.Escape(findInfo_pm.Text), System.Text.RegularExpressions.RegexOptions.None);
             }
             else
             {
                 return System.Text.RegularExpressions.Regex.IsMatch
-                    (strInput_pm, findInfo_pm.Text, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                    (strInput_pm, System.Text.RegularExpressions.Regex.Escape(findInfo_pm.Text), System.Text.RegularExpressions.RegexOptions.IgnoreCase);
             }
         }
 

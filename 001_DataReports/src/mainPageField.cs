@@ -960,7 +960,7 @@ namespace DataReports
 
         private static void SetBarChanged_pm(ref BarChanged barChanged_pm, PropertyChangedArgs e, BarData barData_pm)
         {
-            if (e.Property == Properties_zm.CaptionAlignment_zm)
+            if (e.Property == Properties_zm.BarHeight_zm)
             {
                 if (barData_pm.BarHeight != (float)e.NewValue)
                 {
@@ -1113,7 +1113,7 @@ namespace DataReports
 
         private static void SetBarUPCChanged_pm(ref BarUPCChanged barUPCChanged_pm, PropertyChangedArgs e, BarUPCData barUPCData_pm)
         {
-            if (e.Property == Properties_zm.CodeTextAlignment_zm)
+            if (e.Property == Properties_zm.UPC_zm)
             {
                 if (barUPCData_pm.UPC != (DataReports.Barcodes.UPCSupplement)e.NewValue)
                 {

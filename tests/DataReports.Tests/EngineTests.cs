@@ -95,5 +95,77 @@ namespace DataReports.Tests
                 Assert.True(Bottom(p) <= p.PageFooterRow.Top + 1e-4, "rows end above the page footer");
             }
         }
+
+
+        static Document Items(params string[] items)
+        {
+            var t = new DataTable("t");
+            t.Columns.Add("Item", typeof(string));
+            foreach (string i in items) t.Rows.Add(i);
+            var r = new obtaDexReport();
+            Add(r, new Detail("Detail"), 26, Box("item", "Item", 0, 200));
+            r.DataSource = t;
+            r.Generate();
+            return r.Document;
+        }
+
+        /// <summary>Every hit of a search as "page:text", going on from each hit until none is left.</summary>
+        static List<string> FindAll(Document doc, string text, bool matchCase, bool whole, int step)
+        {
+            var info = new FindInfo { Text = text, IsMatchCase = matchCase, IsMatchWhole = whole, Step = step };
+            info.page = doc.Pages.GetPage(step == 1 ? 0 : doc.Pages.Count - 1);
+            var hits = new List<string>();
+            while (hits.Count < 10 && doc.Find(info))
+            {
+                hits.Add(info.page.PageIndex + ":" + Text(info.Field.PF));
+                Assert.True(info.Bound.Width > 0 && info.Bound.Y >= 96, "bound in 96-dpi pixels below the top margin");
+            }
+            return hits;
+        }
+
+        [Theory]
+        [InlineData("apple", false, false, 1, "1:Apple|1:apple pie")]
+        [InlineData("apple", false, false, -1, "1:apple pie|1:Apple")]
+        [InlineData("Apple", true, false, 1, "1:Apple")]
+        [InlineData("APPLE", false, true, 1, "1:Apple")]       // whole word, any case (before: case-sensitive)
+        [InlineData("apple", true, true, 1, "")]               // whole word, match case (before: "Apple")
+        [InlineData("1.5", false, false, 1, "1:1.5")]          // the text is no pattern (before: "145" too)
+        [InlineData("a(b", false, false, 1, "1:a(b")]          // (before: ArgumentException)
+        public void Finds_text_forward_and_back(string text, bool matchCase, bool whole, int step, string expected)
+        {
+            Document doc = Items("145", "Apple", "apple pie", "1.5", "a(b");
+            Assert.Equal(expected, string.Join("|", FindAll(doc, text, matchCase, whole, step)));
+        }
+
+        [Fact]
+        public void Find_by_page_number_starts_on_that_page_and_wraps_to_the_first()
+        {
+            var r = Grouped(Table(60));
+            r.Generate();
+            int page = 1;
+            Assert.True(r.Document.Find("Item 0", ref page));   // before: page 1 was read as the second page
+            Assert.Equal(1, page);
+            page = 3;
+            Assert.True(r.Document.Find("Item 1", ref page));
+            Assert.Equal(1, page);
+            page = 2;
+            Assert.True(r.Document.Find("Item 59", ref page));
+            Assert.Equal(2, page);
+        }
+
+        [Fact]
+        public void Run_time_bar_height_and_upc_changes_reach_the_row_copies()
+        {
+            obtaDexControl c = new obtaDexBarcode { CodeText = "12345678901", Size = new SizeF(200, 60) };
+            c.ConvertToInch_zm();
+            mainPageField m = null;
+            mainPageField.SetMainBarcode(ref m, ref c);
+            var bc = (obtaDexBarcode)c;
+            bc.BarHeight = bc.BarHeight + 1;
+            bc.UPCSupplement = Barcodes.UPCSupplement.Digits5;
+            BarcodeField copy = BarcodeField.GetNew(ref m, 0);
+            Assert.Equal(bc.BarHeight, copy.barData.BarHeight);
+            Assert.Equal(Barcodes.UPCSupplement.Digits5, copy.barUPCData.UPC);
+        }
     }
 }
