@@ -398,17 +398,20 @@ namespace DataReports
         }
 
         /// <summary>
-        /// Lays the box's formatted text out into lines at widthPt: runs read with
+        /// Lays characters from..end-1 of the box's formatted text out into lines at widthPt, the
+        /// first line starting at from (as RichEdit formats a range): runs read with
         /// Select/SelectionFont/SelectionColor, paragraph alignment with SelectionAlignment, words
         /// wrapped at spaces, words longer than a line broken between characters. Right-to-left
-        /// mirrors the lines.
+        /// mirrors the lines. An empty range gives no lines.
         /// </summary>
-        private static List<RtfLine_zm> LayoutRtf_zm(RichTextBox rtb, int textLength, float widthPt, bool rtl, out float overlongPt)
+        private static List<RtfLine_zm> LayoutRtf_zm(RichTextBox rtb, int from, int end, float widthPt, bool rtl, out float overlongPt)
         {
             overlongPt = 0;
             var lines = new List<RtfLine_zm>();
             string text = rtb.Text ?? string.Empty;
-            int n = Math.Min(Math.Max(textLength, 0), text.Length);
+            int n = Math.Min(Math.Max(end, 0), text.Length);
+            if (from < 0 || from >= n)
+                return lines;
             rtl = rtl || rtb.RightToLeft == RightToLeft.Yes;
 
             // Fonts and colours are read character by character from a copy without a handle:
@@ -421,17 +424,17 @@ namespace DataReports
             {
                 copy.Rtf = rtb.Rtf;
                 int m = Math.Min(n, copy.TextLength);
-                for (int i = 0; i < n; i++)
+                for (int i = from; i < n; i++)
                 {
                     if (i < m)
                         copy.Select(i, 1);
                     Font f = i < m ? copy.SelectionFont : null;
-                    fonts[i] = f ?? (i > 0 ? fonts[i - 1] : rtb.Font);
+                    fonts[i] = f ?? (i > from ? fonts[i - 1] : rtb.Font);
                     Color c = i < m ? copy.SelectionColor : Color.Empty;
-                    colors[i] = !c.IsEmpty ? c : i > 0 ? colors[i - 1] : rtb.ForeColor;
+                    colors[i] = !c.IsEmpty ? c : i > from ? colors[i - 1] : rtb.ForeColor;
                 }
             }
-            for (int i = 0; i < n; )
+            for (int i = from; i < n; )
             {
                 int e = i + 1;
                 while (e < n && fonts[e] == fonts[i] && colors[e] == colors[i]) e++;
@@ -451,7 +454,7 @@ namespace DataReports
             try
             {
                 float top = 0;
-                int p = 0;
+                int p = from;
                 do
                 {
                     int pe = p;
@@ -629,19 +632,6 @@ namespace DataReports
             }
         }
 
-        /// <summary>Index of the line holding character charIndex; -1 when there is none.</summary>
-        private static int LineOf_zm(List<RtfLine_zm> lines, int charIndex)
-        {
-            if (charIndex < 0)
-                return -1;
-            for (int i = 0; i < lines.Count; i++)
-            {
-                if (charIndex < lines[i].End || (i == lines.Count - 1 && charIndex <= lines[i].End))
-                    return i;
-            }
-            return -1;
-        }
-
         private static RichTextBox RichTextBoxOf_zm(IntPtr hwnd)
         {
             return Control.FromHandle(hwnd) as RichTextBox;
@@ -654,7 +644,9 @@ namespace DataReports
             if (rtb == null || width <= 0)
                 return 0;
             float overlong;
-            List<RtfLine_zm> lines = LayoutRtf_zm(rtb, textLength, width * 72f, false, out overlong);
+            List<RtfLine_zm> lines = LayoutRtf_zm(rtb, 0, textLength, width * 72f, false, out overlong);
+            if (lines.Count == 0)
+                return 0;
             RtfLine_zm last = lines[lines.Count - 1];
             return (last.Top + last.Height) / 72f;
         }
@@ -678,19 +670,10 @@ namespace DataReports
                 return;
             }
             float overlong;
-            List<RtfLine_zm> lines = LayoutRtf_zm(rtb, textLength, width * 72f, false, out overlong);
+            List<RtfLine_zm> lines = LayoutRtf_zm(rtb, charFrom, textLength, width * 72f, false, out overlong);
             overlongWidth = overlong / 72f;
-            int first = LineOf_zm(lines, charFrom);
-            int split = -1;
-            for (int i = Math.Max(first, 0); first >= 0 && i < lines.Count; i++)
-            {
-                if ((lines[i].Top + lines[i].Height - lines[first].Top) / 72f > splitHeight)
-                {
-                    split = i;
-                    break;
-                }
-            }
-            if (split < 0 || lines[split].Start >= Math.Min(textLength, rtb.TextLength))
+            int split = lines.FindIndex(l => (l.Top + l.Height) / 72f > splitHeight);
+            if (split < 0)
             {
                 charFrom = -1;
                 return;
@@ -701,7 +684,7 @@ namespace DataReports
         }
 
         /// <summary>
-        /// Draws the lines holding characters charFrom..charTo of the box's text. With
+        /// Draws characters charFrom..charTo of the box's text, laid out from charFrom. With
         /// drawToInputGraphics they are drawn into g at bound (back colour first, border last) and
         /// null is returned; otherwise the range comes back as a Metafile (useMetafile) or as a
         /// 96-dpi Bitmap of the bound's size, without the border (the exporters draw it). A null
@@ -717,11 +700,8 @@ namespace DataReports
                 return null;
 
             float overlong;
-            List<RtfLine_zm> lines = LayoutRtf_zm(rtb, rtb.TextLength, widthIn * 72f, rtl, out overlong);
-            int first = LineOf_zm(lines, charFrom);
-            int last = first;
-            while (first >= 0 && last + 1 < lines.Count && lines[last + 1].Start <= charTo)
-                last++;
+            List<RtfLine_zm> lines = LayoutRtf_zm(rtb, charFrom, Math.Min(charTo + 1, rtb.TextLength), widthIn * 72f, rtl, out overlong);
+            int first = lines.Count > 0 ? 0 : -1, last = lines.Count - 1;
 
             if (drawToInputGraphics && g != null)
             {
