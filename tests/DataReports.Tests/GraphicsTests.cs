@@ -123,5 +123,29 @@ namespace DataReports.Tests
                 }
             }
         }
+
+        [Fact]
+        public void Field_box_keeps_the_rtf_colours_and_merges_fields()
+        {
+            // The order of RichTextField.Render: RTF, the field's colours, then the handle and the merge.
+            using (var rtb = new obtaDexGraphics_zm.RichTextBox_zm())
+            {
+                rtb.Rtf = @"{\rtf1\ansi{\fonttbl{\f0 Arial;}}{\colortbl;\red255\green0\blue0;}\f0\fs24\cf1 Dear [!Name]\par}";
+                rtb.ForeColor = Color.Black;
+                rtb.BackColor = Color.Transparent;
+                IntPtr h = rtb.Handle;
+                Assert.Equal(5, rtb.Find("[!Name]"));
+                rtb.SelectedText = "Bob";
+                Assert.Equal("Dear Bob", rtb.Text.TrimEnd('\n'));
+                using (var b = (Bitmap)obtaDexGraphics_zm.RenderRTF(null, h, Color.White, null, new RectangleF(0, 0, 2f, 0.5f), false, false, 0, rtb.TextLength, false, false))
+                {
+                    bool red = false;
+                    for (int y = 0; y < b.Height && !red; y++)
+                        for (int x = 0; x < b.Width && !red; x++)
+                            red = b.GetPixel(x, y).R > 200 && b.GetPixel(x, y).G < 80;
+                    Assert.True(red);
+                }
+            }
+        }
     }
 }
