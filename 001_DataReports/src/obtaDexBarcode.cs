@@ -780,10 +780,8 @@ namespace DataReports {
                         }
                         else {
                             // フォーマットされたサイズで描画する.
-                            // The bitmap is in DpiX/DpiY pixels: drawn at 96 per inch, as AutoSize
-                            // and the run time do.
-                            float height = bitmap.Height / _dpiY_pm * 96;
-                            float width = bitmap.Width / _dpiX_pm * 96;
+                            float height = obtaDexGraphics_zm.ScaleToDpi_zm(bitmap.Height / _dpiY_pm * 96);
+                            float width = obtaDexGraphics_zm.ScaleToDpi_zm(bitmap.Width / _dpiX_pm * 96);
                             // Only the dimension along the bars is limited: the width for 0 and
                             // 180 degrees, the height for the turned orientations. The limited
                             // side is squeezed by the sized DrawImage below, while the other side
