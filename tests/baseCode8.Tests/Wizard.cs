@@ -14,6 +14,7 @@ namespace baseCode8.Tests
     /// Runs the setup wizard as the program does (ShowSetupWizard on a fresh database) and drives it
     /// from inside its modal loop. Message boxes and input boxes are answered from a queue:
     /// "Yes", "No", "OK" click that button; "=text" types the text into an input box and clicks OK.
+    /// Every box shown is recorded by its caption.
     /// </summary>
     internal sealed class Wizard
     {
@@ -82,17 +83,22 @@ namespace baseCode8.Tests
         private void Answer()
         {
             Form box = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && !(f is dlgSetup) && f.Visible);
-            if (box == null || Answers.Count == 0 && !box.Text.Contains("Error"))
+            if (box == null)
                 return;
             Shown.Add(box.Text);
-            string answer = Answers.Count > 0 ? Answers.Dequeue() : "OK";
+            // an unexpected box gets its first button, so a test fails instead of hanging
+            string answer = Answers.Count > 0 ? Answers.Dequeue() : null;
             var controls = All(box).ToList();
-            if (answer.StartsWith("="))
+            if (answer != null && answer.StartsWith("="))
             {
                 controls.OfType<TextBox>().First().Text = answer.Substring(1);
                 answer = "OK";
             }
-            controls.OfType<Button>().First(b => b.Text.Replace("&", "") == answer).PerformClick();
+            Button button = controls.OfType<Button>().FirstOrDefault(b => answer == null || b.Text.Replace("&", "") == answer);
+            if (button != null)
+                button.PerformClick();
+            else
+                box.Close();
         }
 
         private static IEnumerable<Control> All(Control c)
