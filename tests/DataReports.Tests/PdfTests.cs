@@ -123,16 +123,17 @@ namespace DataReports.Tests
             string f = Save(new PDFDocument().Export(doc), "ellipse");
             using (var page = Render(f))
             {
-                // The red pixels make a 72 x 36 pt ellipse in the upper part of the page, where
-                // the detail is (a mirrored one lands near the bottom).
-                int top = page.Height, bottom = -1, left = page.Width, right = -1;
-                for (int y = 0; y < page.Height; y++)
+                // The first red pixels from the top make a 72 x 36 pt ellipse in the upper part of
+                // the page, where the first detail is (a mirrored one is clipped away).
+                int top = -1, bottom = -1, left = page.Width, right = -1;
+                for (int y = 0; y < page.Height && (bottom < 0 || bottom == y - 1); y++)
                     for (int x = 0; x < page.Width; x++)
                     {
                         Color c = page.GetPixel(x, y);
                         if (c.R > 200 && c.G < 80 && c.B < 80)
                         {
-                            top = Math.Min(top, y); bottom = Math.Max(bottom, y);
+                            if (top < 0) top = y;
+                            bottom = y;
                             left = Math.Min(left, x); right = Math.Max(right, x);
                         }
                     }
@@ -157,14 +158,20 @@ namespace DataReports.Tests
         }
 
         [Fact]
-        public void Cross_section_line_is_one_vertical_stroke()
+        public void Cross_section_line_is_a_stroked_line_and_a_check_box_a_solid_box()
         {
-            var doc = Generate((r, d) => r.CrossSectionControls.Add(new CrossSectionLine { StartSection = d, EndSection = d, StartPointX = 96, StartPointY = 10, EndPointX = 96, EndPointY = 300, LineWeight = 2 }));
+            var doc = Generate((r, d) =>
+            {
+                r.CrossSectionControls.Add(new CrossSectionLine { StartSection = d, EndSection = d, StartPointX = 96, StartPointY = 10, EndPointX = 96, EndPointY = 300, LineWeight = 2 });
+                d.Controls.Add(new obtaDexShape { Style = ShapeStyle.Rectangle, LineStyle = LineStyle.Dash, Location = new PointF(120, 50), Size = new SizeF(96, 48) });
+                d.Controls.Add(new obtaDexCheckBox { Text = "Box", Location = new PointF(10, 110), Size = new SizeF(120, 24) });
+            });
             string content = Encoding.ASCII.GetString(new PDFDocument { Compress = false }.Export(doc));
-            int strokes = 0;
-            foreach (string line in content.Split('\n'))
-                if (line.TrimEnd('\r') == "S") strokes++;
-            Assert.Equal(1, strokes);
+            // A line is a path from one end to the other, not a zero-width box.
+            Assert.Matches(@"\d m\n[^\n]* l\nS\n", content);
+            Assert.DoesNotContain(" re\nS\n", content.Substring(0, content.IndexOf("[3 3] 0 d")));
+            // The check box after the dashed rectangle strokes solid.
+            Assert.True(content.LastIndexOf("[] 0 d") > content.LastIndexOf("[3 3] 0 d"));
         }
 
         [Fact]

@@ -32,7 +32,8 @@ namespace DataReports.PDFExport
 				GraphicsElement.DrawRectFill_gm(x, y, width, height, new RGBColor(context_pm.BackColor), ref info_pm, ref cs_pm);
 			}
 
-			// check
+			// check: a thin solid black box, whatever pen an earlier control left set
+			GraphicsElement.SetPen_gm(0.72f, PDFColor.Black, Element.LineStyle.Solid, ref info_pm, ref cs_pm);
 			GraphicsElement.RectTo_gm(cs_pm, checkX, info_pm.InvertY_gm(checkY), 9, 9);
 			GraphicsElement.WritePath_gm(cs_pm, GraphicsMode.stroke);
 			if (context_pm.Checked)
