@@ -117,6 +117,24 @@ namespace DataReports.Tests
         }
 
         [Fact]
+        public void Report_bookmarks_become_the_outline()
+        {
+            var doc = Generate((r, d) =>
+            {
+                var box = new obtaDexTextBox { DataField = "Name", Location = new PointF(10, 10), Size = new SizeF(200, 24) };
+                d.Controls.Add(box);
+                r.BookmarkTitle = "Names";
+                r.BookmarkTemplates.Add(new Bookmark(box, "Name"));
+            });
+            string f = Save(new PDFDocument().Export(doc), "outline");
+            AssertChecks(f);
+            string pdf = Encoding.ASCII.GetString(File.ReadAllBytes(f));
+            foreach (string title in new[] { "Names", "Alpha", "Beta" })
+                Assert.Contains("/Title (" + title + ")", pdf);
+            Assert.Contains("/Outlines ", pdf);
+        }
+
+        [Fact]
         public void Ellipse_is_painted_inside_its_box()
         {
             var doc = Generate((r, d) => d.Controls.Add(new obtaDexShape { Style = ShapeStyle.Ellipse, BackColor = Color.Red, Location = new PointF(96, 96), Size = new SizeF(96, 48) }));

@@ -8,6 +8,7 @@ namespace DataReports.PDFExport
 	{
 		List<int> _kids_pm = new List<int>();
 		PdfWatermark _watermark_pm;
+		List<Bookmark> _reportBookmarks_pm = new List<Bookmark>();
 
 		internal PDFPages(DocumentBase doc) : base(doc)
 		{
@@ -20,7 +21,8 @@ namespace DataReports.PDFExport
 
 		/// <summary>
 		/// Pages from..to (1-based, clamped to the report) become PDF pages of the report's page
-		/// size, each followed by its content stream; the tree object comes last.
+		/// size, each followed by its content stream; the tree object comes last. The report's
+		/// bookmark tree becomes the document outline.
 		/// </summary>
 		internal void Write(Document doc, int from, int to, ref BufferStream_gm bs)
 		{
@@ -32,6 +34,7 @@ namespace DataReports.PDFExport
 				_watermark_pm = new PdfWatermark(doc_gm, doc.Report.WaterMark, doc.PrintBound, doc.PageHeight);
 			bool noCompress = ContentStream_gm.noCompress_gm;
 			ContentStream_gm.noCompress_gm = !doc_gm.Compress;
+			List<PDFPage> pages = new List<PDFPage>();
 			try
 			{
 				for (int p = from; p <= to; p++)
@@ -42,6 +45,7 @@ namespace DataReports.PDFExport
 					pp.Initialize(doc.PageWidth * 72f, doc.PageHeight * 72f, doc.LeftMargin * 72f, doc.RightMargin * 72f, doc.ReportWidth * 72f);
 					pp.PdfWMark = _watermark_pm;
 					_kids_pm.Add(pp.Write_gm(ref page, ref bs));
+					pages.Add(pp);
 				}
 			}
 			finally
@@ -49,6 +53,25 @@ namespace DataReports.PDFExport
 				ContentStream_gm.noCompress_gm = noCompress;
 			}
 			Write_gm(ref bs);
+			// Bookmarks made by an earlier export of this document are replaced.
+			Bookmarks outline = doc_gm.outlines_gm.Bookmarks_gm;
+			foreach (Bookmark b in _reportBookmarks_pm)
+				outline.Remove(b);
+			_reportBookmarks_pm.Clear();
+			doc.SetBookmark();
+			if (doc.BookmarkNode != null && pages.Count > 0)
+				_reportBookmarks_pm.Add(AddBookmark_pm(outline, doc.BookmarkNode, pages, from));
+		}
+
+		/// <summary>A node's page outside the range exported goes to the nearest page written; its top is in 96-dpi pixels.</summary>
+		static Bookmark AddBookmark_pm(Bookmarks list, BookmarkNode node, List<PDFPage> pages, int from)
+		{
+			PDFPage page = pages[System.Math.Max(0, System.Math.Min(pages.Count - 1, node.PageIndex - from))];
+			Bookmark b = new Bookmark(node.Title, page, node.Bound.Top * 72f / 96f);
+			list.Add(b);
+			foreach (BookmarkNode child in node.Nodes)
+				AddBookmark_pm(b.Nodes, child, pages, from);
+			return b;
 		}
 
 		/// <summary>Single pass: a page already written joins the tree.</summary>
