@@ -99,7 +99,15 @@ namespace DataReports
                 return;
             }
             e.Graphics.PageUnit = GraphicsUnit.Inch;
-            _doc_pm.PrintPage(e.Graphics, _page_pm, 0);
+            // Mono's printer graphics lose everything drawn inside a clip, and the rows are drawn
+            // clipped: there the page goes to the printer as a 300-dpi image.
+            if (Type.GetType("Mono.Runtime") == null)
+                _doc_pm.PrintPage(e.Graphics, _page_pm, 0);
+            else
+            {
+                using (Bitmap page_pm = ThumbnailGenerator.DrawPage(_doc_pm, _page_pm, (int)(_paperWidth_pm * 3), (int)(_paperHeight_pm * 3)))
+                    e.Graphics.DrawImage(page_pm, 0f, 0f, _paperWidth_pm / 100f, _paperHeight_pm / 100f);
+            }
             _page_pm++;
             e.HasMorePages = _page_pm <= _lastPage_pm;
         }

@@ -32,14 +32,28 @@ namespace DataReports
         {
             if (_document_pm == null || pageNo_pm < 1 || pageNo_pm > _document_pm.Pages.Count)
                 return null;
-            Bitmap bmp_pm = new Bitmap(_imageWidth_pm, _imageHeight_pm);
+            Bitmap bmp_pm = DrawPage(_document_pm, pageNo_pm - 1, _imageWidth_pm, _imageHeight_pm);
+            using (Graphics g = Graphics.FromImage(bmp_pm))
+                g.DrawRectangle(Pens.Gray, 0, 0, _imageWidth_pm - 1, _imageHeight_pm - 1);
+            return bmp_pm;
+        }
+
+        /// <summary>
+        /// A page drawn on white into a bitmap of the given size. The page is drawn in display
+        /// pixels scaled to the bitmap (libgdiplus places text wrongly in other page units).
+        /// </summary>
+        internal static Bitmap DrawPage(Document doc_pm, int pageIndex_pm, int width_pm, int height_pm)
+        {
+            Bitmap bmp_pm = new Bitmap(width_pm, height_pm);
+            float dpi_pm = width_pm / doc_pm.PageWidth;
+            bmp_pm.SetResolution(dpi_pm, dpi_pm);
             using (Graphics g = Graphics.FromImage(bmp_pm))
             {
                 g.Clear(Color.White);
-                g.DrawRectangle(Pens.Gray, 0, 0, _imageWidth_pm - 1, _imageHeight_pm - 1);
-                g.PageUnit = GraphicsUnit.Inch;
-                g.ScaleTransform(_imageWidth_pm / (_document_pm.PageWidth * g.DpiX), _imageWidth_pm / (_document_pm.PageWidth * g.DpiX));
-                _document_pm.PrintPage(g, pageNo_pm - 1, 0);
+                g.PageUnit = GraphicsUnit.Display;
+                float scale_pm = width_pm / (doc_pm.PageWidth * 96f * obtaDexGraphics_zm.GetScaleDpi());
+                g.ScaleTransform(scale_pm, scale_pm);
+                doc_pm.PrintPage(g, pageIndex_pm, 0);
             }
             return bmp_pm;
         }

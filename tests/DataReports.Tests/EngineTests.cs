@@ -167,5 +167,82 @@ namespace DataReports.Tests
             Assert.Equal(bc.BarHeight, copy.barData.BarHeight);
             Assert.Equal(Barcodes.UPCSupplement.Digits5, copy.barUPCData.UPC);
         }
+
+        /// <summary>Share of dark pixels in a part of an image.</summary>
+        static double Ink(Bitmap b, Rectangle r)
+        {
+            int dark = 0;
+            for (int x = r.Left; x < r.Right; x++)
+                for (int y = r.Top; y < r.Bottom; y++)
+                    if (b.GetPixel(x, y).GetBrightness() < 0.75f) dark++;
+            return (double)dark / (r.Width * r.Height);
+        }
+
+        [Fact]
+        public void PrintPage_draws_the_rows_where_they_lie()
+        {
+            var r = Grouped(Table(60));
+            r.Generate();
+            Document doc = r.Document;
+            PageRow first = Rows(doc.Pages.GetPage(0)).First(x => x.Type == SectionType.Detail);
+            using (var bmp = new Bitmap(800, 1100))
+            using (var g = Graphics.FromImage(bmp))
+            {
+                g.Clear(Color.White);
+                g.PageUnit = GraphicsUnit.Display;
+                doc.PrintPage(g, 0, 0);
+                int top = (int)(first.Top * 96);
+                Assert.True(Ink(bmp, new Rectangle(96 + 20, top, 100, 26)) > 0.01, "\"Item 0\" is drawn in its row");
+                Assert.Equal(0, Ink(bmp, new Rectangle(0, 0, 800, 90)));   // the top margin stays blank
+            }
+        }
+
+        [Fact]
+        public void Thumbnails_show_each_page_and_pick_the_page_hit()
+        {
+            var r = Grouped(Table(60));
+            r.Generate();
+            var thumbs = new PageThumbnail();
+            int selected = 0;
+            thumbs.SelectionChanged += (s, e) => selected = thumbs.SelectedPageNo;
+            thumbs.SetDocument(r.Document);
+            var client = new Rectangle(0, 0, thumbs.Width, thumbs.Height);
+            thumbs.SetPageRange(client);
+            Assert.Equal(3, thumbs.ToPageNo);
+            var image = (Bitmap)thumbs.PageThumbnailList[1].PageImage;
+            Assert.True(Ink(image, new Rectangle(5, 5, image.Width - 10, image.Height - 10)) > 0.005, "page 1 is drawn");
+            var third = thumbs.PageThumbnailList[3];
+            var hit = thumbs.GetPageThumbnail(Point.Round(new PointF(third.PageBound.X + 5, third.PageBound.Y + 5)), client, true);
+            Assert.Same(third, hit);
+            Assert.Equal(3, selected);
+        }
+
+        [Fact]
+        public void Prints_every_page_on_the_stand_in_printer()
+        {
+            // runs where the CUPS PDF queue is installed (README); its files land in ~/PDF
+            if (!System.Drawing.Printing.PrinterSettings.InstalledPrinters.Cast<string>().Contains("PDF"))
+                return;
+            string dir = System.IO.Path.Combine(Environment.GetEnvironmentVariable("HOME") ?? "/root", "PDF");
+            var before = System.IO.Directory.Exists(dir) ? System.IO.Directory.GetFiles(dir) : new string[0];
+            var r = Grouped(Table(60));
+            r.Generate();
+            r.Document.Print();
+            string made = null;
+            for (int i = 0; i < 100 && made == null; i++)
+            {
+                System.Threading.Thread.Sleep(200);
+                made = System.IO.Directory.Exists(dir) ? System.IO.Directory.GetFiles(dir).Except(before).FirstOrDefault() : null;
+            }
+            Assert.NotNull(made);
+            string pdf = "";
+            for (int i = 0; i < 100 && !pdf.TrimEnd().EndsWith("%%EOF"); i++)
+            {
+                System.Threading.Thread.Sleep(200);
+                pdf = System.IO.File.ReadAllText(made, System.Text.Encoding.GetEncoding("ISO-8859-1"));
+            }
+            Assert.Equal(3, System.Text.RegularExpressions.Regex.Matches(pdf, @"/Type\s*/Page[^s]").Count);
+            System.IO.File.Delete(made);
+        }
     }
 }
