@@ -791,7 +791,7 @@ namespace DataReports
       for (int i = 0; i < csctls_lm.Count; i++)
       {
         obtaDexControl cctrl_lm = csctls_lm[i];
-        startY = 0f; endY = 0f;
+        startY = 0f; endY = 0f; cutVertex_lm = CrossSectionVertex_zm.None;
         CrossSectionControl ccrl_lm = cctrl_lm as CrossSectionControl;
         if (ccrl_lm.StartSection != null && ccrl_lm.EndSection != null
           && ccrl_lm.StartSection.index_zm <= section_pm.index_zm)

@@ -244,5 +244,23 @@ namespace DataReports.Tests
             Assert.Equal(3, System.Text.RegularExpressions.Regex.Matches(pdf, @"/Type\s*/Page[^s]").Count);
             System.IO.File.Delete(made);
         }
+
+        [Fact]
+        public void Cross_section_lines_get_the_ends_that_fall_in_each_band()
+        {
+            var r = new obtaDexReport();
+            var gh = Add(r, new GroupHeader("GH") { GroupFields = new[] { "Cat" } }, 30, Box("cat", "Cat", 0));
+            var d = Add(r, new Detail("Detail"), 26, Box("item", "Item", 20, 200));
+            var gf = Add(r, new GroupFooter("GF"), 30);
+            Func<Section, Section, float, CrossSectionLine> line = (from, to, x) => new CrossSectionLine { StartSection = from, EndSection = to, StartPointX = x, StartPointY = 5, EndPointX = x, EndPointY = 20 };
+            r.CrossSectionControls.Add(line(d, gf, 10));    // starts in the detail
+            r.CrossSectionControls.Add(line(gh, d, 20));    // ends there
+            r.CrossSectionControls.Add(line(gh, gf, 30));   // passes through
+            r.DataSource = Table(1);
+            r.Generate();
+            PageRow detail = Rows(r.Document.Pages.GetPage(0)).First(x => x.Type == SectionType.Detail);
+            Assert.Equal(new[] { CrossSectionVertex_zm.Top, CrossSectionVertex_zm.Bottom, CrossSectionVertex_zm.None },
+                detail.CrossSectionFields.Cast<CrossSectionField>().Select(f => f.Info.Vertex).ToArray());   // before: Top, Both, Both
+        }
     }
 }
