@@ -125,7 +125,7 @@ namespace DataReports
             PaintFrame_zm(e.Graphics, _backColor_pm);
             RichTextBox box = GetBox_pm();
             if (box != null)
-                PaintText_zm(e.Graphics, box.Text, Bounds, box.Font, _foreColor_pm, _rightToLeft_pm ? ContentAlignment.TopRight : ContentAlignment.TopLeft, true, _rightToLeft_pm);
+                obtaDexGraphics_zm.RenderRTF(e.Graphics, box.Handle, _backColor_pm, _Border_zm, Bounds, false, _rightToLeft_pm, 0, box.TextLength, false, true);
         }
 
         protected override void Dispose(bool disposing)
