@@ -110,7 +110,7 @@ namespace DataReports
         private RichTextBox GetBox_pm()
         {
             if (string.IsNullOrEmpty(_rtf_pm)) return null;
-            if (_box_pm == null) _box_pm = new RichTextBox();
+            if (_box_pm == null) _box_pm = RichTextField.GetRichTextBox();
             if (_boxRtf_pm != _rtf_pm)
             {
                 try { _box_pm.Rtf = _rtf_pm; }
