@@ -753,7 +753,7 @@ namespace DataReports {
                     // Without this step a changed symbology, font or margin would not show.
                     Update_pm();
                     // 設定を反映させます
-                    Bitmap bitmap = _barcodeGraphics_pm.SaveAsBitmap(_codeText_pm, _dpiX_pm, _dpiY_pm);
+                    Bitmap bitmap = _barcodeGraphics_pm.SaveAsBitmap(CodeText, _dpiX_pm, _dpiY_pm);
 
                     if (bitmap != null) {
                         if (_autosize_pm) {

@@ -373,5 +373,29 @@ namespace DataReports.Tests
                 Assert.InRange(right, printedWidth / 2, printedWidth); // bars end inside the 96-dpi size (before: ~3x wider)
             }
         }
+
+        [Fact]
+        public void Design_view_paints_the_bound_fields_text()
+        {
+            var field = new obtaDexField("bc.X", new obtaDexField("X", -1, TypeCode.String, false)) { Value = "AB" };
+            var bound = new obtaDexBarcode { CodeText = "XYZW" };
+            bound.Field = field;
+            using (Bitmap expected = PaintBarcode(new obtaDexBarcode { CodeText = "AB" }))
+            using (Bitmap got = PaintBarcode(bound))
+                for (int x = 0; x < got.Width; x++)
+                    for (int y = 0; y < got.Height; y++)
+                        Assert.Equal(expected.GetPixel(x, y), got.GetPixel(x, y));
+        }
+
+        private static Bitmap PaintBarcode(obtaDexBarcode bc)
+        {
+            var bmp = new Bitmap(300, 100);
+            using (var g = Graphics.FromImage(bmp))
+            {
+                g.Clear(Color.White);
+                bc.OnPaint_zm(null, new PaintEventArgs(g, new Rectangle(0, 0, 300, 100)));
+            }
+            return bmp;
+        }
     }
 }
