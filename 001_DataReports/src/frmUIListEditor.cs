@@ -26,14 +26,12 @@ namespace DataReports
         public frmUIListEditor()
         {
             _text_pm = new TextBox { Multiline = true, ScrollBars = ScrollBars.Both, WordWrap = false, AcceptsReturn = true, Dock = DockStyle.Fill };
-            Button ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Anchor = AnchorStyles.Right | AnchorStyles.Bottom };
-            Button cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel, Anchor = AnchorStyles.Right | AnchorStyles.Bottom };
-            Panel buttons = new Panel { Dock = DockStyle.Bottom, Height = 36 };
-            buttons.Controls.Add(ok);
+            Button ok = new Button { Text = "OK", DialogResult = DialogResult.OK };
+            Button cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
+            FlowLayoutPanel buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 34, FlowDirection = FlowDirection.RightToLeft };
             buttons.Controls.Add(cancel);
+            buttons.Controls.Add(ok);
             ClientSize = new Size(400, 300);
-            ok.Location = new Point(ClientSize.Width - 170, 6);
-            cancel.Location = new Point(ClientSize.Width - 85, 6);
             Controls.Add(_text_pm);
             Controls.Add(buttons);
             AcceptButton = ok;
