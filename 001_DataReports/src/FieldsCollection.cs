@@ -20,19 +20,20 @@ namespace DataReports {
 			}
 		}
 
+		/// <summary>A data field of the same name is replaced (a source initialized again).</summary>
 		internal obtaDexField Add(string name, int colIndex, TypeCode typecode, bool isDBValue) {
 			obtaDexField f = new obtaDexField(name, colIndex, typecode, isDBValue);
-			Add(f);
+			int i = IndexOf_pm(name);
+			if (i < 0)
+				_list_pm.Add(f);
+			else
+				_list_pm[i] = f;
 			return f;
 		}
 
-		/// <summary>A field of the same name is replaced (a source or layout initialized again).</summary>
+		/// <summary>Appends; aliases of unnamed controls may share a name.</summary>
 		public void Add(obtaDexField field) {
-			int i = IndexOf_pm(field.Name);
-			if (i < 0)
-				_list_pm.Add(field);
-			else
-				_list_pm[i] = field;
+			_list_pm.Add(field);
 		}
 
 		public void Clear() {

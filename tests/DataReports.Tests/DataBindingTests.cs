@@ -63,6 +63,28 @@ namespace DataReports.Tests
         }
 
         [Fact]
+        public void Unnamed_detail_and_total_boxes_on_one_field_both_get_values()
+        {
+            var r = Report(Table());
+            ((Section)r.Sections[0]).Controls.Add(new obtaDexTextBox { DataField = "Qty", Size = new System.Drawing.SizeF(96, 24) });
+            var rf = new ReportFooter("ReportFooter");
+            rf.Controls.Add(new obtaDexTextBox { DataField = "Qty", SummaryFunc = AggregateType.Sum, Size = new System.Drawing.SizeF(96, 24) });
+            r.Sections.Add(rf);
+            r.Generate();
+            var page = r.Document.Pages.GetPage(0);
+            var values = new List<string>();
+            for (int i = 0; i < page.SectionCount; i++)
+            {
+                var sc = new SectionContext();
+                var cc = new ControlContext();
+                page.SectionContext(ref sc, i);
+                sc.GetControlContext(ref cc, 0, false);
+                values.Add(Convert.ToString(cc.Value));
+            }
+            Assert.Equal("1|2||3", string.Join("|", values));
+        }
+
+        [Fact]
         public void External_source_takes_values_set_in_DataFetch_until_EOF()
         {
             var ext = new ExternalDataSource();
