@@ -171,6 +171,21 @@ namespace DataReports.Design
             OnSelectionChanged_pm(this, EventArgs.Empty);
         }
 
+        /// <summary>
+        /// The surface is unloaded with the control, while the panel no longer follows the host.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && _Surface_pm != null)
+            {
+                DesignPanel.IsActive = false;
+                _Undo_pm.Enabled = false;
+                _Surface_pm.Dispose();
+                _Surface_pm = null;
+            }
+            base.Dispose(disposing);
+        }
+
         internal DesignerPanel DesignPanel
         {
             get { return ((ReportRootDesigner_zm)_Host_pm.GetDesigner(_Host_pm.RootComponent)).Panel; }
