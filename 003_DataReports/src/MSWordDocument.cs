@@ -1109,7 +1109,7 @@ namespace DataReports
 			int cx = MSWordDocument.PointToEMU(bcW);
 			int cy = MSWordDocument.PointToEMU(bcH);
 
-			DocumentFormat.OpenXml.Drawing.Wordprocessing.Drawing img_drawing = new DocumentFormat.OpenXml.Drawing.Wordprocessing.Drawing(
+			DocumentFormat.OpenXml.Wordprocessing.Drawing img_drawing = new DocumentFormat.OpenXml.Wordprocessing.Drawing(
 
 				new DocumentFormat.OpenXml.Drawing.Wordprocessing.Inline(
 
@@ -1125,7 +1125,7 @@ namespace DataReports
 
 					new DocumentFormat.OpenXml.Drawing.Wordprocessing.DocProperties()
 					{
-						Id = (DocumentFormat.OpenXml.UInt32Value)1U,
+						Id = (DocumentFormat.OpenXml.UInt32Value)_shapeId_pm++,
 						Name = "Pic-" + objName
 					},
 
@@ -1328,7 +1328,7 @@ namespace DataReports
 			int cx = MSWordDocument.PointToEMU(bcW);
 			int cy = MSWordDocument.PointToEMU(bcH);
 
-			DocumentFormat.OpenXml.Drawing.Wordprocessing.Drawing img_drawing = new DocumentFormat.OpenXml.Drawing.Wordprocessing.Drawing(
+			DocumentFormat.OpenXml.Wordprocessing.Drawing img_drawing = new DocumentFormat.OpenXml.Wordprocessing.Drawing(
 
 				new DocumentFormat.OpenXml.Drawing.Wordprocessing.Inline(
 
@@ -1344,7 +1344,7 @@ namespace DataReports
 
 					new DocumentFormat.OpenXml.Drawing.Wordprocessing.DocProperties()
 					{
-						Id = (DocumentFormat.OpenXml.UInt32Value)1U,
+						Id = (DocumentFormat.OpenXml.UInt32Value)_shapeId_pm++,
 						Name = "Pic-" + objName
 					},
 

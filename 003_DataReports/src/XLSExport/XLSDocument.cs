@@ -1726,12 +1726,12 @@ namespace DataReports.XLSExport
 				else if (val is long)
 				{
 					cell.DataType = CellValues.Number;
-					cell.CellValue = new DocumentFormat.OpenXml.Spreadsheet.CellValue(DocumentFormat.OpenXml.IntegerValue.FromInt64((long)val));
+					cell.CellValue = new DocumentFormat.OpenXml.Spreadsheet.CellValue(((long)val).ToString(System.Globalization.CultureInfo.InvariantCulture));
 				}
 				else if (val is Double)
 				{
 					cell.DataType = CellValues.Number;
-					cell.CellValue = new DocumentFormat.OpenXml.Spreadsheet.CellValue(DocumentFormat.OpenXml.DoubleValue.FromDouble((Double)val));
+					cell.CellValue = new DocumentFormat.OpenXml.Spreadsheet.CellValue(((Double)val).ToString("R", System.Globalization.CultureInfo.InvariantCulture));
 				}
 				else if (XlsHelper.IsNumber(val))
 				{
@@ -1741,7 +1741,7 @@ namespace DataReports.XLSExport
 				else if (val is bool)
 				{
 					cell.DataType = CellValues.Boolean;
-					cell.CellValue = new DocumentFormat.OpenXml.Spreadsheet.CellValue(DocumentFormat.OpenXml.BooleanValue.FromBoolean((bool)val));
+					cell.CellValue = new DocumentFormat.OpenXml.Spreadsheet.CellValue((bool)val ? "1" : "0");
 				}
 				else if (val is DateTime)
 					cell.CellValue = new DocumentFormat.OpenXml.Spreadsheet.CellValue(((DateTime)val).ToOADate().ToString());
@@ -1907,8 +1907,8 @@ namespace DataReports.XLSExport
               		new DocumentFormat.OpenXml.Drawing.Spreadsheet.FromMarker(new OpenXmlElement[]
 				    {
 						new DocumentFormat.OpenXml.Drawing.Spreadsheet.ColumnId((colNumber - 1).ToString()),
-						new DocumentFormat.OpenXml.Drawing.Spreadsheet.RowId((rowNumber - 1).ToString()),
 						new DocumentFormat.OpenXml.Drawing.Spreadsheet.ColumnOffset(colOffset.ToString()),
+						new DocumentFormat.OpenXml.Drawing.Spreadsheet.RowId((rowNumber - 1).ToString()),
 						new DocumentFormat.OpenXml.Drawing.Spreadsheet.RowOffset(rowOffset.ToString())
 					}),
 

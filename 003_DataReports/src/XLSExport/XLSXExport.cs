@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Collections;
 using System.Collections.Generic;
 
-using Shape       = DocumentFormat.OpenXml.Spreadsheet.Shape;
 using C           = DocumentFormat.OpenXml.Drawing;
 using X14         = DocumentFormat.OpenXml.Office2010.Excel;
 using XEL         = DocumentFormat.OpenXml.Drawing.Charts;

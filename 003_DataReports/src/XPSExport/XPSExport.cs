@@ -12,6 +12,7 @@ using System.Windows.Xps.Packaging;
 
 namespace DataReports.XPSExport
 {
+    using Border = System.Windows.Controls.Border;
 
     // This class wraps up all the pages in document, that will be handed off to
     // XPS Document writer. Basically buiild a page and return it.

@@ -1,0 +1,103 @@
+using System;
+using System.Data;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+using DataReports;
+using DataReports.ImageExport;
+using DataReports.XLSExport;
+using DocumentFormat.OpenXml.Packaging;
+using DocumentFormat.OpenXml.Validation;
+using Xunit;
+
+namespace DataReports.Tests
+{
+    /// <summary>Reports exported to XLSX, DOCX, images and XPS page XAML, read back.</summary>
+    public class ExportTests
+    {
+        static readonly string Dir = Path.Combine(Path.GetTempPath(), "exporttests");
+
+        /// <summary>A report whose detail (2 in high) holds the given controls, over the given rows.</summary>
+        static Document Generate(Action<obtaDexReport, Section> fill, params string[] names)
+        {
+            var t = new DataTable();
+            t.Columns.Add("Name", typeof(string));
+            t.Columns.Add("Qty", typeof(double));
+            foreach (string n in names.Length > 0 ? names : new[] { "Alpha", "Beta" })
+                t.Rows.Add(n, 1.5);
+            var r = new obtaDexReport();
+            var d = new Detail("Detail") { Height = 192 };
+            r.Sections.Add(d);
+            fill(r, d);
+            d.Controls.SetIndex();
+            r.DataSource = t;
+            r.Generate();
+            return r.Document;
+        }
+
+        static Document EveryKind()
+        {
+            var bmp = new Bitmap(48, 24);
+            using (var g = Graphics.FromImage(bmp)) g.Clear(Color.SteelBlue);
+            return Generate((r, d) =>
+            {
+                d.Controls.Add(new obtaDexLabel("label") { Text = "Fixed label", Location = new PointF(10, 10), Size = new SizeF(200, 24) });
+                d.Controls.Add(new obtaDexTextBox { Name = "textbox1", DataField = "Name", Location = new PointF(220, 10), Size = new SizeF(200, 24) });
+                d.Controls.Add(new obtaDexTextBox { Name = "textbox2", DataField = "Qty", Location = new PointF(430, 10), Size = new SizeF(100, 24) });
+                d.Controls.Add(new obtaDexLine { Name = "line3", X1 = 10, Y1 = 40, X2 = 400, Y2 = 40, LineColor = Color.Green, LineWeight = 2 });
+                d.Controls.Add(new obtaDexShape { Name = "shape4", Style = ShapeStyle.Ellipse, BackColor = Color.Orange, Location = new PointF(10, 50), Size = new SizeF(96, 48) });
+                d.Controls.Add(new obtaDexShape { Name = "shape5", Style = ShapeStyle.Rectangle, Location = new PointF(120, 50), Size = new SizeF(96, 48) });
+                d.Controls.Add(new obtaDexPicture { Name = "picture6", Image = bmp, SizeMode = SizeMode.StretchImage, Location = new PointF(230, 50), Size = new SizeF(96, 48) });
+                d.Controls.Add(new obtaDexCheckBox { Name = "checkbox7", Text = "Ticked", Checked = true, Location = new PointF(10, 110), Size = new SizeF(120, 24) });
+                d.Controls.Add(new obtaDexRichText { Name = "richtext8", RTF = @"{\rtf1\ansi{\fonttbl{\f0 Arial;}}\f0\fs20 Rich \b text\b0\par}", Location = new PointF(140, 110), Size = new SizeF(200, 40) });
+                d.Controls.Add(new obtaDexBarcode { Name = "barcode9", CodeText = "12345", Location = new PointF(350, 110), Size = new SizeF(200, 60) });
+                r.CrossSectionControls.Add(new CrossSectionBox { StartSection = d, EndSection = d, StartPointX = 560, StartPointY = 50, EndPointX = 640, EndPointY = 150 });
+            });
+        }
+
+        static string Save(string name)
+        {
+            Directory.CreateDirectory(Dir);
+            return Path.Combine(Dir, name);
+        }
+
+        static void AssertValid(OpenXmlPackage p)
+        {
+            var errors = new OpenXmlValidator().Validate(p).Select(e => e.Description + " @ " + e.Path?.XPath).ToList();
+            Assert.True(errors.Count == 0, string.Join("\n", errors));
+        }
+
+        [Fact]
+        public void Report_with_every_field_kind_exports_to_valid_xlsx_and_docx()
+        {
+            var doc = EveryKind();
+            string x = Save("all.xlsx"), w = Save("all.docx");
+            new XLSDocument().Export(doc, x);
+            new MSWordDocument().Export(doc, w);
+            using (var s = SpreadsheetDocument.Open(x, false))
+            {
+                AssertValid(s);
+                var strings = s.WorkbookPart.SharedStringTablePart.SharedStringTable.InnerText;
+                Assert.Contains("Fixed label", strings);
+                Assert.Contains("Beta", strings);
+            }
+            using (var d = WordprocessingDocument.Open(w, false))
+            {
+                AssertValid(d);
+                Assert.Contains("Beta", d.MainDocumentPart.Document.InnerText);
+            }
+        }
+
+        [Fact]
+        public void Png_export_stacks_the_pages()
+        {
+            var doc = Generate((r, d) => d.Controls.Add(new obtaDexLabel("l") { Text = "x", BackColor = Color.Red, Location = new PointF(0, 0), Size = new SizeF(96, 24) }), "a", "b", "c", "d", "e", "f", "g");
+            var ms = new MemoryStream();
+            new ImageDocument().Export(ms, ImageFormat.Png, doc, 1, 2);
+            File.WriteAllBytes(Save("pages.png"), ms.ToArray());
+            using (var b = new Bitmap(ms))
+                Assert.Equal(new Size((int)Math.Ceiling(doc.PageWidth * 96), (int)Math.Ceiling(doc.PageHeight * 96 * 2)), b.Size);
+        }
+    }
+}
