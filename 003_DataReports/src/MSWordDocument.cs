@@ -129,9 +129,9 @@ namespace DataReports
 		{
 			System.Drawing.RectangleF printBounds = doc.PrintBound;
 			Single marginLeft = printBounds.Left;
-			Single marginRight = printBounds.Right;
+			Single marginRight = doc.PageWidth - printBounds.Right;
 			Single marginTop = printBounds.Top;
-			Single marginBottom = printBounds.Bottom;
+			Single marginBottom = doc.PageHeight - printBounds.Bottom;
 			Single repWidth = doc.ReportWidth;
 
 			_mainDocPart_pm = wordDocument.AddMainDocumentPart();
@@ -632,26 +632,30 @@ namespace DataReports
 				runTextProp.Append(new DocumentFormat.OpenXml.Wordprocessing.Strike());
 			}
 
+			//Color
+			if (colorData_pm.ForeColor != System.Drawing.Color.Black)
+			{
+				runTextProp.Append(new DocumentFormat.OpenXml.Wordprocessing.Color() { Val = MSWordDocument.ToHexBinaryRGB(colorData_pm.ForeColor).Value.Substring(1) });
+			}
+
+			runTextProp.Append(new DocumentFormat.OpenXml.Wordprocessing.FontSize() { Val = txtFontsize.ToString() });
+
 			if ((fontField.Style & System.Drawing.FontStyle.Underline) == System.Drawing.FontStyle.Underline)
 			{
 				runTextProp.Append(new DocumentFormat.OpenXml.Wordprocessing.Underline());
 			}
 
-			runTextProp.Append(new DocumentFormat.OpenXml.Wordprocessing.FontSize() { Val = txtFontsize.ToString() });
-
-			//Color
-			if (colorData_pm.ForeColor != System.Drawing.Color.Black)
-			{
-				runTextProp.Append(new DocumentFormat.OpenXml.Wordprocessing.Color() { Val = MSWordDocument.ToHexBinaryRGB(colorData_pm.ForeColor) });
-			}
-
 			runText.Append(runTextProp);
 
 			// Preserve keeps leading, trailing and repeated spaces in the formatted value.
-			DocumentFormat.OpenXml.Wordprocessing.Text txt = new DocumentFormat.OpenXml.Wordprocessing.Text() { Space = DocumentFormat.OpenXml.SpaceProcessingModeValues.Preserve };
-			txt.Text = TextBoxInfo.GetString(pf.Value, txtData_pm.OutputFormat);
-
-			runText.Append(txt);
+			// Each line of the value is its own w:t, with a w:br between lines.
+			string[] lines = TextBoxInfo.GetString(pf.Value, txtData_pm.OutputFormat).Replace("\r\n", "\n").Split('\n');
+			for (int i = 0; i < lines.Length; i++)
+			{
+				if (i > 0)
+					runText.Append(new DocumentFormat.OpenXml.Wordprocessing.Break());
+				runText.Append(new DocumentFormat.OpenXml.Wordprocessing.Text(lines[i]) { Space = DocumentFormat.OpenXml.SpaceProcessingModeValues.Preserve });
+			}
 			paragraph.Append(runText);
 
 			txtBoxContent.Append(paragraph);
@@ -1504,17 +1508,17 @@ namespace DataReports
 					runTextProp.Append(new DocumentFormat.OpenXml.Wordprocessing.Strike());
 				}
 
-				if ((fontField.Style & System.Drawing.FontStyle.Underline) == System.Drawing.FontStyle.Underline)
+				//Color
+				if (cd.ForeColor != System.Drawing.Color.Black)
 				{
-					runTextProp.Append(new DocumentFormat.OpenXml.Wordprocessing.Underline());
+					runTextProp.Append(new DocumentFormat.OpenXml.Wordprocessing.Color() { Val = MSWordDocument.ToHexBinaryRGB(cd.ForeColor).Value.Substring(1) });
 				}
 
                 runTextProp.Append(new DocumentFormat.OpenXml.Wordprocessing.FontSize() { Val = txtFontsize.ToString() });
 
-				//Color
-				if (cd.ForeColor != System.Drawing.Color.Black)
+				if ((fontField.Style & System.Drawing.FontStyle.Underline) == System.Drawing.FontStyle.Underline)
 				{
-					runTextProp.Append(new DocumentFormat.OpenXml.Wordprocessing.Color() { Val = MSWordDocument.ToHexBinaryRGB(cd.ForeColor) });
+					runTextProp.Append(new DocumentFormat.OpenXml.Wordprocessing.Underline());
 				}
 
 				runText.Append(runTextProp);
@@ -1654,7 +1658,7 @@ namespace DataReports
 			DocumentFormat.OpenXml.Vml.Rectangle bgRect = new DocumentFormat.OpenXml.Vml.Rectangle()
 			{
 				Id = GetNextShapeId_pm(),
-				Style = styleField_pm + string.Format("left:{0}pt;top:{1}pt;width:{2}pt;height:{3}pt", boundField_pm.Left, boundField_pm.Top, boundField_pm.Width, boundField_pm.Height),
+				Style = styleField_pm + string.Format(System.Globalization.CultureInfo.InvariantCulture, "left:{0}pt;top:{1}pt;width:{2}pt;height:{3}pt", boundField_pm.Left, boundField_pm.Top, boundField_pm.Width, boundField_pm.Height),
 				Filled = DocumentFormat.OpenXml.TrueFalseValue.FromBoolean(true),
 				FillColor = MSWordDocument.ToHexBinaryRGB(fillColor_pm),
 				Stroked = DocumentFormat.OpenXml.TrueFalseValue.FromBoolean(false)

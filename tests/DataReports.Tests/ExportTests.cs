@@ -2,14 +2,17 @@ using System;
 using System.Data;
 using System.Drawing;
 using System.Drawing.Imaging;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using DataReports;
 using DataReports.ImageExport;
 using DataReports.XLSExport;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Validation;
 using Xunit;
+using W = DocumentFormat.OpenXml.Wordprocessing;
 
 namespace DataReports.Tests
 {
@@ -42,7 +45,7 @@ namespace DataReports.Tests
             using (var g = Graphics.FromImage(bmp)) g.Clear(Color.SteelBlue);
             return Generate((r, d) =>
             {
-                d.Controls.Add(new obtaDexLabel("label") { Text = "Fixed label", Location = new PointF(10, 10), Size = new SizeF(200, 24) });
+                d.Controls.Add(new obtaDexLabel("label") { Text = "Fixed label", ForeColor = Color.Red, Location = new PointF(10, 10), Size = new SizeF(200, 24) });
                 d.Controls.Add(new obtaDexTextBox { Name = "textbox1", DataField = "Name", Location = new PointF(220, 10), Size = new SizeF(200, 24) });
                 d.Controls.Add(new obtaDexTextBox { Name = "textbox2", DataField = "Qty", Location = new PointF(430, 10), Size = new SizeF(100, 24) });
                 d.Controls.Add(new obtaDexLine { Name = "line3", X1 = 10, Y1 = 40, X2 = 400, Y2 = 40, LineColor = Color.Green, LineWeight = 2 });
@@ -86,6 +89,50 @@ namespace DataReports.Tests
             {
                 AssertValid(d);
                 Assert.Contains("Beta", d.MainDocumentPart.Document.InnerText);
+            }
+        }
+
+        static WordprocessingDocument Word(Document doc, string name)
+        {
+            string w = Save(name);
+            new MSWordDocument().Export(doc, w);
+            return WordprocessingDocument.Open(w, false);
+        }
+
+        [Fact]
+        public void Word_page_margins_are_the_distances_from_the_page_edges()
+        {
+            var doc = Generate((r, d) => { });
+            using (var w = Word(doc, "margins.docx"))
+            {
+                var m = w.MainDocumentPart.Document.Body.GetFirstChild<W.SectionProperties>().GetFirstChild<W.PageMargin>();
+                Assert.Equal((uint)Math.Round((doc.PageWidth - doc.PrintBound.Right) * 1440), m.Right.Value);
+                Assert.Equal((int)Math.Round((doc.PageHeight - doc.PrintBound.Bottom) * 1440), m.Bottom.Value);
+            }
+        }
+
+        [Fact]
+        public void Word_keeps_line_breaks_and_writes_backgrounds_in_points_whatever_the_culture()
+        {
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                var doc = Generate((r, d) =>
+                {
+                    d.BackColor = Color.LightBlue;
+                    d.Controls.Add(new obtaDexLabel("l") { Text = "one\ntwo", Location = new PointF(10.5f, 10), Size = new SizeF(300, 48) });
+                });
+                using (var w = Word(doc, "culture.docx"))
+                {
+                    var body = w.MainDocumentPart.Document.Body;
+                    Assert.Contains(body.Descendants<W.Text>(), t => t.Text == "two" && t.PreviousSibling() is W.Break);
+                    Assert.All(body.Descendants<DocumentFormat.OpenXml.Vml.Rectangle>(), v => Assert.Matches(@"left:[\d.]+pt;top:[\d.]+pt;width:[\d.]+pt;height:[\d.]+pt", v.Style.Value));
+                }
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
             }
         }
 
