@@ -72,7 +72,7 @@ namespace DataReports
         /// <summary>
         /// Reads from the stream's position to its end. With a host, sections and controls are
         /// made by host.CreateComponent, so they are sited under their saved names (a name the
-        /// container already holds gets a new one).
+        /// container already holds gets a number added).
         /// </summary>
         public static void DeSerialize(Stream stream, obtaDexReport report, IDesignerHost host, string password)
         {
@@ -245,10 +245,15 @@ namespace DataReports
                 else if (name != null)
                     ((obtaDexControl)o).Name = name;
             }
-            else if (Helper.IsNullString(name) || host.Container.Components[name] != null)
+            else if (Helper.IsNullString(name))
                 o = host.CreateComponent(t);
             else
-                o = host.CreateComponent(t, name);
+            {
+                string unique = name;
+                for (int n = 1; host.Container.Components[unique] != null; n++)
+                    unique = name + n;
+                o = host.CreateComponent(t, unique);
+            }
             Read_pm(x, o);
             return o;
         }
