@@ -133,6 +133,30 @@ public class DesignerTests : IDisposable
     }
 
     [Fact]
+    public void SavedLayout_OpensSitedAndAMissingFileGivesANewReport()
+    {
+        string file = System.IO.Path.GetTempFileName();
+        Panel.AddSection(SectionType.GroupHeader);
+        SelectTool("Label");
+        DesignerSection g = Designer("GroupHeader1");
+        Drag(60, g.BodyTop + 6, 150, g.BodyTop + 30);
+        _ud.SaveLayout(file);
+        _ud.NewReport();
+        Assert.Equal("PageHeader Detail PageFooter", Sections());
+
+        _ud.LoadLayout(file);
+        Assert.Equal("PageHeader GroupHeader1 Detail GroupFooter1 PageFooter", Sections());
+        obtaDexControl c = Assert.Single(Section("GroupHeader1").Controls.Cast_pm());
+        Assert.Equal("obtaDexLabel1", c.Site.Name);
+        Assert.Equal(new RectangleF(42, 6, 90, 24), c.Bounds);
+        System.IO.File.Delete(file);
+
+        _ud.LoadLayout(file);
+        Assert.Equal("PageHeader Detail PageFooter", Sections());
+        Assert.Equal(file, _ud.FileName);
+    }
+
+    [Fact]
     public void DraggingTheSizer_ResizesTheSectionAndMovesTheNextBand()
     {
         DesignerSection ph = Designer("PageHeader");
