@@ -171,6 +171,7 @@ namespace DataReports
             richTextBox.Rtf = richField_pm.RTF;
             richTextBox.ForeColor = richField_pm.colordata.ForeColor;
             richTextBox.BackColor = richField_pm.colordata.BackColor;
+            SetFieldValues_pm(richTextBox, richField_pm);
 
             int charFrom_zr = richField_pm.charFrom;
             float height_zr = 0;
@@ -200,19 +201,12 @@ namespace DataReports
         }
 
         /// <summary>
-        /// Puts field values into the RTF and then draws the slice from charFrom to charTo.
+        /// Puts the field values in place of their [!Name] placeholders in the box's text, so it is
+        /// measured, split and drawn with the same text.
         /// </summary>
-        internal static Image Render(Graphics g, RichTextField richField_pm, RectangleF bound_pm, bool useMetafile_pm, bool drawToInputGraphics)
+        internal static void SetFieldValues_pm(obtaDexGraphics_zm.RichTextBox_zm richTextBox, RichTextField richField_pm)
         {
-            obtaDexRichText richText_zm = richField_pm.Info.RichText;
-
             var fields = richField_pm.Info.Fields;
-
-            var richTextBox = GetRichTextBox();
-            richTextBox.Rtf = richField_pm.RTF;
-            richTextBox.ForeColor = richField_pm.colordata.ForeColor;
-            richTextBox.BackColor = richField_pm.colordata.BackColor;
-
             if (fields != null)
             {
                 int index = 0;
@@ -252,6 +246,21 @@ namespace DataReports
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// Puts field values into the RTF and then draws the slice from charFrom to charTo.
+        /// </summary>
+        internal static Image Render(Graphics g, RichTextField richField_pm, RectangleF bound_pm, bool useMetafile_pm, bool drawToInputGraphics)
+        {
+            obtaDexRichText richText_zm = richField_pm.Info.RichText;
+
+            var richTextBox = GetRichTextBox();
+            richTextBox.Rtf = richField_pm.RTF;
+            richTextBox.ForeColor = richField_pm.colordata.ForeColor;
+            richTextBox.BackColor = richField_pm.colordata.BackColor;
+
+            SetFieldValues_pm(richTextBox, richField_pm);
 
             // A charTo of -1 resolves to the length of the text after replacement, so a field that
             // was never split draws all of its text.

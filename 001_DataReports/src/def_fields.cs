@@ -399,6 +399,7 @@ namespace DataReports
                     obtaDexGraphics_zm.GetGraphics_zm();
                     RichTextBox rtb_pm = RichTextField.GetRichTextBox();
                     rtb_pm.Rtf = richField_pm.RTF;
+                    RichTextField.SetFieldValues_pm((obtaDexGraphics_zm.RichTextBox_zm)rtb_pm, richField_pm);
                     // Height is measured at the field's current width. A result of zero or less
                     // leaves the bounds unchanged.
                     float height_pm = obtaDexGraphics_zm.MeasureRTF_zm(null, rtb_pm.Handle, rtb_pm.TextLength,

@@ -262,5 +262,22 @@ namespace DataReports.Tests
             Assert.Equal(new[] { CrossSectionVertex_zm.Top, CrossSectionVertex_zm.Bottom, CrossSectionVertex_zm.None },
                 detail.CrossSectionFields.Cast<CrossSectionField>().Select(f => f.Info.Vertex).ToArray());   // before: Top, Both, Both
         }
+
+        [Fact]
+        public void Rich_text_grows_to_the_merged_field_values()
+        {
+            string rtf;
+            using (var box = new System.Windows.Forms.RichTextBox { Text = "Note: [!Item]" })
+                rtf = box.Rtf;
+            var r = new obtaDexReport();
+            Add(r, new Detail("Detail") { CanGrow = true }, 26, new obtaDexRichText { Name = "note", RTF = rtf, CanGrow = true, Location = new PointF(0, 0), Size = new SizeF(200, 24) });
+            var t = new DataTable("t");
+            t.Columns.Add("Item", typeof(string));
+            t.Rows.Add(string.Join(" ", Enumerable.Repeat("longer words", 30)));
+            r.DataSource = t;
+            r.Generate();
+            PageRow detail = Rows(r.Document.Pages.GetPage(0)).Single(x => x.Type == SectionType.Detail);
+            Assert.True(detail.Height > 1f, "grown to the merged text, not to \"[!Item]\" (before: " + detail.Height + " in)");
+        }
     }
 }
