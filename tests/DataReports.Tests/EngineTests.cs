@@ -279,5 +279,112 @@ namespace DataReports.Tests
             PageRow detail = Rows(r.Document.Pages.GetPage(0)).Single(x => x.Type == SectionType.Detail);
             Assert.True(detail.Height > 1f, "grown to the merged text, not to \"[!Item]\" (before: " + detail.Height + " in)");
         }
+
+        static List<Page> Pages(obtaDexReport r) { r.Generate(); return r.Document.Pages.Cast<Page>().ToList(); }
+
+        static Section Get(obtaDexReport r, SectionType t) { return r.Sections.Cast<Section>().First(x => x.Type == t); }
+
+        /// <summary>The row types of one page, one letter each (R, P, G = header, F = group footer, D, E = report footer).</summary>
+        static string Kinds(Page p)
+        {
+            return string.Concat(Rows(p).Select(x => x.Type == SectionType.GroupFooter ? "F" : x.Type == SectionType.ReportFooter ? "E" : x.Type.ToString().Substring(0, 1)));
+        }
+
+        [Fact]
+        public void New_page_before_and_after_bands()
+        {
+            var r = Grouped(Table(9, 3));
+            ((GroupHeader)Get(r, SectionType.GroupHeader)).NewPage = NewPage.Before;
+            Assert.Equal(new[] { "R", "GDDDF", "GDDDF", "GDDDFE" }, Pages(r).Select(Kinds));
+            r = Grouped(Table(9, 3));
+            ((GroupFooter)Get(r, SectionType.GroupFooter)).NewPage = NewPage.After;
+            ((ReportFooter)Get(r, SectionType.ReportFooter)).NewPage = NewPage.Before;
+            Assert.Equal(new[] { "RGDDDF", "GDDDF", "GDDDF", "E" }, Pages(r).Select(Kinds));
+        }
+
+        [Fact]
+        public void Keep_together_moves_rows_and_groups_whole_to_the_next_page()
+        {
+            var r = Grouped(Table(60));
+            ((Detail)Get(r, SectionType.Detail)).KeepTogether = true;
+            var pages = Pages(r);
+            var ids = pages.Select(p => Rows(p).Where(x => x.Type == SectionType.Detail).Select(x => x.RowIndex).ToList()).ToList();
+            for (int i = 1; i < ids.Count; i++)
+                Assert.Empty(ids[i].Intersect(ids[i - 1]));   // no detail row on two pages
+            Assert.All(pages.Take(pages.Count - 1), p => Assert.True(Bottom(p) <= p.PageFooterRow.Top + 1e-4));
+
+            r = Grouped(Table(60));
+            ((GroupHeader)Get(r, SectionType.GroupHeader)).GroupKeepTogether = GroupKeepTogether.All;
+            pages = Pages(r);
+            Assert.Equal(new[] { "RGDDDDDDDDDDDDDDDDDDDDF", "GDDDDDDDDDDDDDDDDDDDDF", "GDDDDDDDDDDDDDDDDDDDDFE" }, pages.Select(Kinds));
+        }
+
+        [Fact]
+        public void Report_footer_printed_at_the_bottom()
+        {
+            var r = Grouped(Table(3));
+            ((ReportFooter)Get(r, SectionType.ReportFooter)).PrintAtBottom = true;
+            Page p = Pages(r).Single();
+            PageRow rf = Rows(p).Last();
+            Assert.Equal(SectionType.ReportFooter, rf.Type);
+            Assert.Equal(p.PageFooterRow.Top, rf.Top + rf.Height, 3);
+        }
+
+        [Fact]
+        public void Group_header_repeats_on_the_pages_its_group_runs_on()
+        {
+            var r = Grouped(Table(60, 60));
+            ((GroupHeader)Get(r, SectionType.GroupHeader)).RepeatAllPages = true;
+            var pages = Pages(r);
+            Assert.True(pages.Count > 1);
+            Assert.All(pages.Skip(1), p => Assert.Equal("Cat0", Text(Rows(p).First().PFields[0])));
+        }
+
+        [Fact]
+        public void Text_boxes_grow_and_shrink_with_their_text()
+        {
+            var t = Table(2);
+            t.Rows[0]["Item"] = string.Join(" ", Enumerable.Repeat("many words", 20));
+            t.Rows[1]["Item"] = "one";
+            var r = new obtaDexReport();
+            var item = Box("item", "Item", 0, 150, 40);
+            item.CanGrow = item.CanShrink = true;
+            Add(r, new Detail("Detail") { CanGrow = true, CanShrink = true }, 44, item);
+            r.DataSource = t;
+            var rows = Rows(Pages(r)[0]).ToList();
+            Assert.True(rows[0].Height > 1f, "grown: " + rows[0].Height);
+            Assert.True(rows[1].Height < 40f / 96, "shrunk: " + rows[1].Height);
+        }
+
+        [Fact]
+        public void Page_break_control_starts_a_new_page_per_detail()
+        {
+            var r = Grouped(Table(3));
+            Get(r, SectionType.Detail).Controls.Add(new obtaDexPageBreak { Enabled = true, Location = new PointF(0, 25) });
+            // the band is cut at the break: its rest opens the next page
+            Assert.Equal(new[] { "RGD", "DD", "DD", "DFE" }, Pages(r).Select(Kinds));
+        }
+
+        [Fact]
+        public void Roll_paper_is_one_page_as_high_as_its_content()
+        {
+            var r = Grouped(Table(60));
+            r.UseRollPaper = true;
+            var pages = Pages(r);
+            Assert.Single(pages);
+            Assert.Equal(pages[0].PageFooterRow.Top + pages[0].PageFooterRow.Height + 1, r.Document.PageHeight, 2);
+        }
+
+        [Fact]
+        public void Multi_column_detail_puts_records_side_by_side()
+        {
+            var r = Grouped(Table(6, 6));
+            ((Detail)Get(r, SectionType.Detail)).MultiColumn.ColumnCount = 3;
+            var details = Pages(r).SelectMany(Rows).Where(x => x.Type == SectionType.Detail).ToList();
+            Assert.Equal(2, details.Count);
+            var fields = details[0].PFields.Cast<PageField>().ToList();
+            Assert.Equal(new[] { "Item 0", "0", "Item 1", "1", "Item 2", "2" }, fields.Select(Text));
+            Assert.True(fields[2].X > fields[1].X + fields[1].Width - 1e-4, "column 2 right of column 1");
+        }
     }
 }
