@@ -1,0 +1,248 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Drawing;
+using System.Linq;
+using DataReports;
+using Xunit;
+
+namespace DataReports.Tests
+{
+    /// <summary>
+    /// Page generation, drawing, printing, find and thumbnails on reports built in code (core.md J4-J20).
+    /// </summary>
+    public class EngineTests
+    {
+        static DataTable Table(int rows, int perGroup = 20)
+        {
+            var t = new DataTable("t");
+            t.Columns.Add("Cat", typeof(string));
+            t.Columns.Add("Item", typeof(string));
+            t.Columns.Add("Qty", typeof(int));
+            for (int i = 0; i < rows; i++)
+                t.Rows.Add("Cat" + (i / perGroup), "Item " + i, i);
+            return t;
+        }
+
+        static obtaDexTextBox Box(string name, string field, float x, float w = 100, float h = 24)
+        {
+            return new obtaDexTextBox { Name = name, DataField = field, Location = new PointF(x, 0), Size = new SizeF(w, h) };
+        }
+
+        static T Add<T>(obtaDexReport r, T s, float height, params obtaDexControl[] controls) where T : Section
+        {
+            s.Height = height;
+            foreach (var c in controls) s.Controls.Add(c);
+            r.Sections.Add(s);
+            return s;
+        }
+
+        /// <summary>RH, PH, GH on Cat, Detail (Item, Qty), GF with a Qty total, PF, RF with a grand total.</summary>
+        static obtaDexReport Grouped(DataTable t, AggregateType fx = AggregateType.Sum)
+        {
+            var r = new obtaDexReport();
+            Add(r, new ReportHeader("RH"), 40, new obtaDexLabel("title") { Text = "Inventory", Location = new PointF(0, 0), Size = new SizeF(300, 36) });
+            Add(r, new PageHeader("PH"), 30, new obtaDexLabel("head") { Text = "Item", Size = new SizeF(200, 24) });
+            Add(r, new GroupHeader("GH"), 30, Box("cat", "Cat", 0, 200));
+            Add(r, new Detail("Detail"), 26, Box("item", "Item", 20, 200), Box("qty", "Qty", 300));
+            var gsum = Box("gsum", "Qty", 300); gsum.SummaryFunc = fx;
+            Add(r, new GroupFooter("GF"), 30, gsum);
+            Add(r, new PageFooter("PF"), 30, new obtaDexLabel("foot") { Text = "footer", Size = new SizeF(200, 24) });
+            var total = Box("total", "Qty", 300); total.SummaryFunc = fx;
+            Add(r, new ReportFooter("RF"), 30, total);
+            r.DataSource = t;
+            return r;
+        }
+
+        static IEnumerable<PageRow> Rows(Page p) { return p.PageRows.Cast<PageRow>(); }
+
+        static string Text(PageField f)
+        {
+            return f is TextBoxField ? Convert.ToString(((TextBoxField)f).Value) : f is LabelField ? Convert.ToString(((LabelField)f).Value) : "";
+        }
+
+        /// <summary>Each page as "T[first field text]" per row, e.g. "R G D D ... F[190]".</summary>
+        static List<string> Layout(Document doc, params SectionType[] shown)
+        {
+            var pages = new List<string>();
+            foreach (Page p in doc.Pages)
+                pages.Add(string.Join(" ", Rows(p).Select(row => row.Type.ToString().Substring(0, 1) + row.Type.ToString().Substring(5 < row.Type.ToString().Length ? 5 : 0, 1)
+                    + (shown.Contains(row.Type) ? "[" + Text(row.PFields[0]) + "]" : ""))));
+            return pages;
+        }
+
+        static float Bottom(Page p) { return Rows(p).Max(row => row.Top + row.Height); }
+
+        [Fact]
+        public void Generates_groups_details_and_totals_over_pages()
+        {
+            var r = Grouped(Table(60));
+            r.Generate();
+            Document doc = r.Document;
+
+            var rows = doc.Pages.Cast<Page>().SelectMany(Rows).ToList();
+            Assert.Equal(3, doc.Pages.Count);
+            Assert.Equal(3L, doc.MaxPages);
+            Assert.Equal(new[] { "Cat0", "Cat1", "Cat2" }, rows.Where(x => x.Type == SectionType.GroupHeader).Select(x => Text(x.PFields[0])));
+            Assert.Equal(new[] { "190", "590", "990" }, rows.Where(x => x.Type == SectionType.GroupFooter).Select(x => Text(x.PFields[0])));
+            Assert.Equal("1770", Text(rows.Last().PFields[0]));
+            Assert.Equal(SectionType.ReportHeader, rows[0].Type);
+            // a detail row cut by the page bottom goes on, split, at the top of the next page
+            Assert.Equal(60, rows.Where(x => x.Type == SectionType.Detail).Select(x => x.RowIndex).Distinct().Count());
+            foreach (Page p in doc.Pages)
+            {
+                Assert.NotNull(p.PageHeaderRow);
+                Assert.True(Bottom(p) <= p.PageFooterRow.Top + 1e-4, "rows end above the page footer");
+            }
+        }
+
+
+        static Document Items(params string[] items)
+        {
+            var t = new DataTable("t");
+            t.Columns.Add("Item", typeof(string));
+            foreach (string i in items) t.Rows.Add(i);
+            var r = new obtaDexReport();
+            Add(r, new Detail("Detail"), 26, Box("item", "Item", 0, 200));
+            r.DataSource = t;
+            r.Generate();
+            return r.Document;
+        }
+
+        /// <summary>Every hit of a search as "page:text", going on from each hit until none is left.</summary>
+        static List<string> FindAll(Document doc, string text, bool matchCase, bool whole, int step)
+        {
+            var info = new FindInfo { Text = text, IsMatchCase = matchCase, IsMatchWhole = whole, Step = step };
+            info.page = doc.Pages.GetPage(step == 1 ? 0 : doc.Pages.Count - 1);
+            var hits = new List<string>();
+            while (hits.Count < 10 && doc.Find(info))
+            {
+                hits.Add(info.page.PageIndex + ":" + Text(info.Field.PF));
+                Assert.True(info.Bound.Width > 0 && info.Bound.Y >= 96, "bound in 96-dpi pixels below the top margin");
+            }
+            return hits;
+        }
+
+        [Theory]
+        [InlineData("apple", false, false, 1, "1:Apple|1:apple pie")]
+        [InlineData("apple", false, false, -1, "1:apple pie|1:Apple")]
+        [InlineData("Apple", true, false, 1, "1:Apple")]
+        [InlineData("APPLE", false, true, 1, "1:Apple")]       // whole word, any case (before: case-sensitive)
+        [InlineData("apple", true, true, 1, "")]               // whole word, match case (before: "Apple")
+        [InlineData("1.5", false, false, 1, "1:1.5")]          // the text is no pattern (before: "145" too)
+        [InlineData("a(b", false, false, 1, "1:a(b")]          // (before: ArgumentException)
+        public void Finds_text_forward_and_back(string text, bool matchCase, bool whole, int step, string expected)
+        {
+            Document doc = Items("145", "Apple", "apple pie", "1.5", "a(b");
+            Assert.Equal(expected, string.Join("|", FindAll(doc, text, matchCase, whole, step)));
+        }
+
+        [Fact]
+        public void Find_by_page_number_starts_on_that_page_and_wraps_to_the_first()
+        {
+            var r = Grouped(Table(60));
+            r.Generate();
+            int page = 1;
+            Assert.True(r.Document.Find("Item 0", ref page));   // before: page 1 was read as the second page
+            Assert.Equal(1, page);
+            page = 3;
+            Assert.True(r.Document.Find("Item 1", ref page));
+            Assert.Equal(1, page);
+            page = 2;
+            Assert.True(r.Document.Find("Item 59", ref page));
+            Assert.Equal(2, page);
+        }
+
+        [Fact]
+        public void Run_time_bar_height_and_upc_changes_reach_the_row_copies()
+        {
+            obtaDexControl c = new obtaDexBarcode { CodeText = "12345678901", Size = new SizeF(200, 60) };
+            c.ConvertToInch_zm();
+            mainPageField m = null;
+            mainPageField.SetMainBarcode(ref m, ref c);
+            var bc = (obtaDexBarcode)c;
+            bc.BarHeight = bc.BarHeight + 1;
+            bc.UPCSupplement = Barcodes.UPCSupplement.Digits5;
+            BarcodeField copy = BarcodeField.GetNew(ref m, 0);
+            Assert.Equal(bc.BarHeight, copy.barData.BarHeight);
+            Assert.Equal(Barcodes.UPCSupplement.Digits5, copy.barUPCData.UPC);
+        }
+
+        /// <summary>Share of dark pixels in a part of an image.</summary>
+        static double Ink(Bitmap b, Rectangle r)
+        {
+            int dark = 0;
+            for (int x = r.Left; x < r.Right; x++)
+                for (int y = r.Top; y < r.Bottom; y++)
+                    if (b.GetPixel(x, y).GetBrightness() < 0.75f) dark++;
+            return (double)dark / (r.Width * r.Height);
+        }
+
+        [Fact]
+        public void PrintPage_draws_the_rows_where_they_lie()
+        {
+            var r = Grouped(Table(60));
+            r.Generate();
+            Document doc = r.Document;
+            PageRow first = Rows(doc.Pages.GetPage(0)).First(x => x.Type == SectionType.Detail);
+            using (var bmp = new Bitmap(800, 1100))
+            using (var g = Graphics.FromImage(bmp))
+            {
+                g.Clear(Color.White);
+                g.PageUnit = GraphicsUnit.Display;
+                doc.PrintPage(g, 0, 0);
+                int top = (int)(first.Top * 96);
+                Assert.True(Ink(bmp, new Rectangle(96 + 20, top, 100, 26)) > 0.01, "\"Item 0\" is drawn in its row");
+                Assert.Equal(0, Ink(bmp, new Rectangle(0, 0, 800, 90)));   // the top margin stays blank
+            }
+        }
+
+        [Fact]
+        public void Thumbnails_show_each_page_and_pick_the_page_hit()
+        {
+            var r = Grouped(Table(60));
+            r.Generate();
+            var thumbs = new PageThumbnail();
+            int selected = 0;
+            thumbs.SelectionChanged += (s, e) => selected = thumbs.SelectedPageNo;
+            thumbs.SetDocument(r.Document);
+            var client = new Rectangle(0, 0, thumbs.Width, thumbs.Height);
+            thumbs.SetPageRange(client);
+            Assert.Equal(3, thumbs.ToPageNo);
+            var image = (Bitmap)thumbs.PageThumbnailList[1].PageImage;
+            Assert.True(Ink(image, new Rectangle(5, 5, image.Width - 10, image.Height - 10)) > 0.005, "page 1 is drawn");
+            var third = thumbs.PageThumbnailList[3];
+            var hit = thumbs.GetPageThumbnail(Point.Round(new PointF(third.PageBound.X + 5, third.PageBound.Y + 5)), client, true);
+            Assert.Same(third, hit);
+            Assert.Equal(3, selected);
+        }
+
+        [Fact]
+        public void Prints_every_page_on_the_stand_in_printer()
+        {
+            // runs where the CUPS PDF queue is installed (README); its files land in ~/PDF
+            if (!System.Drawing.Printing.PrinterSettings.InstalledPrinters.Cast<string>().Contains("PDF"))
+                return;
+            string dir = System.IO.Path.Combine(Environment.GetEnvironmentVariable("HOME") ?? "/root", "PDF");
+            var before = System.IO.Directory.Exists(dir) ? System.IO.Directory.GetFiles(dir) : new string[0];
+            var r = Grouped(Table(60));
+            r.Generate();
+            r.Document.Print();
+            string made = null;
+            for (int i = 0; i < 100 && made == null; i++)
+            {
+                System.Threading.Thread.Sleep(200);
+                made = System.IO.Directory.Exists(dir) ? System.IO.Directory.GetFiles(dir).Except(before).FirstOrDefault() : null;
+            }
+            Assert.NotNull(made);
+            string pdf = "";
+            for (int i = 0; i < 100 && !pdf.TrimEnd().EndsWith("%%EOF"); i++)
+            {
+                System.Threading.Thread.Sleep(200);
+                pdf = System.IO.File.ReadAllText(made, System.Text.Encoding.GetEncoding("ISO-8859-1"));
+            }
+            Assert.Equal(3, System.Text.RegularExpressions.Regex.Matches(pdf, @"/Type\s*/Page[^s]").Count);
+            System.IO.File.Delete(made);
+        }
+    }
+}
