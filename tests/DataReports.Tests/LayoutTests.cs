@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Data;
 using System.Drawing;
+using System.Drawing.Imaging;
 using System.Drawing.Printing;
 using System.IO;
 using System.Linq;
@@ -36,20 +38,20 @@ namespace DataReports.Tests
             var pic = new Bitmap(8, 8);
             pic.SetPixel(3, 3, Color.Blue);
             rh.Controls.Add(new obtaDexPicture("pic") { Left = 4, Width = 8, Height = 8, Image = pic, SizeMode = SizeMode.Squeeze });
-            rh.Controls.Add(new obtaDexRichText("rtf") { Left = 20, Width = 200, Height = 20, RTF = @"{\rtf1\ansi Hello \b bold\b0}" });
-            ph.Controls.Add(new obtaDexLabel("title") { Width = 300, Height = 20, Text = "Items <&>", TextFont = new Font("Arial", 12, FontStyle.Bold), ForeColor = Color.Navy });
-            gh.Controls.Add(new obtaDexTextBox("cat") { Width = 150, Height = 20, DataField = "Cat", Angle = Angle.Angle0, BackColor = Color.Gainsboro });
+            rh.Controls.Add(new obtaDexRichText("rtf") { Left = 20, Width = 200, Height = 24, RTF = @"{\rtf1\ansi Hello \b bold\b0}" });
+            ph.Controls.Add(new obtaDexLabel("title") { Width = 300, Height = 30, Text = "Items <&>", TextFont = new Font("Arial", 12, FontStyle.Bold), ForeColor = Color.Navy });
+            gh.Controls.Add(new obtaDexTextBox("cat") { Width = 150, Height = 24, DataField = "Cat", Angle = Angle.Angle0, BackColor = Color.Gainsboro });
             gh.Controls.Add(new obtaDexLine("rule") { X1 = 0, Y1 = 30, X2 = 300, Y2 = 30, LineStyle = LineStyle.Dash, LineWeight = 2 });
-            var name = new obtaDexTextBox("name") { Left = 10, Width = 120, Height = 20, DataField = "Name", TextAlign = ContentAlignment.MiddleRight };
+            var name = new obtaDexTextBox("name") { Left = 10, Width = 120, Height = 24, DataField = "Name", TextAlign = ContentAlignment.MiddleRight };
             name.Border.BorderBottomStyle = BorderLineStyle.Dot;
             d.Controls.Add(name);
-            d.Controls.Add(new obtaDexCheckBox("ok") { Left = 140, Width = 60, Height = 20, DataField = "Ok", Text = "ok", CheckAlignment = ContentAlignment.MiddleRight });
+            d.Controls.Add(new obtaDexCheckBox("ok") { Left = 140, Width = 60, Height = 24, DataField = "Ok", Text = "ok", CheckAlignment = ContentAlignment.MiddleRight });
             d.Controls.Add(new obtaDexBarcode("code") { Left = 200, Width = 150, Height = 22, DataField = "Name", BarcodeType = BarCodeType.Code128, AutoSize = false });
             d.Controls.Add(new obtaDexShape("dot") { Left = 360, Width = 10, Height = 10, Style = ShapeStyle.Ellipse, BackColor = Color.Red });
             d.Controls.Add(new obtaDexChart("chart") { Left = 380, Width = 10, Height = 10, ImageFormat = System.Drawing.Imaging.ImageFormat.Bmp });
-            gf.Controls.Add(new obtaDexTextBox("sum") { Width = 100, Height = 20, DataField = "Qty", SummaryFunc = AggregateType.Sum, SummaryRunning = SummaryRunning.Group, OutputFormat = "0.00" });
+            gf.Controls.Add(new obtaDexTextBox("sum") { Width = 100, Height = 24, DataField = "Qty", SummaryFunc = AggregateType.Sum, SummaryRunning = SummaryRunning.Group, OutputFormat = "0.00" });
             gf.Controls.Add(new obtaDexPageBreak("brk") { Top = 10, Enabled = false });
-            rf.Controls.Add(new obtaDexSubReport("sub") { Width = 100, Height = 20, CanGrow = true });
+            rf.Controls.Add(new obtaDexSubReport("sub") { Width = 100, Height = 24, CanGrow = true });
             r.CrossSectionControls.Add(new CrossSectionBox("box") { StartSection = gh, EndSection = gf, StartPointX = 2, StartPointY = 2, EndPointX = 400, EndPointY = 30 });
             r.CrossSectionControls.Add(new CrossSectionLine("bar") { StartSection = ph, EndSection = pf, StartPointX = 420, EndPointX = 420, EndPointY = 20, LineColor = Color.Green });
             return r;
@@ -60,6 +62,35 @@ namespace DataReports.Tests
             Stream s = null;
             r.SaveLayout(ref s);
             return new StreamReader(s).ReadToEnd();
+        }
+
+        // The report generated on 40 rows, each page drawn at 96 dpi (PNG bytes).
+        static List<byte[]> Pages(obtaDexReport r)
+        {
+            var t = new DataTable();
+            t.Columns.Add("Cat");
+            t.Columns.Add("Name");
+            t.Columns.Add("Ok", typeof(bool));
+            t.Columns.Add("Qty", typeof(int));
+            for (int i = 0; i < 40; i++)
+                t.Rows.Add("C" + i / 15, "N" + i, i % 2 == 0, i);
+            r.DataSource = t;
+            r.Generate();
+            var pages = new List<byte[]>();
+            for (int i = 0; i < r.Document.Pages.Count; i++)
+                using (var bmp = new Bitmap(816, 1056))
+                {
+                    using (var g = Graphics.FromImage(bmp))
+                    {
+                        g.Clear(Color.White);
+                        g.PageUnit = GraphicsUnit.Display;
+                        r.Document.PrintPage(g, i, 0);
+                    }
+                    var ms = new MemoryStream();
+                    bmp.Save(ms, ImageFormat.Png);
+                    pages.Add(ms.ToArray());
+                }
+            return pages;
         }
 
         [Theory]
@@ -96,6 +127,11 @@ namespace DataReports.Tests
                 Assert.Same(loaded.Sections[2], box.StartSection);
                 Assert.Same(loaded.Sections[4], box.EndSection);
                 Assert.Equal(Color.Blue.ToArgb(), ((Bitmap)((obtaDexPicture)loaded.Sections[0].Controls[0]).Image).GetPixel(3, 3).ToArgb());
+                List<byte[]> pages = Pages(r), again = Pages(loaded);
+                Assert.True(pages.Count > 2);
+                Assert.Equal(pages.Count, again.Count);
+                for (int i = 0; i < pages.Count; i++)
+                    Assert.True(pages[i].SequenceEqual(again[i]), "page " + (i + 1) + " differs");
                 if (file && password != null)
                 {
                     Assert.DoesNotContain("obtaDexTextBox", System.Text.Encoding.UTF8.GetString(File.ReadAllBytes(path)));
