@@ -13,6 +13,7 @@ using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Validation;
 using Xunit;
 using W = DocumentFormat.OpenXml.Wordprocessing;
+using X = DocumentFormat.OpenXml.Spreadsheet;
 
 namespace DataReports.Tests
 {
@@ -128,6 +129,52 @@ namespace DataReports.Tests
                     var body = w.MainDocumentPart.Document.Body;
                     Assert.Contains(body.Descendants<W.Text>(), t => t.Text == "two" && t.PreviousSibling() is W.Break);
                     Assert.All(body.Descendants<DocumentFormat.OpenXml.Vml.Rectangle>(), v => Assert.Matches(@"left:[\d.]+pt;top:[\d.]+pt;width:[\d.]+pt;height:[\d.]+pt", v.Style.Value));
+                }
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
+        public void Excel_writes_invariant_numbers_turns_text_as_drawn_and_keeps_rising_lines()
+        {
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                var t = new DataTable();
+                t.Columns.Add("Dec", typeof(decimal));
+                t.Columns.Add("When", typeof(DateTime));
+                t.Rows.Add(1.5m, new DateTime(2024, 1, 1, 12, 0, 0));
+                var r = new obtaDexReport();
+                var d = new Detail("Detail") { Height = 192 };
+                r.Sections.Add(d);
+                d.Controls.Add(new obtaDexTextBox { Name = "dec", DataField = "Dec", Location = new PointF(0, 0), Size = new SizeF(96, 24) });
+                d.Controls.Add(new obtaDexTextBox { Name = "when", DataField = "When", Location = new PointF(100, 0), Size = new SizeF(96, 24) });
+                d.Controls.Add(new obtaDexLabel("down") { Text = "down", Angle = Angle.Angle270, Location = new PointF(200, 0), Size = new SizeF(24, 96) });
+                d.Controls.Add(new obtaDexLabel("upside") { Text = "upside", Angle = Angle.Angle180, Location = new PointF(230, 0), Size = new SizeF(96, 24) });
+                d.Controls.Add(new obtaDexLine { Name = "rise", X1 = 0, Y1 = 180, X2 = 96, Y2 = 120 });
+                d.Controls.SetIndex();
+                r.DataSource = t;
+                r.Generate();
+                string x = Save("invariant.xlsx");
+                new XLSDocument().Export(r.Document, x);
+                using (var s = SpreadsheetDocument.Open(x, false))
+                {
+                    var values = s.WorkbookPart.WorksheetParts.First().Worksheet.Descendants<X.CellValue>().Select(v => v.Text).ToList();
+                    Assert.Contains("1.5", values);
+                    Assert.Contains("45292.5", values);
+                    var strings = s.WorkbookPart.SharedStringTablePart.SharedStringTable.Elements<X.SharedStringItem>().Select(i => i.InnerText).ToList();
+                    var formats = s.WorkbookPart.WorkbookStylesPart.Stylesheet.CellFormats.Elements<X.CellFormat>().ToList();
+                    Func<string, uint> rotation = text => s.WorkbookPart.WorksheetParts.First().Worksheet.Descendants<X.Cell>()
+                        .Where(c => c.DataType?.Value == X.CellValues.SharedString && strings[int.Parse(c.CellValue.Text)] == text)
+                        .Select(c => formats[(int)c.StyleIndex.Value].Alignment?.TextRotation?.Value ?? 0).Single();
+                    Assert.Equal(180u, rotation("down"));
+                    Assert.Equal(0u, rotation("upside"));
+                    var line = s.WorkbookPart.WorksheetParts.First().DrawingsPart.WorksheetDrawing.Descendants<DocumentFormat.OpenXml.Drawing.Spreadsheet.ConnectionShape>().Single();
+                    Assert.True(line.Descendants<DocumentFormat.OpenXml.Drawing.Transform2D>().Single().VerticalFlip?.Value);
                 }
             }
             finally

@@ -954,7 +954,8 @@ namespace DataReports.XLSExport
 							rowSpan = rowSpan > 0 ? rowSpan + 1 : 0;
 						}
 
-						AddXlsShapes_pm(ctlTemplate.ColIdx + 1, colSpan, rowIndex + 1, rowSpan, DocumentFormat.OpenXml.Drawing.ShapeTypeValues.Line, lineData.LineStyle, lineData.LineWeight, lineData.LineColor);
+						AddXlsShapes_pm(ctlTemplate.ColIdx + 1, colSpan, rowIndex + 1, rowSpan, DocumentFormat.OpenXml.Drawing.ShapeTypeValues.Line, lineData.LineStyle, lineData.LineWeight, lineData.LineColor,
+							(lineBaseData.X2 - lineBaseData.X1) * (lineBaseData.Y2 - lineBaseData.Y1) < 0);
 					}
 				}
 				else if (pfType == ControlType.Shape)
@@ -1299,13 +1300,15 @@ namespace DataReports.XLSExport
 			if (textData_pm.WordWrap)
 				alignment.WrapText = true;
 			
+			// 90 turns text counter-clockwise and 91..180 turn it clockwise by v - 90, so Angle270
+			// (drawn clockwise) is 180; upside-down text (Angle180) has no rotation and stays level.
 			switch (textData_pm.Angle)
 			{
 				case Angle.Angle90:
 					alignment.TextRotation = 90;
 					break;
 				
-				case Angle.Angle180:
+				case Angle.Angle270:
 					alignment.TextRotation = 180;
 					break;
 				
@@ -1736,7 +1739,7 @@ namespace DataReports.XLSExport
 				else if (XlsHelper.IsNumber(val))
 				{
 					cell.DataType = CellValues.Number;
-					cell.CellValue = new DocumentFormat.OpenXml.Spreadsheet.CellValue(val.ToString());
+					cell.CellValue = new DocumentFormat.OpenXml.Spreadsheet.CellValue(Convert.ToString(val, System.Globalization.CultureInfo.InvariantCulture));
 				}
 				else if (val is bool)
 				{
@@ -1744,7 +1747,7 @@ namespace DataReports.XLSExport
 					cell.CellValue = new DocumentFormat.OpenXml.Spreadsheet.CellValue((bool)val ? "1" : "0");
 				}
 				else if (val is DateTime)
-					cell.CellValue = new DocumentFormat.OpenXml.Spreadsheet.CellValue(((DateTime)val).ToOADate().ToString());
+					cell.CellValue = new DocumentFormat.OpenXml.Spreadsheet.CellValue(((DateTime)val).ToOADate().ToString(System.Globalization.CultureInfo.InvariantCulture));
 				else
 					useShareString = true;
 				
@@ -2026,7 +2029,7 @@ namespace DataReports.XLSExport
 		/// zero-based marker ids. The anchor's two corners set the size, so the extents stay 0. A
 		/// span of 0 gives a line that lies along a single boundary.
 		/// </summary>
-		private void AddXlsShapes_pm(int colIdx, int colSpan, int rowIdx, int rowSpan, DocumentFormat.OpenXml.Drawing.ShapeTypeValues shapeType, LineStyle lineStyle, float lineWidth, Color lineColor)
+		private void AddXlsShapes_pm(int colIdx, int colSpan, int rowIdx, int rowSpan, DocumentFormat.OpenXml.Drawing.ShapeTypeValues shapeType, LineStyle lineStyle, float lineWidth, Color lineColor, bool flipV = false)
 		{
 			// Transparent or unstyled lines are not drawn at all, and they use up no shape id.
 			if (lineColor == System.Drawing.Color.Transparent || lineStyle == LineStyle.None)
@@ -2067,7 +2070,7 @@ namespace DataReports.XLSExport
 			{
 				new DocumentFormat.OpenXml.Drawing.Offset() { X = 0, Y = 0 },
 				new DocumentFormat.OpenXml.Drawing.Extents() { Cx = cx, Cy = cy }
-			}));
+			}) { VerticalFlip = flipV ? new BooleanValue(true) : null });
 
 			shapeProperties.Append(new DocumentFormat.OpenXml.Drawing.PresetGeometry()
 			{
