@@ -55,6 +55,14 @@ namespace DataReports
 			return retValue;
 		}
 
+		/// <summary>
+		/// Closes the package after an error, so the file or stream is not left open.
+		/// </summary>
+		private void ClosePackage_pm()
+		{
+			try { wordDocument.Dispose(); } catch { }
+		}
+
 		private string GetNextResId_pm()
 		{
 			string retValue = "rId" + _resId_pm++.ToString();
@@ -70,7 +78,11 @@ namespace DataReports
 				wordDocument = WordprocessingDocument.Create(filePath, DocumentFormat.OpenXml.WordprocessingDocumentType.Document);
 				Export_pm(document, 1, document.Pages.Count);
 			}
-			catch { }
+			catch
+			{
+				ClosePackage_pm();
+				throw;
+			}
 		}
 
 		public void Export(Document document, string filePath, int fromPageNo, int toPageNo)
@@ -88,7 +100,11 @@ namespace DataReports
 				wordDocument = WordprocessingDocument.Create(filePath, DocumentFormat.OpenXml.WordprocessingDocumentType.Document);
 				Export_pm(document, fromPageNo, toPageNo);
 			}
-			catch { }
+			catch
+			{
+				ClosePackage_pm();
+				throw;
+			}
 		}
 
 		public void Export(Document document, System.IO.Stream stream)
@@ -98,7 +114,11 @@ namespace DataReports
 				wordDocument = WordprocessingDocument.Create(stream, DocumentFormat.OpenXml.WordprocessingDocumentType.Document);
 				Export_pm(document, 1, document.Pages.Count);
 			}
-			catch { }
+			catch
+			{
+				ClosePackage_pm();
+				throw;
+			}
 		}
 
 		public void Export(Document document, System.IO.Stream stream, int fromPageNo, int toPageNo)
@@ -114,7 +134,11 @@ namespace DataReports
 				wordDocument = WordprocessingDocument.Create(stream, DocumentFormat.OpenXml.WordprocessingDocumentType.Document);
 				Export_pm(document, fromPageNo, toPageNo);
 			}
-			catch { }
+			catch
+			{
+				ClosePackage_pm();
+				throw;
+			}
 		}
 		#endregion
 

@@ -184,6 +184,20 @@ namespace DataReports.Tests
         }
 
         [Fact]
+        public void Failed_export_reaches_the_caller_and_leaves_the_file_closed()
+        {
+            // Two unnamed fields share the template name "", which the exporter refuses.
+            var doc = Generate((r, d) =>
+            {
+                d.Controls.Add(new obtaDexTextBox { DataField = "Name", Size = new SizeF(96, 24) });
+                d.Controls.Add(new obtaDexTextBox { DataField = "Qty", Location = new PointF(100, 0), Size = new SizeF(96, 24) });
+            });
+            string x = Save("failed.xlsx");
+            Assert.ThrowsAny<Exception>(() => new XLSDocument().Export(doc, x));
+            File.Open(x, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
+        }
+
+        [Fact]
         public void Png_export_stacks_the_pages()
         {
             var doc = Generate((r, d) => d.Controls.Add(new obtaDexLabel("l") { Text = "x", BackColor = Color.Red, Location = new PointF(0, 0), Size = new SizeF(96, 24) }), "a", "b", "c", "d", "e", "f", "g");

@@ -556,7 +556,9 @@ namespace DataReports.XLSExport
 				Export_pm(document, 1, document.Pages.Count);
 			}
 			catch
-			{  
+			{
+				ClosePackage_pm();
+				throw;
 			}
 		}
 
@@ -574,7 +576,9 @@ namespace DataReports.XLSExport
 				Export_pm(document, fromPageNo, toPageNo);
 			}
 			catch
-			{  
+			{
+				ClosePackage_pm();
+				throw;
 			}
 		}
 
@@ -586,7 +590,9 @@ namespace DataReports.XLSExport
 				Export_pm(document, 1, document.Pages.Count);
 			}
 			catch
-			{  
+			{
+				ClosePackage_pm();
+				throw;
 			}
 		}
 
@@ -600,8 +606,18 @@ namespace DataReports.XLSExport
 				Export_pm(document, fromPageNo, toPageNo);
 			}
 			catch
-			{  
+			{
+				ClosePackage_pm();
+				throw;
 			}
+		}
+
+		/// <summary>
+		/// Closes the package after an error, so the file or stream is not left open.
+		/// </summary>
+		private void ClosePackage_pm()
+		{
+			try { spreadsheetDocument.Dispose(); } catch { }
 		}
 
 		/// <summary>
