@@ -136,6 +136,24 @@ namespace baseCode8.Tests
         }
 
         [Fact]
+        public void Report_settings_open_the_designer_on_the_layout_file_bound_to_inventory()
+        {
+            Wizard.NewDatabase();
+            string fileName = null;
+            DataTable data = null;
+            var w = new Wizard { OnReportWindow = f => { fileName = f.Designer.FileName; data = f.Designer.DataSource as DataTable; } };
+            w.Run(x =>
+            {
+                x.Dlg.TabControl1.SelectedTab = x.Dlg.TabPage5;
+                x.Dlg.btnReportSettings.PerformClick();
+            });
+            Assert.Equal(new[] { "Report Settings - Inventory Report" }, w.Shown);
+            Assert.Equal(gBase.ReportLayoutFile, fileName);
+            Assert.Equal("Inventory", data.TableName);
+            Assert.Contains("Inventory_Name", data.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
+        }
+
+        [Fact]
         public void Closing_the_window_with_unsaved_lists_asks_first()
         {
             Wizard.NewDatabase();

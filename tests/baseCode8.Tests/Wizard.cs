@@ -21,6 +21,8 @@ namespace baseCode8.Tests
         internal readonly List<string> Shown = new List<string>();
         internal readonly Queue<string> Answers = new Queue<string>();
         internal dlgSetup Dlg;
+        /// <summary>Handles the report settings window when it is shown.</summary>
+        internal Action<frmReportSettings> OnReportWindow;
         internal bool Result;
 
         internal static string NewDatabase()
@@ -86,6 +88,12 @@ namespace baseCode8.Tests
             if (box == null)
                 return;
             Shown.Add(box.Text);
+            if (box is frmReportSettings && OnReportWindow != null)
+            {
+                OnReportWindow((frmReportSettings)box);
+                box.Close();
+                return;
+            }
             // an unexpected box gets its first button, so a test fails instead of hanging
             string answer = Answers.Count > 0 ? Answers.Dequeue() : null;
             var controls = All(box).ToList();
