@@ -167,5 +167,224 @@ namespace DataReports.Tests
             Assert.Equal(bc.BarHeight, copy.barData.BarHeight);
             Assert.Equal(Barcodes.UPCSupplement.Digits5, copy.barUPCData.UPC);
         }
+
+        /// <summary>Share of dark pixels in a part of an image.</summary>
+        static double Ink(Bitmap b, Rectangle r)
+        {
+            int dark = 0;
+            for (int x = r.Left; x < r.Right; x++)
+                for (int y = r.Top; y < r.Bottom; y++)
+                    if (b.GetPixel(x, y).GetBrightness() < 0.75f) dark++;
+            return (double)dark / (r.Width * r.Height);
+        }
+
+        [Fact]
+        public void PrintPage_draws_the_rows_where_they_lie()
+        {
+            var r = Grouped(Table(60));
+            r.Generate();
+            Document doc = r.Document;
+            PageRow first = Rows(doc.Pages.GetPage(0)).First(x => x.Type == SectionType.Detail);
+            using (var bmp = new Bitmap(800, 1100))
+            using (var g = Graphics.FromImage(bmp))
+            {
+                g.Clear(Color.White);
+                g.PageUnit = GraphicsUnit.Display;
+                doc.PrintPage(g, 0, 0);
+                int top = (int)(first.Top * 96);
+                Assert.True(Ink(bmp, new Rectangle(96 + 20, top, 100, 26)) > 0.01, "\"Item 0\" is drawn in its row");
+                Assert.Equal(0, Ink(bmp, new Rectangle(0, 0, 800, 90)));   // the top margin stays blank
+            }
+        }
+
+        [Fact]
+        public void Thumbnails_show_each_page_and_pick_the_page_hit()
+        {
+            var r = Grouped(Table(60));
+            r.Generate();
+            var thumbs = new PageThumbnail();
+            int selected = 0;
+            thumbs.SelectionChanged += (s, e) => selected = thumbs.SelectedPageNo;
+            thumbs.SetDocument(r.Document);
+            var client = new Rectangle(0, 0, thumbs.Width, thumbs.Height);
+            thumbs.SetPageRange(client);
+            Assert.Equal(3, thumbs.ToPageNo);
+            var image = (Bitmap)thumbs.PageThumbnailList[1].PageImage;
+            Assert.True(Ink(image, new Rectangle(5, 5, image.Width - 10, image.Height - 10)) > 0.005, "page 1 is drawn");
+            var third = thumbs.PageThumbnailList[3];
+            var hit = thumbs.GetPageThumbnail(Point.Round(new PointF(third.PageBound.X + 5, third.PageBound.Y + 5)), client, true);
+            Assert.Same(third, hit);
+            Assert.Equal(3, selected);
+        }
+
+        [Fact]
+        public void Prints_every_page_on_the_stand_in_printer()
+        {
+            // runs where the CUPS PDF queue is installed (README); its files land in ~/PDF
+            if (!System.Drawing.Printing.PrinterSettings.InstalledPrinters.Cast<string>().Contains("PDF"))
+                return;
+            string dir = System.IO.Path.Combine(Environment.GetEnvironmentVariable("HOME") ?? "/root", "PDF");
+            var before = System.IO.Directory.Exists(dir) ? System.IO.Directory.GetFiles(dir) : new string[0];
+            var r = Grouped(Table(60));
+            r.Generate();
+            r.Document.Print();
+            string made = null;
+            for (int i = 0; i < 100 && made == null; i++)
+            {
+                System.Threading.Thread.Sleep(200);
+                made = System.IO.Directory.Exists(dir) ? System.IO.Directory.GetFiles(dir).Except(before).FirstOrDefault() : null;
+            }
+            Assert.NotNull(made);
+            string pdf = "";
+            for (int i = 0; i < 100 && !pdf.TrimEnd().EndsWith("%%EOF"); i++)
+            {
+                System.Threading.Thread.Sleep(200);
+                pdf = System.IO.File.ReadAllText(made, System.Text.Encoding.GetEncoding("ISO-8859-1"));
+            }
+            Assert.Equal(3, System.Text.RegularExpressions.Regex.Matches(pdf, @"/Type\s*/Page[^s]").Count);
+            System.IO.File.Delete(made);
+        }
+
+        [Fact]
+        public void Cross_section_lines_get_the_ends_that_fall_in_each_band()
+        {
+            var r = new obtaDexReport();
+            var gh = Add(r, new GroupHeader("GH") { GroupFields = new[] { "Cat" } }, 30, Box("cat", "Cat", 0));
+            var d = Add(r, new Detail("Detail"), 26, Box("item", "Item", 20, 200));
+            var gf = Add(r, new GroupFooter("GF"), 30);
+            Func<Section, Section, float, CrossSectionLine> line = (from, to, x) => new CrossSectionLine { StartSection = from, EndSection = to, StartPointX = x, StartPointY = 5, EndPointX = x, EndPointY = 20 };
+            r.CrossSectionControls.Add(line(d, gf, 10));    // starts in the detail
+            r.CrossSectionControls.Add(line(gh, d, 20));    // ends there
+            r.CrossSectionControls.Add(line(gh, gf, 30));   // passes through
+            r.DataSource = Table(1);
+            r.Generate();
+            PageRow detail = Rows(r.Document.Pages.GetPage(0)).First(x => x.Type == SectionType.Detail);
+            Assert.Equal(new[] { CrossSectionVertex_zm.Top, CrossSectionVertex_zm.Bottom, CrossSectionVertex_zm.None },
+                detail.CrossSectionFields.Cast<CrossSectionField>().Select(f => f.Info.Vertex).ToArray());   // before: Top, Both, Both
+        }
+
+        [Fact]
+        public void Rich_text_grows_to_the_merged_field_values()
+        {
+            string rtf;
+            using (var box = new System.Windows.Forms.RichTextBox { Text = "Note: [!Item]" })
+                rtf = box.Rtf;
+            var r = new obtaDexReport();
+            Add(r, new Detail("Detail") { CanGrow = true }, 26, new obtaDexRichText { Name = "note", RTF = rtf, CanGrow = true, Location = new PointF(0, 0), Size = new SizeF(200, 24) });
+            var t = new DataTable("t");
+            t.Columns.Add("Item", typeof(string));
+            t.Rows.Add(string.Join(" ", Enumerable.Repeat("longer words", 30)));
+            r.DataSource = t;
+            r.Generate();
+            PageRow detail = Rows(r.Document.Pages.GetPage(0)).Single(x => x.Type == SectionType.Detail);
+            Assert.True(detail.Height > 1f, "grown to the merged text, not to \"[!Item]\" (before: " + detail.Height + " in)");
+        }
+
+        static List<Page> Pages(obtaDexReport r) { r.Generate(); return r.Document.Pages.Cast<Page>().ToList(); }
+
+        static Section Get(obtaDexReport r, SectionType t) { return r.Sections.Cast<Section>().First(x => x.Type == t); }
+
+        /// <summary>The row types of one page, one letter each (R, P, G = header, F = group footer, D, E = report footer).</summary>
+        static string Kinds(Page p)
+        {
+            return string.Concat(Rows(p).Select(x => x.Type == SectionType.GroupFooter ? "F" : x.Type == SectionType.ReportFooter ? "E" : x.Type.ToString().Substring(0, 1)));
+        }
+
+        [Fact]
+        public void New_page_before_and_after_bands()
+        {
+            var r = Grouped(Table(9, 3));
+            ((GroupHeader)Get(r, SectionType.GroupHeader)).NewPage = NewPage.Before;
+            Assert.Equal(new[] { "R", "GDDDF", "GDDDF", "GDDDFE" }, Pages(r).Select(Kinds));
+            r = Grouped(Table(9, 3));
+            ((GroupFooter)Get(r, SectionType.GroupFooter)).NewPage = NewPage.After;
+            ((ReportFooter)Get(r, SectionType.ReportFooter)).NewPage = NewPage.Before;
+            Assert.Equal(new[] { "RGDDDF", "GDDDF", "GDDDF", "E" }, Pages(r).Select(Kinds));
+        }
+
+        [Fact]
+        public void Keep_together_moves_rows_and_groups_whole_to_the_next_page()
+        {
+            var r = Grouped(Table(60));
+            ((Detail)Get(r, SectionType.Detail)).KeepTogether = true;
+            var pages = Pages(r);
+            var ids = pages.Select(p => Rows(p).Where(x => x.Type == SectionType.Detail).Select(x => x.RowIndex).ToList()).ToList();
+            for (int i = 1; i < ids.Count; i++)
+                Assert.Empty(ids[i].Intersect(ids[i - 1]));   // no detail row on two pages
+            Assert.All(pages.Take(pages.Count - 1), p => Assert.True(Bottom(p) <= p.PageFooterRow.Top + 1e-4));
+
+            r = Grouped(Table(60));
+            ((GroupHeader)Get(r, SectionType.GroupHeader)).GroupKeepTogether = GroupKeepTogether.All;
+            pages = Pages(r);
+            Assert.Equal(new[] { "RGDDDDDDDDDDDDDDDDDDDDF", "GDDDDDDDDDDDDDDDDDDDDF", "GDDDDDDDDDDDDDDDDDDDDFE" }, pages.Select(Kinds));
+        }
+
+        [Fact]
+        public void Report_footer_printed_at_the_bottom()
+        {
+            var r = Grouped(Table(3));
+            ((ReportFooter)Get(r, SectionType.ReportFooter)).PrintAtBottom = true;
+            Page p = Pages(r).Single();
+            PageRow rf = Rows(p).Last();
+            Assert.Equal(SectionType.ReportFooter, rf.Type);
+            Assert.Equal(p.PageFooterRow.Top, rf.Top + rf.Height, 3);
+        }
+
+        [Fact]
+        public void Group_header_repeats_on_the_pages_its_group_runs_on()
+        {
+            var r = Grouped(Table(60, 60));
+            ((GroupHeader)Get(r, SectionType.GroupHeader)).RepeatAllPages = true;
+            var pages = Pages(r);
+            Assert.True(pages.Count > 1);
+            Assert.All(pages.Skip(1), p => Assert.Equal("Cat0", Text(Rows(p).First().PFields[0])));
+        }
+
+        [Fact]
+        public void Text_boxes_grow_and_shrink_with_their_text()
+        {
+            var t = Table(2);
+            t.Rows[0]["Item"] = string.Join(" ", Enumerable.Repeat("many words", 20));
+            t.Rows[1]["Item"] = "one";
+            var r = new obtaDexReport();
+            var item = Box("item", "Item", 0, 150, 40);
+            item.CanGrow = item.CanShrink = true;
+            Add(r, new Detail("Detail") { CanGrow = true, CanShrink = true }, 44, item);
+            r.DataSource = t;
+            var rows = Rows(Pages(r)[0]).ToList();
+            Assert.True(rows[0].Height > 1f, "grown: " + rows[0].Height);
+            Assert.True(rows[1].Height < 40f / 96, "shrunk: " + rows[1].Height);
+        }
+
+        [Fact]
+        public void Page_break_control_starts_a_new_page_per_detail()
+        {
+            var r = Grouped(Table(3));
+            Get(r, SectionType.Detail).Controls.Add(new obtaDexPageBreak { Enabled = true, Location = new PointF(0, 25) });
+            // the band is cut at the break: its rest opens the next page
+            Assert.Equal(new[] { "RGD", "DD", "DD", "DFE" }, Pages(r).Select(Kinds));
+        }
+
+        [Fact]
+        public void Roll_paper_is_one_page_as_high_as_its_content()
+        {
+            var r = Grouped(Table(60));
+            r.UseRollPaper = true;
+            var pages = Pages(r);
+            Assert.Single(pages);
+            Assert.Equal(pages[0].PageFooterRow.Top + pages[0].PageFooterRow.Height + 1, r.Document.PageHeight, 2);
+        }
+
+        [Fact]
+        public void Multi_column_detail_puts_records_side_by_side()
+        {
+            var r = Grouped(Table(6, 6));
+            ((Detail)Get(r, SectionType.Detail)).MultiColumn.ColumnCount = 3;
+            var details = Pages(r).SelectMany(Rows).Where(x => x.Type == SectionType.Detail).ToList();
+            Assert.Equal(2, details.Count);
+            var fields = details[0].PFields.Cast<PageField>().ToList();
+            Assert.Equal(new[] { "Item 0", "0", "Item 1", "1", "Item 2", "2" }, fields.Select(Text));
+            Assert.True(fields[2].X > fields[1].X + fields[1].Width - 1e-4, "column 2 right of column 1");
+        }
     }
 }

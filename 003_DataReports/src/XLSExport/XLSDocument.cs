@@ -556,7 +556,9 @@ namespace DataReports.XLSExport
 				Export_pm(document, 1, document.Pages.Count);
 			}
 			catch
-			{  
+			{
+				ClosePackage_pm();
+				throw;
 			}
 		}
 
@@ -574,7 +576,9 @@ namespace DataReports.XLSExport
 				Export_pm(document, fromPageNo, toPageNo);
 			}
 			catch
-			{  
+			{
+				ClosePackage_pm();
+				throw;
 			}
 		}
 
@@ -586,7 +590,9 @@ namespace DataReports.XLSExport
 				Export_pm(document, 1, document.Pages.Count);
 			}
 			catch
-			{  
+			{
+				ClosePackage_pm();
+				throw;
 			}
 		}
 
@@ -600,8 +606,18 @@ namespace DataReports.XLSExport
 				Export_pm(document, fromPageNo, toPageNo);
 			}
 			catch
-			{  
+			{
+				ClosePackage_pm();
+				throw;
 			}
+		}
+
+		/// <summary>
+		/// Closes the package after an error, so the file or stream is not left open.
+		/// </summary>
+		private void ClosePackage_pm()
+		{
+			try { spreadsheetDocument.Dispose(); } catch { }
 		}
 
 		/// <summary>
@@ -954,7 +970,8 @@ namespace DataReports.XLSExport
 							rowSpan = rowSpan > 0 ? rowSpan + 1 : 0;
 						}
 
-						AddXlsShapes_pm(ctlTemplate.ColIdx + 1, colSpan, rowIndex + 1, rowSpan, DocumentFormat.OpenXml.Drawing.ShapeTypeValues.Line, lineData.LineStyle, lineData.LineWeight, lineData.LineColor);
+						AddXlsShapes_pm(ctlTemplate.ColIdx + 1, colSpan, rowIndex + 1, rowSpan, DocumentFormat.OpenXml.Drawing.ShapeTypeValues.Line, lineData.LineStyle, lineData.LineWeight, lineData.LineColor,
+							(lineBaseData.X2 - lineBaseData.X1) * (lineBaseData.Y2 - lineBaseData.Y1) < 0);
 					}
 				}
 				else if (pfType == ControlType.Shape)
@@ -1299,13 +1316,15 @@ namespace DataReports.XLSExport
 			if (textData_pm.WordWrap)
 				alignment.WrapText = true;
 			
+			// 90 turns text counter-clockwise and 91..180 turn it clockwise by v - 90, so Angle270
+			// (drawn clockwise) is 180; upside-down text (Angle180) has no rotation and stays level.
 			switch (textData_pm.Angle)
 			{
 				case Angle.Angle90:
 					alignment.TextRotation = 90;
 					break;
 				
-				case Angle.Angle180:
+				case Angle.Angle270:
 					alignment.TextRotation = 180;
 					break;
 				
@@ -1726,25 +1745,25 @@ namespace DataReports.XLSExport
 				else if (val is long)
 				{
 					cell.DataType = CellValues.Number;
-					cell.CellValue = new DocumentFormat.OpenXml.Spreadsheet.CellValue(DocumentFormat.OpenXml.IntegerValue.FromInt64((long)val));
+					cell.CellValue = new DocumentFormat.OpenXml.Spreadsheet.CellValue(((long)val).ToString(System.Globalization.CultureInfo.InvariantCulture));
 				}
 				else if (val is Double)
 				{
 					cell.DataType = CellValues.Number;
-					cell.CellValue = new DocumentFormat.OpenXml.Spreadsheet.CellValue(DocumentFormat.OpenXml.DoubleValue.FromDouble((Double)val));
+					cell.CellValue = new DocumentFormat.OpenXml.Spreadsheet.CellValue(((Double)val).ToString("R", System.Globalization.CultureInfo.InvariantCulture));
 				}
 				else if (XlsHelper.IsNumber(val))
 				{
 					cell.DataType = CellValues.Number;
-					cell.CellValue = new DocumentFormat.OpenXml.Spreadsheet.CellValue(val.ToString());
+					cell.CellValue = new DocumentFormat.OpenXml.Spreadsheet.CellValue(Convert.ToString(val, System.Globalization.CultureInfo.InvariantCulture));
 				}
 				else if (val is bool)
 				{
 					cell.DataType = CellValues.Boolean;
-					cell.CellValue = new DocumentFormat.OpenXml.Spreadsheet.CellValue(DocumentFormat.OpenXml.BooleanValue.FromBoolean((bool)val));
+					cell.CellValue = new DocumentFormat.OpenXml.Spreadsheet.CellValue((bool)val ? "1" : "0");
 				}
 				else if (val is DateTime)
-					cell.CellValue = new DocumentFormat.OpenXml.Spreadsheet.CellValue(((DateTime)val).ToOADate().ToString());
+					cell.CellValue = new DocumentFormat.OpenXml.Spreadsheet.CellValue(((DateTime)val).ToOADate().ToString(System.Globalization.CultureInfo.InvariantCulture));
 				else
 					useShareString = true;
 				
@@ -1907,8 +1926,8 @@ namespace DataReports.XLSExport
               		new DocumentFormat.OpenXml.Drawing.Spreadsheet.FromMarker(new OpenXmlElement[]
 				    {
 						new DocumentFormat.OpenXml.Drawing.Spreadsheet.ColumnId((colNumber - 1).ToString()),
-						new DocumentFormat.OpenXml.Drawing.Spreadsheet.RowId((rowNumber - 1).ToString()),
 						new DocumentFormat.OpenXml.Drawing.Spreadsheet.ColumnOffset(colOffset.ToString()),
+						new DocumentFormat.OpenXml.Drawing.Spreadsheet.RowId((rowNumber - 1).ToString()),
 						new DocumentFormat.OpenXml.Drawing.Spreadsheet.RowOffset(rowOffset.ToString())
 					}),
 
@@ -2026,7 +2045,7 @@ namespace DataReports.XLSExport
 		/// zero-based marker ids. The anchor's two corners set the size, so the extents stay 0. A
 		/// span of 0 gives a line that lies along a single boundary.
 		/// </summary>
-		private void AddXlsShapes_pm(int colIdx, int colSpan, int rowIdx, int rowSpan, DocumentFormat.OpenXml.Drawing.ShapeTypeValues shapeType, LineStyle lineStyle, float lineWidth, Color lineColor)
+		private void AddXlsShapes_pm(int colIdx, int colSpan, int rowIdx, int rowSpan, DocumentFormat.OpenXml.Drawing.ShapeTypeValues shapeType, LineStyle lineStyle, float lineWidth, Color lineColor, bool flipV = false)
 		{
 			// Transparent or unstyled lines are not drawn at all, and they use up no shape id.
 			if (lineColor == System.Drawing.Color.Transparent || lineStyle == LineStyle.None)
@@ -2067,7 +2086,7 @@ namespace DataReports.XLSExport
 			{
 				new DocumentFormat.OpenXml.Drawing.Offset() { X = 0, Y = 0 },
 				new DocumentFormat.OpenXml.Drawing.Extents() { Cx = cx, Cy = cy }
-			}));
+			}) { VerticalFlip = flipV ? new BooleanValue(true) : null });
 
 			shapeProperties.Append(new DocumentFormat.OpenXml.Drawing.PresetGeometry()
 			{
