@@ -135,6 +135,20 @@ namespace DataReports.Tests
         }
 
         [Fact]
+        public void Rich_text_is_painted()
+        {
+            var doc = Generate((r, d) => d.Controls.Add(new obtaDexRichText { RTF = @"{\rtf1\ansi{\fonttbl{\f0 Arial;}}\f0\fs40 Rich \b text\b0\par}", Location = new PointF(10, 10), Size = new SizeF(300, 60) }));
+            string f = Save(new PDFDocument().Export(doc), "richtext");
+            AssertChecks(f);
+            int dark = 0;
+            using (var page = Render(f))
+                for (int y = 0; y < page.Height; y++)
+                    for (int x = 0; x < page.Width; x++)
+                        if (page.GetPixel(x, y).GetBrightness() < 0.3f) dark++;
+            Assert.True(dark > 50, dark.ToString());
+        }
+
+        [Fact]
         public void Ellipse_is_painted_inside_its_box()
         {
             var doc = Generate((r, d) => d.Controls.Add(new obtaDexShape { Style = ShapeStyle.Ellipse, BackColor = Color.Red, Location = new PointF(96, 96), Size = new SizeF(96, 48) }));

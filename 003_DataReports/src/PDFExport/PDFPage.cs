@@ -859,7 +859,7 @@ namespace DataReports.PDFExport
 
             for (int cnt = 0; cnt < section_pm.Count; cnt++)
             {
-                if (section_pm.GetControlContext(ref control, cnt, true))
+                if (section_pm.GetControlContext(ref control, cnt, RichTextBox.UseMetafile_gm))
                 {
                     if (control.Visible)
                     {

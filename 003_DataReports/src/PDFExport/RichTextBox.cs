@@ -11,6 +11,12 @@ namespace DataReports.PDFExport
 		{ }
 
 		/// <summary>
+		/// Rich text is asked for as a metafile, except under Mono, whose metafiles record nothing:
+		/// there it comes as a bitmap.
+		/// </summary>
+		internal static readonly bool UseMetafile_gm = System.Type.GetType("Mono.Runtime") == null;
+
+		/// <summary>
 		/// A metafile becomes a form XObject; a bitmap (rich text rendered where metafiles record
 		/// nothing) is placed like a picture; no image leaves the page unchanged.
 		/// Inch positions become points by multiplying by 72.
