@@ -14,11 +14,6 @@ namespace DataReports.PDFExport
 		{
 		}
 
-		public int Count
-		{
-			get { return _kids_pm.Count; }
-		}
-
 		/// <summary>
 		/// Pages from..to (1-based, clamped to the report) become PDF pages of the report's page
 		/// size, each followed by its content stream; the tree object comes last. The report's
@@ -72,12 +67,6 @@ namespace DataReports.PDFExport
 			foreach (BookmarkNode child in node.Nodes)
 				AddBookmark_pm(b.Nodes, child, pages, from);
 			return b;
-		}
-
-		/// <summary>Single pass: a page already written joins the tree.</summary>
-		internal void AddKid_gm(int objIndex)
-		{
-			_kids_pm.Add(objIndex);
 		}
 
 		public override void Write_gm(ref BufferStream_gm bs)

@@ -105,15 +105,6 @@ namespace DataReports.PDFExport.Element
 		internal override void ToPdf_gm(ref BufferStream_gm bs, ref Encryptor_gm enc) { bs.Write_gm(Value_gm); }
 	}
 
-	public class PdfBool : PdfData
-	{
-		internal bool Value_gm;
-		public PdfBool(bool value) { Value_gm = value; }
-		internal override PdfDataType_gm DataType_gm => PdfDataType_gm.Bool;
-		internal override PdfData Clone_gm() => new PdfBool(Value_gm);
-		internal override void ToPdf_gm(ref BufferStream_gm bs, ref Encryptor_gm enc) { bs.Write_gm(Value_gm ? "true" : "false"); }
-	}
-
 	/// <summary>n g R</summary>
 	public class ObjectRef_gm : PdfData
 	{
@@ -128,8 +119,6 @@ namespace DataReports.PDFExport.Element
 	{
 		internal List<PdfData> items_gm = new List<PdfData>();
 		public void Add(PdfData item) { items_gm.Add(item); }
-		public int Count => items_gm.Count;
-		public PdfData this[int index] => items_gm[index];
 		internal override PdfDataType_gm DataType_gm => PdfDataType_gm.Array;
 		internal override PdfData Clone_gm()
 		{
@@ -161,11 +150,6 @@ namespace DataReports.PDFExport.Element
 			else _items_pm.Add(new KeyValuePair<string, PdfData>(key, value));
 		}
 
-		public void Remove(string key)
-		{
-			_items_pm.RemoveAll(p => p.Key == key);
-		}
-
 		public PdfData this[string key]
 		{
 			get
@@ -174,8 +158,6 @@ namespace DataReports.PDFExport.Element
 				return i >= 0 ? _items_pm[i].Value : null;
 			}
 		}
-
-		public int Count => _items_pm.Count;
 
 		internal override PdfDataType_gm DataType_gm => PdfDataType_gm.Dictionary;
 
