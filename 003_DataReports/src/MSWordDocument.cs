@@ -970,8 +970,9 @@ namespace DataReports
 		/// <summary>
 		/// This returns the cached image part for an image, or creates one. Cache keys are the
 		/// image object's hash code or the lower-cased file path's hash, so the same instance or
-		/// the same path (ignoring case) is embedded only once. Only JPEG keeps its format; every
-		/// other format is stored as PNG.
+		/// the same path (ignoring case) is embedded only once. RawFormat is never the
+		/// ImageFormat.Jpeg instance, so every image is declared and stored as PNG (as
+		/// Helper.SaveImageToStream_zm writes it).
 		/// </summary>
 		private ImagePart_zm GetImagePart(System.Drawing.Image image_pm, string imagPath_pm)
 		{

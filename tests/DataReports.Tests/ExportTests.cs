@@ -197,15 +197,79 @@ namespace DataReports.Tests
             File.Open(x, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
         }
 
-        [Fact]
-        public void Png_export_stacks_the_pages()
+        static bool IsRed(Color c)
         {
-            var doc = Generate((r, d) => d.Controls.Add(new obtaDexLabel("l") { Text = "x", BackColor = Color.Red, Location = new PointF(0, 0), Size = new SizeF(96, 24) }), "a", "b", "c", "d", "e", "f", "g");
+            return c.R > 200 && c.G < 60 && c.B < 60;
+        }
+
+        static Document RedLabels()
+        {
+            return Generate((r, d) => d.Controls.Add(new obtaDexLabel("l") { Text = "x", BackColor = Color.Red, Location = new PointF(0, 0), Size = new SizeF(96, 24) }), "a", "b", "c", "d", "e", "f", "g");
+        }
+
+        [Theory]
+        [InlineData("Png")]
+        [InlineData("Jpeg")]
+        [InlineData("Bmp")]
+        [InlineData("Gif")]
+        [InlineData("Tiff")]
+        public void Image_export_stacks_the_pages_in_the_format(string format)
+        {
+            var doc = RedLabels();
+            var fmt = (ImageFormat)typeof(ImageFormat).GetProperty(format).GetValue(null);
             var ms = new MemoryStream();
-            new ImageDocument().Export(ms, ImageFormat.Png, doc, 1, 2);
-            File.WriteAllBytes(Save("pages.png"), ms.ToArray());
+            new ImageDocument().Export(ms, fmt, doc, 1, 2);
             using (var b = new Bitmap(ms))
+            {
+                Assert.Equal(fmt.Guid, b.RawFormat.Guid);
                 Assert.Equal(new Size((int)Math.Ceiling(doc.PageWidth * 96), (int)Math.Ceiling(doc.PageHeight * 96 * 2)), b.Size);
+                // both pages show red labels down their left print edge
+                foreach (int page in new[] { 0, 1 })
+                    Assert.Contains(Enumerable.Range((int)(page * doc.PageHeight * 96), (int)(doc.PageHeight * 96)), y => IsRed(b.GetPixel((int)(doc.PrintBound.Left * 96) + 10, y)));
+            }
+        }
+
+        [Theory]
+        [InlineData(2, 2, true)]
+        [InlineData(0, 1, false)]
+        [InlineData(2, 1, false)]
+        [InlineData(1, 99, false)]
+        public void Page_range_is_one_based_inclusive_and_a_bad_range_writes_nothing(int from, int to, bool written)
+        {
+            var doc = Generate((r, d) => d.Controls.Add(new obtaDexTextBox { Name = "n", DataField = "Name", Size = new SizeF(96, 24) }), "a", "b", "c", "d", "e", "f", "g");
+            Assert.True(doc.Pages.Count >= 2);
+            var x = new MemoryStream();
+            var w = new MemoryStream();
+            new XLSDocument().Export(doc, x, from, to);
+            new MSWordDocument().Export(doc, w, from, to);
+            Assert.Equal(written, x.Length > 0);
+            Assert.Equal(written, w.Length > 0);
+            if (!written)
+                return;
+            var page2 = doc.Pages.GetPage(1).PageRows;
+            string expected = string.Concat(Enumerable.Range(0, page2.Count).SelectMany(i => page2.Item(i).PFields.GetFields()).Where(f => f != null).Select(f => f.Value));
+            Assert.NotEmpty(expected);
+            using (var s = SpreadsheetDocument.Open(x, false))
+                Assert.Equal(expected, s.WorkbookPart.SharedStringTablePart.SharedStringTable.InnerText);
+            using (var d = WordprocessingDocument.Open(w, false))
+                Assert.Equal(expected, d.MainDocumentPart.Document.Body.InnerText);
+        }
+
+        [Fact]
+        public void Xps_page_xaml_places_the_drawn_page_by_its_image_key()
+        {
+            var doc = RedLabels();
+            Bitmap drawn = null;
+            string xaml = new DataReports.XPSExport.XamlHelperBase_zm().GetPage_zm(doc, 2, img => { drawn = new Bitmap(img); return "%WPFPRINT%k1"; }, true, false);
+            var root = System.Xml.Linq.XElement.Parse(xaml);
+            System.Xml.Linq.XNamespace ns = "http://schemas.microsoft.com/winfx/2006/xaml/presentation";
+            Assert.Equal(ns + "Canvas", root.Name);
+            Assert.Equal(doc.PageWidth * 96, float.Parse((string)root.Attribute("Width"), CultureInfo.InvariantCulture), 3);
+            var image = root.Element(ns + "Canvas").Element(ns + "Border").Element(ns + "Image");
+            Assert.Equal("k1", (string)image.Attribute("Tag"));
+            // the drawn page shows red labels down its left print edge
+            Assert.Contains(Enumerable.Range(0, drawn.Height), y => IsRed(drawn.GetPixel((int)(doc.PrintBound.Left * drawn.Width / doc.PageWidth) + 10, y)));
+            Assert.StartsWith(DataReports.XPSExport.XamlHelperBase_zm.tagError_zm, new DataReports.XPSExport.XamlHelperBase_zm().GetPage_zm(doc, doc.Pages.Count + 1, img => "", true, false));
         }
     }
 }

@@ -1881,7 +1881,8 @@ namespace DataReports.XLSExport
 				return;
 				
 			SetDrawingsPart_pm();
-			// JPEG images are embedded as JPEG. Every other format is stored as PNG.
+			// RawFormat is never the ImageFormat.Jpeg instance, so this is always Png, which is what
+			// Helper.SaveImageToStream_zm writes.
 			DocumentFormat.OpenXml.Packaging.ImagePartType imgpartType = (image.RawFormat != ImageFormat.Jpeg ? DocumentFormat.OpenXml.Packaging.ImagePartType.Png : DocumentFormat.OpenXml.Packaging.ImagePartType.Jpeg);
 			ImagePart imagePart = wsDrawingsPart.AddImagePart(imgpartType);
 			wsDrawingsPart.CreateRelationshipToPart(imagePart);
