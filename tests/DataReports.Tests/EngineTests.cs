@@ -386,5 +386,48 @@ namespace DataReports.Tests
             Assert.Equal(new[] { "Item 0", "0", "Item 1", "1", "Item 2", "2" }, fields.Select(Text));
             Assert.True(fields[2].X > fields[1].X + fields[1].Width - 1e-4, "column 2 right of column 1");
         }
+
+        [Theory]
+        [InlineData(AggregateType.Sum, "190", "1770")]
+        [InlineData(AggregateType.Count, "20", "60")]
+        [InlineData(AggregateType.Avg, "9", "29")]              // of whole numbers, as DataTable.Compute gives it
+        [InlineData(AggregateType.Min, "0", "0")]
+        [InlineData(AggregateType.Max, "19", "59")]
+        public void Footers_total_their_group_and_the_report(AggregateType fx, string firstGroup, string report)
+        {
+            var rows = Pages(Grouped(Table(60), fx)).SelectMany(Rows).ToList();
+            Assert.Equal(firstGroup, Text(rows.First(x => x.Type == SectionType.GroupFooter).PFields[0]));
+            Assert.Equal(report, Text(rows.Last().PFields[0]));
+        }
+
+        [Theory]
+        [InlineData(SummaryRunning.Group, "590")]
+        [InlineData(SummaryRunning.All, "780")]
+        public void Running_totals_per_group_and_overall(SummaryRunning running, string atRow39)
+        {
+            var r = Grouped(Table(60));
+            var run = Box("run", "Qty", 420);
+            run.SummaryFunc = AggregateType.Sum;
+            run.SummaryRunning = running;
+            Get(r, SectionType.Detail).Controls.Add(run);
+            PageRow row39 = Pages(r).SelectMany(Rows).Last(x => x.Type == SectionType.Detail && x.RowIndex == 39);
+            Assert.Equal(atRow39, Text(row39.PFields.Cast<PageField>().Single(f => f.control == run)));
+        }
+
+        [Fact]
+        public void Page_footer_totals_its_page()
+        {
+            var r = Grouped(Table(60));
+            var sum = Box("psum", "Qty", 300);
+            sum.SummaryFunc = AggregateType.Sum;
+            Get(r, SectionType.PageFooter).Controls.Add(sum);
+            var seen = new HashSet<int>();
+            foreach (Page p in Pages(r))
+            {
+                // a row split over two pages counts on the page it starts on
+                var ids = Rows(p).Where(x => x.Type == SectionType.Detail).Select(x => x.RowIndex).Where(seen.Add).ToList();
+                Assert.Equal(ids.Count == 0 ? "" : ids.Sum().ToString(), Text(p.PageFooterRow.PFields.Cast<PageField>().Single(f => f.control == sum)));
+            }
+        }
     }
 }
