@@ -429,5 +429,43 @@ namespace DataReports.Tests
                 Assert.Equal(ids.Count == 0 ? "" : ids.Sum().ToString(), Text(p.PageFooterRow.PFields.Cast<PageField>().Single(f => f.control == sum)));
             }
         }
+
+        static List<bool> QtyShown(obtaDexReport r)
+        {
+            return Pages(r).SelectMany(Rows).Where(x => x.Type == SectionType.Detail)
+                .Select(x => x.PFields.Cast<PageField>().Single(f => f.control.Name == "qty").visible).ToList();
+        }
+
+        [Fact]
+        public void Report_and_section_events_change_fields_while_the_report_runs()
+        {
+            var r = Grouped(Table(6, 3));
+            var calls = new List<string>();
+            r.ReportStart += (s, e) => calls.Add("start");
+            r.DataInitialize += (s, e) => calls.Add("init");
+            r.ReportEnd += (s, e) => calls.Add("end");
+            r.PageInitialize += (s, e) => calls.Add("page" + e.PageNumber);
+            var detail = Get(r, SectionType.Detail);
+            obtaDexControl qty = detail.Controls.Cast<obtaDexControl>().Single(c => c.Name == "qty");
+            detail.Initialize += (s, e) => qty.Visible = Convert.ToInt32(r.GetCurrentDBValue("Qty")) % 2 == 0;
+            Assert.Equal(new[] { true, false, true, false, true, false }, QtyShown(r));
+            Assert.Equal(new[] { "start", "init", "page1", "end" }, calls);
+        }
+
+        [Theory]
+        [InlineData(ScriptLanguage.CSharp, "int n;\npublic void Detail_Initialize(object sender, EventArgs e) {\n n++;\n foreach (obtaDexControl c in ((Section)sender).Controls) if (c.Name == \"qty\") c.Visible = n % 3 != 0;\n}")]
+        [InlineData(ScriptLanguage.vbnet, "Dim n As Integer\nPublic Sub Detail_Initialize(sender As Object, e As EventArgs)\n n += 1\n For Each c As obtaDexControl In CType(sender, Section).Controls\n  If c.Name = \"qty\" Then c.Visible = n Mod 3 <> 0\n Next\nEnd Sub")]
+        public void Scripts_change_fields_while_the_report_runs(ScriptLanguage language, string script)
+        {
+            // Mono compiles VB with vbnc, which Debian no longer ships: the VB case runs where it is
+            bool vbnc = (Environment.GetEnvironmentVariable("PATH") ?? "").Split(':').Any(d => System.IO.File.Exists(System.IO.Path.Combine(d, "vbnc")));
+            if (language == ScriptLanguage.vbnet && Type.GetType("Mono.Runtime") != null && !vbnc)
+                return;
+            var r = Grouped(Table(6, 3));
+            r.ScriptLanguage = language;
+            r.Script = script;
+            r.ScriptRefAssemblies = new[] { typeof(obtaDexReport).Assembly.Location };
+            Assert.Equal(new[] { true, true, false, true, true, false }, QtyShown(r));
+        }
     }
 }
