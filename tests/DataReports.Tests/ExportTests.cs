@@ -34,7 +34,6 @@ namespace DataReports.Tests
             var d = new Detail("Detail") { Height = 192 };
             r.Sections.Add(d);
             fill(r, d);
-            d.Controls.SetIndex();
             r.DataSource = t;
             r.Generate();
             return r.Document;
@@ -156,7 +155,6 @@ namespace DataReports.Tests
                 d.Controls.Add(new obtaDexLabel("down") { Text = "down", Angle = Angle.Angle270, Location = new PointF(200, 0), Size = new SizeF(24, 96) });
                 d.Controls.Add(new obtaDexLabel("upside") { Text = "upside", Angle = Angle.Angle180, Location = new PointF(230, 0), Size = new SizeF(96, 24) });
                 d.Controls.Add(new obtaDexLine { Name = "rise", X1 = 0, Y1 = 180, X2 = 96, Y2 = 120 });
-                d.Controls.SetIndex();
                 r.DataSource = t;
                 r.Generate();
                 string x = Save("invariant.xlsx");
