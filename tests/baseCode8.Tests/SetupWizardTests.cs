@@ -136,12 +136,20 @@ namespace baseCode8.Tests
         }
 
         [Fact]
-        public void Report_settings_open_the_designer_on_the_layout_file_bound_to_inventory()
+        public void Report_settings_open_the_designer_bound_to_inventory_and_save_its_layout_in_the_data_folder()
         {
             Wizard.NewDatabase();
             string fileName = null;
             DataTable data = null;
-            var w = new Wizard { OnReportWindow = f => { fileName = f.Designer.FileName; data = f.Designer.DataSource as DataTable; } };
+            var w = new Wizard
+            {
+                OnReportWindow = f =>
+                {
+                    fileName = f.Designer.FileName;
+                    data = f.Designer.DataSource as DataTable;
+                    f.Designer.Controls.OfType<ToolStrip>().SelectMany(t => t.Items.Cast<ToolStripItem>()).First(i => i.Text == "Save").PerformClick();
+                }
+            };
             w.Run(x =>
             {
                 x.Dlg.TabControl1.SelectedTab = x.Dlg.TabPage5;
@@ -151,6 +159,7 @@ namespace baseCode8.Tests
             Assert.Equal(gBase.ReportLayoutFile, fileName);
             Assert.Equal("Inventory", data.TableName);
             Assert.Contains("Inventory_Name", data.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
+            Assert.Contains("<Detail>", File.ReadAllText(fileName));
         }
 
         [Fact]
