@@ -24,7 +24,8 @@ namespace DataReports
     /// Enum values are written by their converter (canonical names for aliased enums), images as
     /// PNG in base64. With a password the XML is encrypted (AES-256-CBC, key and MAC key from
     /// Rfc2898DeriveBytes with a random salt, HMAC-SHA256 over salt, IV and cipher text).
-    /// Loading adds the sections and cross-section controls to those the report already has.
+    /// Loading adds the sections and cross-section controls to those the report already has; the
+    /// report's own properties, page settings and watermark are replaced.
     /// </summary>
     public static class XmlSerialize
     {
@@ -82,6 +83,10 @@ namespace DataReports
             XElement root = XDocument.Load(new MemoryStream(data)).Root;
             if (root.Name != "Report")
                 throw new XmlException("Not a report layout: " + root.Name);
+            // The watermark is get-only: it starts again from its defaults, which the file leaves out.
+            WaterMark fresh = new WaterMark();
+            foreach (KeyValuePair<PropertyInfo, XmlSerializationVisibility_zm> p in Persisted_pm(fresh))
+                p.Key.SetValue(report.WaterMark, p.Key.GetValue(fresh, null), null);
             Read_pm(root, report);
             List<Section> sections = new List<Section>();
             XElement x = root.Element("Sections");

@@ -166,16 +166,18 @@ namespace DataReports.Tests
         }
 
         [Fact]
-        public void Layout_embedded_in_an_assembly_replaces_the_sections()
+        public void Layout_embedded_in_an_assembly_replaces_sections_and_watermark()
         {
             var r = new obtaDexReport();
             r.Sections.Add(new Detail("old"));
+            r.WaterMark.Text = "old";
             r.LoadLayout(typeof(LayoutTests), "DataReports.Tests.Layout.xml");
             Assert.Equal("Header Detail", string.Join(" ", r.Sections.Cast<Section>().Select(s => s.Name)));
             var t = (obtaDexTextBox)r.Sections[1].Controls[0];
             Assert.Equal("Name", t.DataField);
             Assert.Equal(new RectangleF(12, 0, 200, 18), t.Bounds);
             Assert.Equal(PaperKind.A5, r.PaperKind);
+            Assert.Equal("", r.WaterMark.Text);
         }
     }
 }
