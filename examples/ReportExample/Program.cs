@@ -35,7 +35,7 @@ namespace ReportExample
             table.Columns.Add("InStock", typeof(bool));
             string[] categories = { "Hardware", "Software", "Supplies" };
             for (int i = 0; i < 24; i++)
-                table.Rows.Add(categories[i / 8], "ITEM-" + (1001 + i), "Item " + (i + 1), (i * 7) % 25, i % 3 != 0);
+                table.Rows.Add(categories[i / 8], (1001 + i).ToString(), "Item " + (i + 1), (i * 7) % 25, i % 3 != 0);
 
             // A small picture drawn in code.
             var logo = new Bitmap(64, 32);
@@ -58,18 +58,18 @@ namespace ReportExample
                 new obtaDexLabel("hBarcode") { Text = "Barcode", Location = new PointF(400, 4), Size = new SizeF(200, 22) },
                 new obtaDexLine { Name = "hLine", X1 = 0, Y1 = 28, X2 = 600, Y2 = 28, LineWeight = 2 });
             Add(report, new GroupHeader("GroupHeader") { GroupFields = new[] { "Category" } }, 34,
-                new obtaDexShape { Name = "gBack", Style = ShapeStyle.Rectangle, BackColor = Color.LightSteelBlue, Location = new PointF(0, 4), Size = new SizeF(600, 26) },
-                new obtaDexTextBox { Name = "gCategory", DataField = "Category", TextFont = new Font("DejaVu Sans", 11, FontStyle.Bold), Location = new PointF(6, 4), Size = new SizeF(300, 26) });
-            Add(report, new Detail("Detail"), 44,
-                new obtaDexTextBox { Name = "dCode", DataField = "Code", Location = new PointF(0, 10), Size = new SizeF(100, 22) },
-                new obtaDexTextBox { Name = "dItem", DataField = "Item", Location = new PointF(110, 10), Size = new SizeF(120, 22) },
-                new obtaDexTextBox { Name = "dQty", DataField = "Qty", Location = new PointF(240, 10), Size = new SizeF(50, 22) },
-                new obtaDexCheckBox { Name = "dStock", DataField = "InStock", Text = "", Location = new PointF(300, 10), Size = new SizeF(80, 22) },
-                new obtaDexBarcode { Name = "dBarcode", DataField = "Code", BarcodeType = DataReports.Barcodes.BarCodeType.Code128, Location = new PointF(400, 2), Size = new SizeF(200, 40) });
-            var groupTotal = new obtaDexTextBox { Name = "gTotal", DataField = "Qty", SummaryFunc = AggregateType.Sum, TextFont = new Font("DejaVu Sans", 10, FontStyle.Bold), Location = new PointF(240, 4), Size = new SizeF(50, 26) };
+                new obtaDexShape { Name = "gMark", Style = ShapeStyle.Ellipse, BackColor = Color.SteelBlue, Location = new PointF(0, 9), Size = new SizeF(16, 16) },
+                new obtaDexTextBox { Name = "gCategory", DataField = "Category", TextFont = new Font("DejaVu Sans", 11, FontStyle.Bold), Location = new PointF(22, 4), Size = new SizeF(300, 26) });
+            // The barcode sizes itself; Module and BarHeight are in millimetres (0.53 mm is two pixels at 96 dpi).
+            Add(report, new Detail("Detail") { KeepTogether = true }, 56,
+                new obtaDexTextBox { Name = "dCode", DataField = "Code", Location = new PointF(0, 16), Size = new SizeF(100, 22) },
+                new obtaDexTextBox { Name = "dItem", DataField = "Item", Location = new PointF(110, 16), Size = new SizeF(120, 22) },
+                new obtaDexTextBox { Name = "dQty", DataField = "Qty", Location = new PointF(240, 16), Size = new SizeF(50, 22) },
+                new obtaDexCheckBox { Name = "dStock", DataField = "InStock", Text = "", Location = new PointF(300, 16), Size = new SizeF(80, 22) },
+                new obtaDexBarcode { Name = "dBarcode", DataField = "Code", BarcodeType = DataReports.Barcodes.BarCodeType.Code128, Module = 0.53f, BarHeight = 6, Location = new PointF(400, 2), Size = new SizeF(200, 52) });
             Add(report, new GroupFooter("GroupFooter"), 34,
                 new obtaDexLabel("gTotalLabel") { Text = "Total quantity", Location = new PointF(110, 6), Size = new SizeF(120, 22) },
-                groupTotal);
+                new obtaDexTextBox { Name = "gTotal", DataField = "Qty", SummaryFunc = AggregateType.Sum, TextFont = new Font("DejaVu Sans", 10, FontStyle.Bold), Location = new PointF(240, 4), Size = new SizeF(50, 26) });
             var pageNumber = new obtaDexLabel("pageNumber") { TextAlign = ContentAlignment.TopRight, Location = new PointF(500, 8), Size = new SizeF(100, 22) };
             var pageFooter = Add(report, new PageFooter("PageFooter"), 34,
                 new obtaDexLine { Name = "fLine", X1 = 0, Y1 = 4, X2 = 600, Y2 = 4 },
