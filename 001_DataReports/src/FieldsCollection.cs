@@ -21,6 +21,11 @@ namespace DataReports {
 		}
 
 		internal obtaDexField Add(string name, int colIndex, TypeCode typecode, bool isDBValue) {
+			// The same column again (a sub-report's data is set up anew for each parent row) keeps
+			// its field, so the controls' bound aliases go on reading it.
+			int i = IndexOf_pm(name);
+			if (i >= 0 && this[i].ColIndex == colIndex && this[i].Typecode == typecode && this[i].IsDBValue == isDBValue)
+				return this[i];
 			obtaDexField f = new obtaDexField(name, colIndex, typecode, isDBValue);
 			Add(f);
 			return f;

@@ -117,7 +117,10 @@ namespace DataReports.Tests
             var hits = new List<string>();
             while (hits.Count < 10 && doc.Find(info))
             {
-                hits.Add(info.page.PageIndex + ":" + Text(info.Field.PF));
+                FindFieldInfo hit = info.Field;
+                while (hit is FindSRInfo && ((FindSRInfo)hit).Field != null)
+                    hit = ((FindSRInfo)hit).Field;   // a hit inside a sub-report
+                hits.Add(info.page.PageIndex + ":" + Text(hit.PF));
                 Assert.True(info.Bound.Width > 0 && info.Bound.Y >= 96, "bound in 96-dpi pixels below the top margin");
             }
             return hits;
@@ -466,6 +469,61 @@ namespace DataReports.Tests
             r.Script = script;
             r.ScriptRefAssemblies = new[] { typeof(obtaDexReport).Assembly.Location };
             Assert.Equal(new[] { true, true, false, true, true, false }, QtyShown(r));
+        }
+
+        static obtaDexReport WithSubReport(out obtaDexSubReport sr)
+        {
+            var sub = new obtaDexReport();
+            Add(sub, new Detail("SubDetail"), 24, Box("part", "Item", 0, 150));
+            var parts = new DataTable("p");
+            parts.Columns.Add("Item", typeof(string));
+            foreach (string x in new[] { "bolt", "nut", "washer" }) parts.Rows.Add(x);
+            sub.DataSource = parts;
+            var r = new obtaDexReport();
+            sr = new obtaDexSubReport { Name = "sr", Report = sub, CanGrow = true, Location = new PointF(200, 0), Size = new SizeF(200, 30) };
+            Add(r, new Detail("Detail"), 32, Box("item", "Item", 0, 150), sr);
+            r.DataSource = Table(2);
+            return r;
+        }
+
+        [Fact]
+        public void Sub_report_rows_are_built_inside_each_band_and_found()
+        {
+            obtaDexSubReport sr;
+            var r = WithSubReport(out sr);
+            var details = Pages(r).SelectMany(Rows).ToList();
+            Assert.Equal(2, details.Count);
+            var field = (PageSRField)details[1].PFields.Cast<PageField>().Single(f => f.Type == ControlType.SubReport);
+            Assert.Equal(new[] { "bolt", "nut", "washer" }, field.pageRows.Cast<PageRow>().Select(x => Text(x.PFields[0])));
+            Assert.True(details[1].Height >= 3 * 24 / 96f, "the band grows with its sub-report");
+            Assert.Equal(new[] { "1:washer", "1:washer" }, FindAll(r.Document, "washer", false, false, 1));
+            Assert.Equal(new[] { "1:nut", "1:nut" }, FindAll(r.Document, "nut", false, false, -1));
+        }
+
+        [Fact]
+        public void Watermark_is_drawn_under_or_over_the_rows()
+        {
+            var r = Grouped(Table(3));
+            r.WaterMark.Text = "DRAFT";
+            r.WaterMark.Font = new Font("Arial", 72, FontStyle.Bold);
+            r.WaterMark.ForeColor = Color.Black;
+            r.WaterMark.Visible = true;
+            r.Generate();
+            using (var bmp = ThumbnailGenerator.DrawPage(r.Document, 0, 794, 1123))
+                Assert.True(Ink(bmp, new Rectangle(96, 400, 600, 300)) > 0.02, "the watermark's text in mid-page");
+        }
+
+        [Fact]
+        public void Bookmarks_follow_the_group_headers()
+        {
+            var r = Grouped(Table(60));
+            obtaDexControl cat = Get(r, SectionType.GroupHeader).Controls[0];
+            r.BookmarkTemplates.Add(new Bookmark(cat, "Group"));
+            r.Generate();
+            r.Document.SetBookmark();
+            var nodes = r.Document.BookmarkNode.Nodes;
+            Assert.Equal(new[] { "Cat0", "Cat1", "Cat2" }, nodes.Select(n => n.Text));
+            Assert.Equal(new[] { 1, 1, 2 }, nodes.Select(n => n.PageIndex));
         }
     }
 }
