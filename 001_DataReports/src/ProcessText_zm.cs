@@ -413,7 +413,8 @@ namespace DataReports
         /// <summary>
         /// Returns the size of a range of characters in inches. Font metrics are used after Arabic
         /// text has been seen and the metrics load without error. Otherwise GDI+ measures the range
-        /// in points within the bound width and an effectively unlimited height.
+        /// in pixels of the 96-dpi measuring bitmap (libgdiplus measures in pixels whatever the page
+        /// unit) within the bound width and an effectively unlimited height.
         /// </summary>
         private SizeF GetCharRangeHeight_pm(ref string txt_pm, int rangeSIdx_pm, int rangeLength_pm, float boundWidth_pm, bool isArabicWord_pm)
         {
@@ -436,11 +437,11 @@ namespace DataReports
                     (Math.Abs(_ttfMetric_pm.GetAscent(fontSize_zl)) + Math.Abs(_ttfMetric_pm.GetDescent(fontSize_zl))) / 72f);
             }
 
-            boundWidth_pm = boundWidth_pm*72f;
+            boundWidth_pm = boundWidth_pm*96f;
             var g = obtaDexGraphics_zm.GetGraphics_zm();
             GraphicsUnit unit = g.PageUnit;
 
-            g.PageUnit = GraphicsUnit.Point;
+            g.PageUnit = GraphicsUnit.Display;
             RectangleF txtRange_zm = RectangleF.Empty;
             try
             {
@@ -469,8 +470,8 @@ namespace DataReports
                 g.PageUnit = unit;
             }
             var size_zr = txtRange_zm.Size;
-            size_zr.Width /= 72f;
-            size_zr.Height /= 72f;
+            size_zr.Width /= 96f;
+            size_zr.Height /= 96f;
             return size_zr;
         }
 

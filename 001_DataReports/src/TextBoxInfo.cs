@@ -146,14 +146,14 @@ namespace DataReports
 			{
 				int pad	= 2 * pad_pm;
 
-				// Measuring in points matches the point-based width and padding; the result is
-				// converted back to inches.
-				g.PageUnit = GraphicsUnit.Point;
+				// Measured in pixels of the 96-dpi measuring bitmap (libgdiplus measures in pixels
+				// whatever the page unit); the padding is in points, the result in inches.
+				g.PageUnit = GraphicsUnit.Display;
 
 				height = (g.MeasureString(txt_pm, 
 					txtdata_pm.Font,
-					(int)(width_pm * 72) - pad,
-					txtdata_pm.StringFormat).Height + pad) / 72f;
+					(int)((width_pm * 72 - pad) * 96 / 72),
+					txtdata_pm.StringFormat).Height * 72 / 96 + pad) / 72f;
 			}
 			finally
 			{

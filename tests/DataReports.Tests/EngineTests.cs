@@ -525,5 +525,44 @@ namespace DataReports.Tests
             Assert.Equal(new[] { "Cat0", "Cat1", "Cat2" }, nodes.Select(n => n.Text));
             Assert.Equal(new[] { 1, 1, 2 }, nodes.Select(n => n.PageIndex));
         }
+
+        [Theory]
+        [InlineData("\u0633\u0644\u0627\u0645", "\uFEB3\uFEFC\uFEE1")]           // seen initial, lam-alef as one final ligature, meem alone
+        [InlineData("\u0645\u062D\u0645\u062F", "\uFEE3\uFEA4\uFEE4\uFEAA")]   // initial, medial, medial, final
+        [InlineData("\u0628\u064E\u0627 ab", "\uFE91\u064E\uFE8E ab")]          // a mark between joined letters, Latin kept
+        public void Arabic_letters_take_their_joined_forms(string text, string shaped)
+        {
+            Assert.Equal(shaped, new ArabicShaping(8).shape(text));
+        }
+
+        [Fact]
+        public void Right_to_left_Arabic_text_wraps_within_its_width()
+        {
+            var font = new Font("DejaVu Sans", 12);
+            if (new ComplexFont(font).IsError)
+                return;   // needs an installed font with Arabic (fonts-dejavu-core)
+            string text = string.Join(" ", Enumerable.Repeat("\u0633\u0644\u0627\u0645 \u0639\u0644\u064A\u0643\u0645", 6));
+            var lines = new ProcessText_zm().Process(ref font, ref text, 1.5f, true);
+            Assert.True(lines.Length > 2, "wrapped into " + lines.Length + " lines");
+            Assert.Equal(text.Replace(" ", ""), string.Concat(lines.Select(l => l.Data.Substring(l.StartIndex, l.Length))).Replace(" ", ""));
+            var metrics = new ComplexFont(font);
+            Assert.All(lines, l => Assert.InRange(metrics.GetTextWidth(new ArabicShaping(8).shape(l.Data.Substring(l.StartIndex, l.Length).Trim()), 12) / 72f, 0.2f, 1.5f));
+        }
+
+        [Fact]
+        public void Text_wraps_at_the_box_width()
+        {
+            var font = new Font("Arial", 10);
+            string text = string.Join(" ", Enumerable.Repeat("abcde fghij", 20));
+            var lines = new ProcessText_zm().Process(ref font, ref text, 2f, false);
+            var metrics = new ComplexFont(font);   // the font file's own widths, in points
+            for (int i = 0; i < lines.Length - 1; i++)
+            {
+                string line = lines[i].Data.Substring(lines[i].StartIndex, lines[i].Length).Trim();
+                Assert.InRange(metrics.GetTextWidth(line, 10), 0, 144);
+                Assert.True(metrics.GetTextWidth(line + " abcde", 10) > 144 - 4, "line " + i + " could take another word: " + line);
+            }
+            Assert.InRange(lines[0].Height, 0.14f, 0.18f);   // one 10 pt line (before: 0.22 in, measured in pixels as points)
+        }
     }
 }
