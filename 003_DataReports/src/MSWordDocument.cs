@@ -55,6 +55,14 @@ namespace DataReports
 			return retValue;
 		}
 
+		/// <summary>
+		/// Closes the package after an error, so the file or stream is not left open.
+		/// </summary>
+		private void ClosePackage_pm()
+		{
+			try { wordDocument.Dispose(); } catch { }
+		}
+
 		private string GetNextResId_pm()
 		{
 			string retValue = "rId" + _resId_pm++.ToString();
@@ -70,7 +78,11 @@ namespace DataReports
 				wordDocument = WordprocessingDocument.Create(filePath, DocumentFormat.OpenXml.WordprocessingDocumentType.Document);
 				Export_pm(document, 1, document.Pages.Count);
 			}
-			catch { }
+			catch
+			{
+				ClosePackage_pm();
+				throw;
+			}
 		}
 
 		public void Export(Document document, string filePath, int fromPageNo, int toPageNo)
@@ -88,7 +100,11 @@ namespace DataReports
 				wordDocument = WordprocessingDocument.Create(filePath, DocumentFormat.OpenXml.WordprocessingDocumentType.Document);
 				Export_pm(document, fromPageNo, toPageNo);
 			}
-			catch { }
+			catch
+			{
+				ClosePackage_pm();
+				throw;
+			}
 		}
 
 		public void Export(Document document, System.IO.Stream stream)
@@ -98,7 +114,11 @@ namespace DataReports
 				wordDocument = WordprocessingDocument.Create(stream, DocumentFormat.OpenXml.WordprocessingDocumentType.Document);
 				Export_pm(document, 1, document.Pages.Count);
 			}
-			catch { }
+			catch
+			{
+				ClosePackage_pm();
+				throw;
+			}
 		}
 
 		public void Export(Document document, System.IO.Stream stream, int fromPageNo, int toPageNo)
@@ -114,7 +134,11 @@ namespace DataReports
 				wordDocument = WordprocessingDocument.Create(stream, DocumentFormat.OpenXml.WordprocessingDocumentType.Document);
 				Export_pm(document, fromPageNo, toPageNo);
 			}
-			catch { }
+			catch
+			{
+				ClosePackage_pm();
+				throw;
+			}
 		}
 		#endregion
 
@@ -129,9 +153,9 @@ namespace DataReports
 		{
 			System.Drawing.RectangleF printBounds = doc.PrintBound;
 			Single marginLeft = printBounds.Left;
-			Single marginRight = printBounds.Right;
+			Single marginRight = doc.PageWidth - printBounds.Right;
 			Single marginTop = printBounds.Top;
-			Single marginBottom = printBounds.Bottom;
+			Single marginBottom = doc.PageHeight - printBounds.Bottom;
 			Single repWidth = doc.ReportWidth;
 
 			_mainDocPart_pm = wordDocument.AddMainDocumentPart();
@@ -632,26 +656,30 @@ namespace DataReports
 				runTextProp.Append(new DocumentFormat.OpenXml.Wordprocessing.Strike());
 			}
 
+			//Color
+			if (colorData_pm.ForeColor != System.Drawing.Color.Black)
+			{
+				runTextProp.Append(new DocumentFormat.OpenXml.Wordprocessing.Color() { Val = MSWordDocument.ToHexBinaryRGB(colorData_pm.ForeColor).Value.Substring(1) });
+			}
+
+			runTextProp.Append(new DocumentFormat.OpenXml.Wordprocessing.FontSize() { Val = txtFontsize.ToString() });
+
 			if ((fontField.Style & System.Drawing.FontStyle.Underline) == System.Drawing.FontStyle.Underline)
 			{
 				runTextProp.Append(new DocumentFormat.OpenXml.Wordprocessing.Underline());
 			}
 
-			runTextProp.Append(new DocumentFormat.OpenXml.Wordprocessing.FontSize() { Val = txtFontsize.ToString() });
-
-			//Color
-			if (colorData_pm.ForeColor != System.Drawing.Color.Black)
-			{
-				runTextProp.Append(new DocumentFormat.OpenXml.Wordprocessing.Color() { Val = MSWordDocument.ToHexBinaryRGB(colorData_pm.ForeColor) });
-			}
-
 			runText.Append(runTextProp);
 
 			// Preserve keeps leading, trailing and repeated spaces in the formatted value.
-			DocumentFormat.OpenXml.Wordprocessing.Text txt = new DocumentFormat.OpenXml.Wordprocessing.Text() { Space = DocumentFormat.OpenXml.SpaceProcessingModeValues.Preserve };
-			txt.Text = TextBoxInfo.GetString(pf.Value, txtData_pm.OutputFormat);
-
-			runText.Append(txt);
+			// Each line of the value is its own w:t, with a w:br between lines.
+			string[] lines = TextBoxInfo.GetString(pf.Value, txtData_pm.OutputFormat).Replace("\r\n", "\n").Split('\n');
+			for (int i = 0; i < lines.Length; i++)
+			{
+				if (i > 0)
+					runText.Append(new DocumentFormat.OpenXml.Wordprocessing.Break());
+				runText.Append(new DocumentFormat.OpenXml.Wordprocessing.Text(lines[i]) { Space = DocumentFormat.OpenXml.SpaceProcessingModeValues.Preserve });
+			}
 			paragraph.Append(runText);
 
 			txtBoxContent.Append(paragraph);
@@ -942,8 +970,9 @@ namespace DataReports
 		/// <summary>
 		/// This returns the cached image part for an image, or creates one. Cache keys are the
 		/// image object's hash code or the lower-cased file path's hash, so the same instance or
-		/// the same path (ignoring case) is embedded only once. Only JPEG keeps its format; every
-		/// other format is stored as PNG.
+		/// the same path (ignoring case) is embedded only once. RawFormat is never the
+		/// ImageFormat.Jpeg instance, so every image is declared and stored as PNG (as
+		/// Helper.SaveImageToStream_zm writes it).
 		/// </summary>
 		private ImagePart_zm GetImagePart(System.Drawing.Image image_pm, string imagPath_pm)
 		{
@@ -1109,7 +1138,7 @@ namespace DataReports
 			int cx = MSWordDocument.PointToEMU(bcW);
 			int cy = MSWordDocument.PointToEMU(bcH);
 
-			DocumentFormat.OpenXml.Drawing.Wordprocessing.Drawing img_drawing = new DocumentFormat.OpenXml.Drawing.Wordprocessing.Drawing(
+			DocumentFormat.OpenXml.Wordprocessing.Drawing img_drawing = new DocumentFormat.OpenXml.Wordprocessing.Drawing(
 
 				new DocumentFormat.OpenXml.Drawing.Wordprocessing.Inline(
 
@@ -1125,7 +1154,7 @@ namespace DataReports
 
 					new DocumentFormat.OpenXml.Drawing.Wordprocessing.DocProperties()
 					{
-						Id = (DocumentFormat.OpenXml.UInt32Value)1U,
+						Id = (DocumentFormat.OpenXml.UInt32Value)_shapeId_pm++,
 						Name = "Pic-" + objName
 					},
 
@@ -1328,7 +1357,7 @@ namespace DataReports
 			int cx = MSWordDocument.PointToEMU(bcW);
 			int cy = MSWordDocument.PointToEMU(bcH);
 
-			DocumentFormat.OpenXml.Drawing.Wordprocessing.Drawing img_drawing = new DocumentFormat.OpenXml.Drawing.Wordprocessing.Drawing(
+			DocumentFormat.OpenXml.Wordprocessing.Drawing img_drawing = new DocumentFormat.OpenXml.Wordprocessing.Drawing(
 
 				new DocumentFormat.OpenXml.Drawing.Wordprocessing.Inline(
 
@@ -1344,7 +1373,7 @@ namespace DataReports
 
 					new DocumentFormat.OpenXml.Drawing.Wordprocessing.DocProperties()
 					{
-						Id = (DocumentFormat.OpenXml.UInt32Value)1U,
+						Id = (DocumentFormat.OpenXml.UInt32Value)_shapeId_pm++,
 						Name = "Pic-" + objName
 					},
 
@@ -1504,17 +1533,17 @@ namespace DataReports
 					runTextProp.Append(new DocumentFormat.OpenXml.Wordprocessing.Strike());
 				}
 
-				if ((fontField.Style & System.Drawing.FontStyle.Underline) == System.Drawing.FontStyle.Underline)
+				//Color
+				if (cd.ForeColor != System.Drawing.Color.Black)
 				{
-					runTextProp.Append(new DocumentFormat.OpenXml.Wordprocessing.Underline());
+					runTextProp.Append(new DocumentFormat.OpenXml.Wordprocessing.Color() { Val = MSWordDocument.ToHexBinaryRGB(cd.ForeColor).Value.Substring(1) });
 				}
 
                 runTextProp.Append(new DocumentFormat.OpenXml.Wordprocessing.FontSize() { Val = txtFontsize.ToString() });
 
-				//Color
-				if (cd.ForeColor != System.Drawing.Color.Black)
+				if ((fontField.Style & System.Drawing.FontStyle.Underline) == System.Drawing.FontStyle.Underline)
 				{
-					runTextProp.Append(new DocumentFormat.OpenXml.Wordprocessing.Color() { Val = MSWordDocument.ToHexBinaryRGB(cd.ForeColor) });
+					runTextProp.Append(new DocumentFormat.OpenXml.Wordprocessing.Underline());
 				}
 
 				runText.Append(runTextProp);
@@ -1654,7 +1683,7 @@ namespace DataReports
 			DocumentFormat.OpenXml.Vml.Rectangle bgRect = new DocumentFormat.OpenXml.Vml.Rectangle()
 			{
 				Id = GetNextShapeId_pm(),
-				Style = styleField_pm + string.Format("left:{0}pt;top:{1}pt;width:{2}pt;height:{3}pt", boundField_pm.Left, boundField_pm.Top, boundField_pm.Width, boundField_pm.Height),
+				Style = styleField_pm + string.Format(System.Globalization.CultureInfo.InvariantCulture, "left:{0}pt;top:{1}pt;width:{2}pt;height:{3}pt", boundField_pm.Left, boundField_pm.Top, boundField_pm.Width, boundField_pm.Height),
 				Filled = DocumentFormat.OpenXml.TrueFalseValue.FromBoolean(true),
 				FillColor = MSWordDocument.ToHexBinaryRGB(fillColor_pm),
 				Stroked = DocumentFormat.OpenXml.TrueFalseValue.FromBoolean(false)
