@@ -564,5 +564,53 @@ namespace DataReports.Tests
             }
             Assert.InRange(lines[0].Height, 0.14f, 0.18f);   // one 10 pt line (before: 0.22 in, measured in pixels as points)
         }
+
+        [Fact]
+        public void Every_control_kind_is_drawn_on_its_page()
+        {
+            var picture = new Bitmap(8, 8);
+            using (var g = Graphics.FromImage(picture)) g.Clear(Color.Black);
+            string rtf;
+            using (var box = new System.Windows.Forms.RichTextBox { Text = "Rich [!Item]" })
+                rtf = box.Rtf;
+            var controls = new obtaDexControl[]
+            {
+                new obtaDexLabel { Text = "Turned", Angle = Angle.Angle90, Location = new PointF(0, 0), Size = new SizeF(30, 90) },
+                new obtaDexCheckBox { Text = "Checked", Checked = true, Location = new PointF(40, 0), Size = new SizeF(90, 24) },
+                new obtaDexLine { X1 = 140, Y1 = 10, X2 = 230, Y2 = 80, LineWeight = 3 },
+                new obtaDexShape { Style = ShapeStyle.Ellipse, BackColor = Color.Black, Location = new PointF(240, 0), Size = new SizeF(90, 90) },
+                new obtaDexPicture { Image = picture, SizeMode = SizeMode.StretchImage, Location = new PointF(340, 0), Size = new SizeF(90, 90) },
+                new obtaDexRichText { RTF = rtf, Location = new PointF(440, 0), Size = new SizeF(100, 40) },
+                new obtaDexBarcode { CodeText = "12345", Location = new PointF(440, 50), Size = new SizeF(100, 40) },
+            };
+            var r = new obtaDexReport();
+            Add(r, new Detail("Detail"), 96, controls);
+            r.DataSource = Table(1);
+            r.Generate();
+            PageRow row = Rows(r.Document.Pages.GetPage(0)).Single();
+            using (var bmp = ThumbnailGenerator.DrawPage(r.Document, 0, 794, 1123))
+                foreach (obtaDexControl c in controls)
+                {
+                    PageField f = row.PFields.Cast<PageField>().Single(x => x.control == c);
+                    var area = Rectangle.Round(new RectangleF(96 + f.X * 96, (row.Top + f.Y) * 96, Math.Max(f.Width * 96, 4), Math.Max(f.Height * 96, 4)));
+                    Assert.True(Ink(bmp, area) > 0.01, c.Type + " is drawn");
+                }
+        }
+
+        [Fact]
+        public void Rich_text_is_split_over_pages()
+        {
+            string rtf;
+            using (var box = new System.Windows.Forms.RichTextBox { Text = string.Join("\n", Enumerable.Range(1, 80).Select(i => "Line " + i)) })
+                rtf = box.Rtf;
+            var r = new obtaDexReport();
+            Add(r, new Detail("Detail") { CanGrow = true }, 26, new obtaDexRichText { Name = "rt", RTF = rtf, CanGrow = true, Size = new SizeF(300, 24) });
+            r.DataSource = Table(1);
+            var pages = Pages(r);
+            Assert.True(pages.Count >= 2, "80 lines take more than a page");
+            var pieces = pages.Select(p => (RichTextField)Rows(p).Single().PFields[0]).ToList();
+            Assert.Equal(0, pieces[0].charFrom);
+            Assert.Equal(pieces[0].charTo + 1, pieces[1].charFrom);   // the next page goes on where this one stopped
+        }
     }
 }
