@@ -137,17 +137,10 @@ namespace DataReports.PDFExport
             string
                 ret = "";
 
-            // A zero offset is written as "Z" in PDF dates and "TZD" in XMP dates.
+            // A zero offset is written as "Z" in PDF and XMP dates.
             if( tmpTimeCOffset.Ticks == 0 )
             {
-                if( !isXmpData )
-                {
-                    return "Z";
-                }
-                else
-                {
-                    return "TZD";
-                }
+                return "Z";
             }
             else
             {

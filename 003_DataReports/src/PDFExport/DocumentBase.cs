@@ -490,10 +490,13 @@ namespace DataReports.PDFExport
                 if (this._comformanceLevel_pm != value)
                 {
                     this._comformanceLevel_pm = value;
-                    // Every level other than PDF1B, including NONE and the ZUGFeRD levels, gets
-                    // the PDF/A-2 validator.
+                    // NONE drops the validator; every level other than PDF1B, including the ZUGFeRD
+                    // levels, gets the PDF/A-2 validator.
                     switch (_comformanceLevel_pm)
                     {
+                        case ComformanceLevel.NONE:
+                            _pdfaValidator = null;
+                            break;
                         case ComformanceLevel.PDF1B:
                             _pdfaValidator = new Pdf1AValidator();
                             break;

@@ -210,9 +210,7 @@ namespace DataReports.PDFExport
                         );
                 }
 
-                // The hint is added only when DisableECI is false, and it then carries false. When
-                // DisableECI is true, no hint is sent.
-                if (!this.DisableECI)
+                if (this.DisableECI)
                 {
                     options.Add(
                         EncodeHintType.DISABLE_ECI, this.DisableECI

@@ -506,6 +506,15 @@ namespace DataReports.PDFExport
                 if (!Helper.IsNullString(OpenActionJS))
                     this.OpenActionJavaScript = OpenActionJS;
 
+                // In single-pass mode the pages go straight to the single-pass writer, after its
+                // header on the first export; Close() writes the rest.
+                if (isSinglePassMode_gm)
+                {
+                    IntializeSinglePass_gm();
+                    this.pages_gm.Write(document_pm, fromPageNo_pm, toPageNo_pm, ref spOutStream_gm);
+                    return;
+                }
+
                 // A new trailer is created on every call, and the document info is recreated if an
                 // earlier export disposed it. Offsets of an earlier export are dropped, so objects
                 // not written again become free entries. This lets the same PDFDocument be
@@ -616,15 +625,15 @@ namespace DataReports.PDFExport
         }
 
         /// <summary>
-        /// Chooses the encryptor and may raise the PDF version. Encryption is turned off when the
-        /// PDF/A validator's AllowEncrypt is set. AES-256 forces version "1.7" when the version is
+        /// Chooses the encryptor and may raise the PDF version. Encryption is turned off when a
+        /// PDF/A validator does not allow it. AES-256 forces version "1.7" when the version is
         /// unset or lower. Other encryption forces "1.4" only when no version is set.
         /// </summary>
         void SetSecurityManager_pm(ref string ver_pm)
         {
             if (this.SecurityManager != null && this.SecurityManager.UseEncryption == true)
             {
-                if (this.PdfAValidator != null && this.PdfAValidator.AllowEncrypt)
+                if (this.PdfAValidator != null && !this.PdfAValidator.AllowEncrypt)
                 {
                     // This also clears UseEncryption on the caller's SecurityManager, so the
                     // change lasts beyond this export.
@@ -670,6 +679,9 @@ namespace DataReports.PDFExport
             if (!_spIntialized_pm && isSinglePassMode_gm)
             {
                 this.RegisterNewObject_gm();    
+                // As in Generate_pm, slots not written yet are free entries.
+                foreach (XRef_gm xref in xrefTable_gm)
+                    xref.newByteOffset_gm = -1;
                 _spIntialized_pm = true;
                 _memCultureInfo_pm = Thread.CurrentThread.CurrentCulture;
                 // The caller's culture is saved here and only restored in Close(). Until then the

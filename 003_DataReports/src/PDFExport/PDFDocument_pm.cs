@@ -301,8 +301,9 @@ namespace DataReports.PDFExport
             dictionary_gm.ToPdf_gm(ref bs_pm, ref enc);
             bs_pm.Write13_gm("endobj");
             // The profile is written right after this object, so it is written only through this
-            // intent. Write_gm assumes a profile was given; with none it fails here.
-            _iccProfile_pm.Write_gm(ref bs_pm);
+            // intent.
+            if (_iccProfile_pm != null)
+                _iccProfile_pm.Write_gm(ref bs_pm);
         }
 
         internal PdfOutputIntent()
@@ -701,7 +702,7 @@ namespace DataReports.PDFExport
             bs_pm.Write13_gm(String.Format("{0} {1}", objIndex_gm, "0 obj"));
             bs_pm.Write13_gm("<<");
             bs_pm.Write13_gm("/Type /Metadata");
-            bs_pm.Write13_gm("/SubType /XML");
+            bs_pm.Write13_gm("/Subtype /XML");
             bs_pm.Write13_gm(String.Format("/Length {0} ", buffLen));
             // The filter entry is added only when the content stream reports compression, so the
             // dictionary matches how the bytes were stored.

@@ -24,7 +24,9 @@ namespace DataReports.PDFExport
 		/// </summary>
 		internal void Write(Document doc, int from, int to, ref BufferStream_gm bs)
 		{
-			_kids_pm.Clear();
+			if (!doc_gm.IsSinglePassMode)
+				_kids_pm.Clear();
+			List<PDFPage> made = new List<PDFPage>();
 			int count = doc.Pages.Count;
 			if (from < 1) from = 1;
 			if (to > count) to = count;
@@ -42,13 +44,16 @@ namespace DataReports.PDFExport
 					pp.Initialize(doc.PageWidth * 72f, doc.PageHeight * 72f, doc.LeftMargin * 72f, doc.RightMargin * 72f, doc.ReportWidth * 72f);
 					pp.PdfWMark = _watermark_pm;
 					_kids_pm.Add(pp.Write_gm(ref page, ref bs));
+					made.Add(pp);
 				}
 			}
 			finally
 			{
 				ContentStream_gm.noCompress_gm = noCompress;
 			}
-			Write_gm(ref bs);
+			doc_gm.outlines_gm.AddReportBookmarks_gm(doc, made, from);
+			if (!doc_gm.IsSinglePassMode)
+				Write_gm(ref bs);
 		}
 
 		/// <summary>Single pass: a page already written joins the tree.</summary>

@@ -72,6 +72,14 @@ namespace DataReports.PDFExport
 					bs_pm.Write_gm(string.Format(" {0} 0 R ", f.objIndex_gm));
 				}
 				bs_pm.Write13_gm("] >> >>");
+				// PDF/A-3 names the files that belong to the document in /AF.
+				if (doc.ComformanceLevel >= ComformanceLevel.PDF3B)
+				{
+					bs_pm.Write_gm("/AF [");
+					foreach (PdfEmbeddedFile f in doc.embeddedFiles_gm)
+						bs_pm.Write_gm(string.Format("{0} 0 R ", f.objIndex_gm));
+					bs_pm.Write13_gm("]");
+				}
 			}
 			bs_pm.Write13_gm(">>");
 			bs_pm.Write13_gm("endobj");

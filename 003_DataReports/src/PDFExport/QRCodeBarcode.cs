@@ -87,9 +87,7 @@ namespace DataReports.PDFExport
                         EncodeHintType.CHARACTER_SET, this._encoding
                         );
                 }
-                // As with PDF417, the hint is sent only when DisableECI is false and carries
-                // false; a true value sends nothing.
-                if (!this.DisableECI)
+                if (this.DisableECI)
                 {
                     options.Add(
                         EncodeHintType.DISABLE_ECI, this.DisableECI

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace DataReports.PDFExport.Element
 {
 	/// <summary>The outline (bookmark) tree root; it writes its items too, since Bookmark.Write_gm writes nothing.</summary>
@@ -8,6 +10,48 @@ namespace DataReports.PDFExport.Element
 		internal Outlines_gm(DocumentBase doc) : base(doc)
 		{
 			Bookmarks_gm = new Bookmarks(this);
+		}
+
+		List<Bookmark> _report_pm = new List<Bookmark>();
+
+		/// <summary>
+		/// The report's bookmark tree (Document.BookmarkNode) becomes outline items that open the
+		/// written pages at the node's top; the items of an earlier export are replaced, unless
+		/// single-pass mode appends the reports.
+		/// </summary>
+		internal void AddReportBookmarks_gm(Document doc, List<PDFPage> pages, int from)
+		{
+			if (!doc_gm.IsSinglePassMode)
+				foreach (Bookmark b in _report_pm)
+					Bookmarks_gm.Remove(b);
+			_report_pm.Clear();
+			doc.SetBookmark();
+			BookmarkNode root = doc.BookmarkNode;
+			if (root == null || pages.Count == 0)
+				return;
+			Bookmarks target = Bookmarks_gm;
+			if (!Helper_gm.IsNullString_gm(root.Title))
+			{
+				Bookmark top = new Bookmark(root.Title, pages[0], 0);
+				_report_pm.Add(top);
+				Bookmarks_gm.Add(top);
+				target = top.Nodes;
+			}
+			foreach (BookmarkNode n in root.Nodes)
+				AddNode_pm(target, n, pages, from);
+		}
+
+		void AddNode_pm(Bookmarks target, BookmarkNode node, List<PDFPage> pages, int from)
+		{
+			int i = node.PageIndex - from;
+			if (i < 0 || i >= pages.Count)
+				return;
+			Bookmark b = new Bookmark(node.Text ?? string.Empty, pages[i], node.Bound.IsEmpty ? 0 : node.Bound.Top * 72f / 96f);
+			target.Add(b);
+			if (target == Bookmarks_gm)
+				_report_pm.Add(b);
+			foreach (BookmarkNode n in node.Nodes)
+				AddNode_pm(b.Nodes, n, pages, from);
 		}
 
 		internal override void Register_gm(DocumentBase doc)
