@@ -28,7 +28,6 @@ namespace DataReports {
 			if (i >= 0 && this[i].ColIndex == colIndex && this[i].Typecode == typecode && this[i].IsDBValue == isDBValue)
 				return this[i];
 			obtaDexField f = new obtaDexField(name, colIndex, typecode, isDBValue);
-			int i = IndexOf_pm(name);
 			if (i < 0)
 				_list_pm.Add(f);
 			else
