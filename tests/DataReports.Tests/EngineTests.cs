@@ -117,7 +117,10 @@ namespace DataReports.Tests
             var hits = new List<string>();
             while (hits.Count < 10 && doc.Find(info))
             {
-                hits.Add(info.page.PageIndex + ":" + Text(info.Field.PF));
+                FindFieldInfo hit = info.Field;
+                while (hit is FindSRInfo && ((FindSRInfo)hit).Field != null)
+                    hit = ((FindSRInfo)hit).Field;   // a hit inside a sub-report
+                hits.Add(info.page.PageIndex + ":" + Text(hit.PF));
                 Assert.True(info.Bound.Width > 0 && info.Bound.Y >= 96, "bound in 96-dpi pixels below the top margin");
             }
             return hits;
@@ -385,6 +388,229 @@ namespace DataReports.Tests
             var fields = details[0].PFields.Cast<PageField>().ToList();
             Assert.Equal(new[] { "Item 0", "0", "Item 1", "1", "Item 2", "2" }, fields.Select(Text));
             Assert.True(fields[2].X > fields[1].X + fields[1].Width - 1e-4, "column 2 right of column 1");
+        }
+
+        [Theory]
+        [InlineData(AggregateType.Sum, "190", "1770")]
+        [InlineData(AggregateType.Count, "20", "60")]
+        [InlineData(AggregateType.Avg, "9", "29")]              // of whole numbers, as DataTable.Compute gives it
+        [InlineData(AggregateType.Min, "0", "0")]
+        [InlineData(AggregateType.Max, "19", "59")]
+        public void Footers_total_their_group_and_the_report(AggregateType fx, string firstGroup, string report)
+        {
+            var rows = Pages(Grouped(Table(60), fx)).SelectMany(Rows).ToList();
+            Assert.Equal(firstGroup, Text(rows.First(x => x.Type == SectionType.GroupFooter).PFields[0]));
+            Assert.Equal(report, Text(rows.Last().PFields[0]));
+        }
+
+        [Theory]
+        [InlineData(SummaryRunning.Group, "590")]
+        [InlineData(SummaryRunning.All, "780")]
+        public void Running_totals_per_group_and_overall(SummaryRunning running, string atRow39)
+        {
+            var r = Grouped(Table(60));
+            var run = Box("run", "Qty", 420);
+            run.SummaryFunc = AggregateType.Sum;
+            run.SummaryRunning = running;
+            Get(r, SectionType.Detail).Controls.Add(run);
+            PageRow row39 = Pages(r).SelectMany(Rows).Last(x => x.Type == SectionType.Detail && x.RowIndex == 39);
+            Assert.Equal(atRow39, Text(row39.PFields.Cast<PageField>().Single(f => f.control == run)));
+        }
+
+        [Fact]
+        public void Page_footer_totals_its_page()
+        {
+            var r = Grouped(Table(60));
+            var sum = Box("psum", "Qty", 300);
+            sum.SummaryFunc = AggregateType.Sum;
+            Get(r, SectionType.PageFooter).Controls.Add(sum);
+            var seen = new HashSet<int>();
+            foreach (Page p in Pages(r))
+            {
+                // a row split over two pages counts on the page it starts on
+                var ids = Rows(p).Where(x => x.Type == SectionType.Detail).Select(x => x.RowIndex).Where(seen.Add).ToList();
+                Assert.Equal(ids.Count == 0 ? "" : ids.Sum().ToString(), Text(p.PageFooterRow.PFields.Cast<PageField>().Single(f => f.control == sum)));
+            }
+        }
+
+        static List<bool> QtyShown(obtaDexReport r)
+        {
+            return Pages(r).SelectMany(Rows).Where(x => x.Type == SectionType.Detail)
+                .Select(x => x.PFields.Cast<PageField>().Single(f => f.control.Name == "qty").visible).ToList();
+        }
+
+        [Fact]
+        public void Report_and_section_events_change_fields_while_the_report_runs()
+        {
+            var r = Grouped(Table(6, 3));
+            var calls = new List<string>();
+            r.ReportStart += (s, e) => calls.Add("start");
+            r.DataInitialize += (s, e) => calls.Add("init");
+            r.ReportEnd += (s, e) => calls.Add("end");
+            r.PageInitialize += (s, e) => calls.Add("page" + e.PageNumber);
+            var detail = Get(r, SectionType.Detail);
+            obtaDexControl qty = detail.Controls.Cast<obtaDexControl>().Single(c => c.Name == "qty");
+            detail.Initialize += (s, e) => qty.Visible = Convert.ToInt32(r.GetCurrentDBValue("Qty")) % 2 == 0;
+            Assert.Equal(new[] { true, false, true, false, true, false }, QtyShown(r));
+            Assert.Equal(new[] { "start", "init", "page1", "end" }, calls);
+        }
+
+        [Theory]
+        [InlineData(ScriptLanguage.CSharp, "int n;\npublic void Detail_Initialize(object sender, EventArgs e) {\n n++;\n foreach (obtaDexControl c in ((Section)sender).Controls) if (c.Name == \"qty\") c.Visible = n % 3 != 0;\n}")]
+        [InlineData(ScriptLanguage.vbnet, "Dim n As Integer\nPublic Sub Detail_Initialize(sender As Object, e As EventArgs)\n n += 1\n For Each c As obtaDexControl In CType(sender, Section).Controls\n  If c.Name = \"qty\" Then c.Visible = n Mod 3 <> 0\n Next\nEnd Sub")]
+        public void Scripts_change_fields_while_the_report_runs(ScriptLanguage language, string script)
+        {
+            // Mono compiles VB with vbnc, which Debian no longer ships: the VB case runs where it is
+            bool vbnc = (Environment.GetEnvironmentVariable("PATH") ?? "").Split(':').Any(d => System.IO.File.Exists(System.IO.Path.Combine(d, "vbnc")));
+            if (language == ScriptLanguage.vbnet && Type.GetType("Mono.Runtime") != null && !vbnc)
+                return;
+            var r = Grouped(Table(6, 3));
+            r.ScriptLanguage = language;
+            r.Script = script;
+            r.ScriptRefAssemblies = new[] { typeof(obtaDexReport).Assembly.Location };
+            Assert.Equal(new[] { true, true, false, true, true, false }, QtyShown(r));
+        }
+
+        static obtaDexReport WithSubReport(out obtaDexSubReport sr)
+        {
+            var sub = new obtaDexReport();
+            Add(sub, new Detail("SubDetail"), 24, Box("part", "Item", 0, 150));
+            var parts = new DataTable("p");
+            parts.Columns.Add("Item", typeof(string));
+            foreach (string x in new[] { "bolt", "nut", "washer" }) parts.Rows.Add(x);
+            sub.DataSource = parts;
+            var r = new obtaDexReport();
+            sr = new obtaDexSubReport { Name = "sr", Report = sub, CanGrow = true, Location = new PointF(200, 0), Size = new SizeF(200, 30) };
+            Add(r, new Detail("Detail"), 32, Box("item", "Item", 0, 150), sr);
+            r.DataSource = Table(2);
+            return r;
+        }
+
+        [Fact]
+        public void Sub_report_rows_are_built_inside_each_band_and_found()
+        {
+            obtaDexSubReport sr;
+            var r = WithSubReport(out sr);
+            var details = Pages(r).SelectMany(Rows).ToList();
+            Assert.Equal(2, details.Count);
+            var field = (PageSRField)details[1].PFields.Cast<PageField>().Single(f => f.Type == ControlType.SubReport);
+            Assert.Equal(new[] { "bolt", "nut", "washer" }, field.pageRows.Cast<PageRow>().Select(x => Text(x.PFields[0])));
+            Assert.True(details[1].Height >= 3 * 24 / 96f, "the band grows with its sub-report");
+            Assert.Equal(new[] { "1:washer", "1:washer" }, FindAll(r.Document, "washer", false, false, 1));
+            Assert.Equal(new[] { "1:nut", "1:nut" }, FindAll(r.Document, "nut", false, false, -1));
+        }
+
+        [Fact]
+        public void Watermark_is_drawn_under_or_over_the_rows()
+        {
+            var r = Grouped(Table(3));
+            r.WaterMark.Text = "DRAFT";
+            r.WaterMark.Font = new Font("Arial", 72, FontStyle.Bold);
+            r.WaterMark.ForeColor = Color.Black;
+            r.WaterMark.Visible = true;
+            r.Generate();
+            using (var bmp = ThumbnailGenerator.DrawPage(r.Document, 0, 794, 1123))
+                Assert.True(Ink(bmp, new Rectangle(96, 400, 600, 300)) > 0.02, "the watermark's text in mid-page");
+        }
+
+        [Fact]
+        public void Bookmarks_follow_the_group_headers()
+        {
+            var r = Grouped(Table(60));
+            obtaDexControl cat = Get(r, SectionType.GroupHeader).Controls[0];
+            r.BookmarkTemplates.Add(new Bookmark(cat, "Group"));
+            r.Generate();
+            r.Document.SetBookmark();
+            var nodes = r.Document.BookmarkNode.Nodes;
+            Assert.Equal(new[] { "Cat0", "Cat1", "Cat2" }, nodes.Select(n => n.Text));
+            Assert.Equal(new[] { 1, 1, 2 }, nodes.Select(n => n.PageIndex));
+        }
+
+        [Theory]
+        [InlineData("\u0633\u0644\u0627\u0645", "\uFEB3\uFEFC\uFEE1")]           // seen initial, lam-alef as one final ligature, meem alone
+        [InlineData("\u0645\u062D\u0645\u062F", "\uFEE3\uFEA4\uFEE4\uFEAA")]   // initial, medial, medial, final
+        [InlineData("\u0628\u064E\u0627 ab", "\uFE91\u064E\uFE8E ab")]          // a mark between joined letters, Latin kept
+        public void Arabic_letters_take_their_joined_forms(string text, string shaped)
+        {
+            Assert.Equal(shaped, new ArabicShaping(8).shape(text));
+        }
+
+        [Fact]
+        public void Right_to_left_Arabic_text_wraps_within_its_width()
+        {
+            var font = new Font("DejaVu Sans", 12);
+            if (new ComplexFont(font).IsError)
+                return;   // needs an installed font with Arabic (fonts-dejavu-core)
+            string text = string.Join(" ", Enumerable.Repeat("\u0633\u0644\u0627\u0645 \u0639\u0644\u064A\u0643\u0645", 6));
+            var lines = new ProcessText_zm().Process(ref font, ref text, 1.5f, true);
+            Assert.True(lines.Length > 2, "wrapped into " + lines.Length + " lines");
+            Assert.Equal(text.Replace(" ", ""), string.Concat(lines.Select(l => l.Data.Substring(l.StartIndex, l.Length))).Replace(" ", ""));
+            var metrics = new ComplexFont(font);
+            Assert.All(lines, l => Assert.InRange(metrics.GetTextWidth(new ArabicShaping(8).shape(l.Data.Substring(l.StartIndex, l.Length).Trim()), 12) / 72f, 0.2f, 1.5f));
+        }
+
+        [Fact]
+        public void Text_wraps_at_the_box_width()
+        {
+            var font = new Font("Arial", 10);
+            string text = string.Join(" ", Enumerable.Repeat("abcde fghij", 20));
+            var lines = new ProcessText_zm().Process(ref font, ref text, 2f, false);
+            var metrics = new ComplexFont(font);   // the font file's own widths, in points
+            for (int i = 0; i < lines.Length - 1; i++)
+            {
+                string line = lines[i].Data.Substring(lines[i].StartIndex, lines[i].Length).Trim();
+                Assert.InRange(metrics.GetTextWidth(line, 10), 0, 144);
+                Assert.True(metrics.GetTextWidth(line + " abcde", 10) > 144 - 4, "line " + i + " could take another word: " + line);
+            }
+            Assert.InRange(lines[0].Height, 0.14f, 0.18f);   // one 10 pt line (before: 0.22 in, measured in pixels as points)
+        }
+
+        [Fact]
+        public void Every_control_kind_is_drawn_on_its_page()
+        {
+            var picture = new Bitmap(8, 8);
+            using (var g = Graphics.FromImage(picture)) g.Clear(Color.Black);
+            string rtf;
+            using (var box = new System.Windows.Forms.RichTextBox { Text = "Rich [!Item]" })
+                rtf = box.Rtf;
+            var controls = new obtaDexControl[]
+            {
+                new obtaDexLabel { Text = "Turned", Angle = Angle.Angle90, Location = new PointF(0, 0), Size = new SizeF(30, 90) },
+                new obtaDexCheckBox { Text = "Checked", Checked = true, Location = new PointF(40, 0), Size = new SizeF(90, 24) },
+                new obtaDexLine { X1 = 140, Y1 = 10, X2 = 230, Y2 = 80, LineWeight = 3 },
+                new obtaDexShape { Style = ShapeStyle.Ellipse, BackColor = Color.Black, Location = new PointF(240, 0), Size = new SizeF(90, 90) },
+                new obtaDexPicture { Image = picture, SizeMode = SizeMode.StretchImage, Location = new PointF(340, 0), Size = new SizeF(90, 90) },
+                new obtaDexRichText { RTF = rtf, Location = new PointF(440, 0), Size = new SizeF(100, 40) },
+                new obtaDexBarcode { CodeText = "12345", Location = new PointF(440, 50), Size = new SizeF(100, 40) },
+            };
+            var r = new obtaDexReport();
+            Add(r, new Detail("Detail"), 96, controls);
+            r.DataSource = Table(1);
+            r.Generate();
+            PageRow row = Rows(r.Document.Pages.GetPage(0)).Single();
+            using (var bmp = ThumbnailGenerator.DrawPage(r.Document, 0, 794, 1123))
+                foreach (obtaDexControl c in controls)
+                {
+                    PageField f = row.PFields.Cast<PageField>().Single(x => x.control == c);
+                    var area = Rectangle.Round(new RectangleF(96 + f.X * 96, (row.Top + f.Y) * 96, Math.Max(f.Width * 96, 4), Math.Max(f.Height * 96, 4)));
+                    Assert.True(Ink(bmp, area) > 0.01, c.Type + " is drawn");
+                }
+        }
+
+        [Fact]
+        public void Rich_text_is_split_over_pages()
+        {
+            string rtf;
+            using (var box = new System.Windows.Forms.RichTextBox { Text = string.Join("\n", Enumerable.Range(1, 80).Select(i => "Line " + i)) })
+                rtf = box.Rtf;
+            var r = new obtaDexReport();
+            Add(r, new Detail("Detail") { CanGrow = true }, 26, new obtaDexRichText { Name = "rt", RTF = rtf, CanGrow = true, Size = new SizeF(300, 24) });
+            r.DataSource = Table(1);
+            var pages = Pages(r);
+            Assert.True(pages.Count >= 2, "80 lines take more than a page");
+            var pieces = pages.Select(p => (RichTextField)Rows(p).Single().PFields[0]).ToList();
+            Assert.Equal(0, pieces[0].charFrom);
+            Assert.Equal(pieces[0].charTo + 1, pieces[1].charFrom);   // the next page goes on where this one stopped
         }
     }
 }

@@ -21,7 +21,8 @@ namespace DataReports.PDFExport
 		/// </summary>
 		internal void Write(Document doc, int from, int to, ref BufferStream_gm bs)
 		{
-			_kids_pm.Clear();
+			if (!doc_gm.IsSinglePassMode)
+				_kids_pm.Clear();
 			int count = doc.Pages.Count;
 			if (from < 1) from = 1;
 			if (to > count) to = count;
@@ -47,11 +48,15 @@ namespace DataReports.PDFExport
 			{
 				ContentStream_gm.noCompress_gm = noCompress;
 			}
-			Write_gm(ref bs);
-			// Bookmarks made by an earlier export of this document are replaced.
+			// Single pass: the pages of each report join the tree that Close() writes.
+			if (!doc_gm.IsSinglePassMode)
+				Write_gm(ref bs);
+			// Bookmarks made by an earlier export of this document are replaced (in single pass,
+			// the reports' bookmarks add up).
 			Bookmarks outline = doc_gm.outlines_gm.Bookmarks_gm;
-			foreach (Bookmark b in _reportBookmarks_pm)
-				outline.Remove(b);
+			if (!doc_gm.IsSinglePassMode)
+				foreach (Bookmark b in _reportBookmarks_pm)
+					outline.Remove(b);
 			_reportBookmarks_pm.Clear();
 			doc.SetBookmark();
 			if (doc.BookmarkNode != null && pages.Count > 0)
