@@ -74,6 +74,12 @@ namespace DataReports.PDFExport
 			return b;
 		}
 
+		/// <summary>Single pass: a page already written joins the tree.</summary>
+		internal void AddKid_gm(int objIndex)
+		{
+			_kids_pm.Add(objIndex);
+		}
+
 		public override void Write_gm(ref BufferStream_gm bs)
 		{
 			doc_gm.SetXRefByteOffset_gm(objIndex_gm, (int)bs.Size_gm);
