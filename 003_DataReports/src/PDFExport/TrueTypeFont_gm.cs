@@ -14,7 +14,7 @@ namespace DataReports.PDFExport
 		internal byte[] Data_gm;
 		internal string FamilyName_gm, PostScriptName_gm;
 		internal bool Bold_gm, Italic_gm;
-		internal int Weight_gm = 400, UnitsPerEm_gm, Ascent_gm, Descent_gm, CapHeight_gm;
+		internal int Weight_gm = 400, WidthClass_gm = 5, UnitsPerEm_gm, Ascent_gm, Descent_gm, CapHeight_gm;
 		internal short[] BBox_gm = new short[4];
 		internal float ItalicAngle_gm;
 		ushort[] _advances_pm;
@@ -56,7 +56,10 @@ namespace DataReports.PDFExport
 			ReadNames_pm();
 			int os2;
 			if (_tables_pm.TryGetValue("OS/2", out os2))
+			{
 				Weight_gm = U16(os2 + 4);
+				WidthClass_gm = U16(os2 + 6);
+			}
 			if (namesOnly)
 				return true;
 			int hhea = _tables_pm["hhea"];
@@ -154,7 +157,7 @@ namespace DataReports.PDFExport
 		}
 
 		static Dictionary<string, string> _files_pm;
-		static Dictionary<string, int> _weights_pm = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
+		static Dictionary<string, int> _scores_pm = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
 
 		/// <summary>The installed file of a family and style (case-insensitive family); null when none.</summary>
 		internal static string Find_gm(string family, bool bold, bool italic)
@@ -176,13 +179,14 @@ namespace DataReports.PDFExport
 							TrueTypeFont_gm t = Load_gm(f, true);
 							if (t == null) continue;
 							string key = Key_pm(t.FamilyName_gm, t.Bold_gm, t.Italic_gm);
-							// Of several weights in one style (Light, Book, Medium ...) the one nearest 400, or 700 for bold, wins.
+							// Of several faces in one style (Light, Book, Condensed ...) the normal width and the
+							// weight nearest 400, or 700 for bold, win.
 							string old;
-							int target = t.Bold_gm ? 700 : 400;
-							if (!_files_pm.TryGetValue(key, out old) || Math.Abs(t.Weight_gm - target) < Math.Abs(_weights_pm[key] - target))
+							int score = Math.Abs(t.Weight_gm - (t.Bold_gm ? 700 : 400)) + 1000 * Math.Abs(t.WidthClass_gm - 5);
+							if (!_files_pm.TryGetValue(key, out old) || score < _scores_pm[key])
 							{
 								_files_pm[key] = f;
-								_weights_pm[key] = t.Weight_gm;
+								_scores_pm[key] = score;
 							}
 						}
 					}
