@@ -22,6 +22,7 @@ namespace DataReports
         internal PrintDocumentEx(Document doc_pm)
         {
             _doc_pm = doc_pm;
+            SetPageSettings();
         }
 
         internal float PaperWidth { get { return _paperWidth_pm; } }
