@@ -639,6 +639,7 @@ namespace DataReports
           else
             retainCSctFs_lm.Add(PField_lm);
         }
+        oPRow_pm.CrossSectionFields = retainCSctFs_lm;
       }
     }
 
