@@ -525,5 +525,92 @@ namespace DataReports.Tests
             Assert.Equal(new[] { "Cat0", "Cat1", "Cat2" }, nodes.Select(n => n.Text));
             Assert.Equal(new[] { 1, 1, 2 }, nodes.Select(n => n.PageIndex));
         }
+
+        [Theory]
+        [InlineData("\u0633\u0644\u0627\u0645", "\uFEB3\uFEFC\uFEE1")]           // seen initial, lam-alef as one final ligature, meem alone
+        [InlineData("\u0645\u062D\u0645\u062F", "\uFEE3\uFEA4\uFEE4\uFEAA")]   // initial, medial, medial, final
+        [InlineData("\u0628\u064E\u0627 ab", "\uFE91\u064E\uFE8E ab")]          // a mark between joined letters, Latin kept
+        public void Arabic_letters_take_their_joined_forms(string text, string shaped)
+        {
+            Assert.Equal(shaped, new ArabicShaping(8).shape(text));
+        }
+
+        [Fact]
+        public void Right_to_left_Arabic_text_wraps_within_its_width()
+        {
+            var font = new Font("DejaVu Sans", 12);
+            if (new ComplexFont(font).IsError)
+                return;   // needs an installed font with Arabic (fonts-dejavu-core)
+            string text = string.Join(" ", Enumerable.Repeat("\u0633\u0644\u0627\u0645 \u0639\u0644\u064A\u0643\u0645", 6));
+            var lines = new ProcessText_zm().Process(ref font, ref text, 1.5f, true);
+            Assert.True(lines.Length > 2, "wrapped into " + lines.Length + " lines");
+            Assert.Equal(text.Replace(" ", ""), string.Concat(lines.Select(l => l.Data.Substring(l.StartIndex, l.Length))).Replace(" ", ""));
+            var metrics = new ComplexFont(font);
+            Assert.All(lines, l => Assert.InRange(metrics.GetTextWidth(new ArabicShaping(8).shape(l.Data.Substring(l.StartIndex, l.Length).Trim()), 12) / 72f, 0.2f, 1.5f));
+        }
+
+        [Fact]
+        public void Text_wraps_at_the_box_width()
+        {
+            var font = new Font("Arial", 10);
+            string text = string.Join(" ", Enumerable.Repeat("abcde fghij", 20));
+            var lines = new ProcessText_zm().Process(ref font, ref text, 2f, false);
+            var metrics = new ComplexFont(font);   // the font file's own widths, in points
+            for (int i = 0; i < lines.Length - 1; i++)
+            {
+                string line = lines[i].Data.Substring(lines[i].StartIndex, lines[i].Length).Trim();
+                Assert.InRange(metrics.GetTextWidth(line, 10), 0, 144);
+                Assert.True(metrics.GetTextWidth(line + " abcde", 10) > 144 - 4, "line " + i + " could take another word: " + line);
+            }
+            Assert.InRange(lines[0].Height, 0.14f, 0.18f);   // one 10 pt line (before: 0.22 in, measured in pixels as points)
+        }
+
+        [Fact]
+        public void Every_control_kind_is_drawn_on_its_page()
+        {
+            var picture = new Bitmap(8, 8);
+            using (var g = Graphics.FromImage(picture)) g.Clear(Color.Black);
+            string rtf;
+            using (var box = new System.Windows.Forms.RichTextBox { Text = "Rich [!Item]" })
+                rtf = box.Rtf;
+            var controls = new obtaDexControl[]
+            {
+                new obtaDexLabel { Text = "Turned", Angle = Angle.Angle90, Location = new PointF(0, 0), Size = new SizeF(30, 90) },
+                new obtaDexCheckBox { Text = "Checked", Checked = true, Location = new PointF(40, 0), Size = new SizeF(90, 24) },
+                new obtaDexLine { X1 = 140, Y1 = 10, X2 = 230, Y2 = 80, LineWeight = 3 },
+                new obtaDexShape { Style = ShapeStyle.Ellipse, BackColor = Color.Black, Location = new PointF(240, 0), Size = new SizeF(90, 90) },
+                new obtaDexPicture { Image = picture, SizeMode = SizeMode.StretchImage, Location = new PointF(340, 0), Size = new SizeF(90, 90) },
+                new obtaDexRichText { RTF = rtf, Location = new PointF(440, 0), Size = new SizeF(100, 40) },
+                new obtaDexBarcode { CodeText = "12345", Location = new PointF(440, 50), Size = new SizeF(100, 40) },
+            };
+            var r = new obtaDexReport();
+            Add(r, new Detail("Detail"), 96, controls);
+            r.DataSource = Table(1);
+            r.Generate();
+            PageRow row = Rows(r.Document.Pages.GetPage(0)).Single();
+            using (var bmp = ThumbnailGenerator.DrawPage(r.Document, 0, 794, 1123))
+                foreach (obtaDexControl c in controls)
+                {
+                    PageField f = row.PFields.Cast<PageField>().Single(x => x.control == c);
+                    var area = Rectangle.Round(new RectangleF(96 + f.X * 96, (row.Top + f.Y) * 96, Math.Max(f.Width * 96, 4), Math.Max(f.Height * 96, 4)));
+                    Assert.True(Ink(bmp, area) > 0.01, c.Type + " is drawn");
+                }
+        }
+
+        [Fact]
+        public void Rich_text_is_split_over_pages()
+        {
+            string rtf;
+            using (var box = new System.Windows.Forms.RichTextBox { Text = string.Join("\n", Enumerable.Range(1, 80).Select(i => "Line " + i)) })
+                rtf = box.Rtf;
+            var r = new obtaDexReport();
+            Add(r, new Detail("Detail") { CanGrow = true }, 26, new obtaDexRichText { Name = "rt", RTF = rtf, CanGrow = true, Size = new SizeF(300, 24) });
+            r.DataSource = Table(1);
+            var pages = Pages(r);
+            Assert.True(pages.Count >= 2, "80 lines take more than a page");
+            var pieces = pages.Select(p => (RichTextField)Rows(p).Single().PFields[0]).ToList();
+            Assert.Equal(0, pieces[0].charFrom);
+            Assert.Equal(pieces[0].charTo + 1, pieces[1].charFrom);   // the next page goes on where this one stopped
+        }
     }
 }
