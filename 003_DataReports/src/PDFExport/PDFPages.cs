@@ -8,6 +8,7 @@ namespace DataReports.PDFExport
 	{
 		List<int> _kids_pm = new List<int>();
 		PdfWatermark _watermark_pm;
+		List<Bookmark> _reportBookmarks_pm = new List<Bookmark>();
 
 		internal PDFPages(DocumentBase doc) : base(doc)
 		{
@@ -20,11 +21,13 @@ namespace DataReports.PDFExport
 
 		/// <summary>
 		/// Pages from..to (1-based, clamped to the report) become PDF pages of the report's page
-		/// size, each followed by its content stream; the tree object comes last.
+		/// size, each followed by its content stream; the tree object comes last. The report's
+		/// bookmark tree becomes the document outline.
 		/// </summary>
 		internal void Write(Document doc, int from, int to, ref BufferStream_gm bs)
 		{
-			_kids_pm.Clear();
+			if (!doc_gm.IsSinglePassMode)
+				_kids_pm.Clear();
 			int count = doc.Pages.Count;
 			if (from < 1) from = 1;
 			if (to > count) to = count;
@@ -32,6 +35,7 @@ namespace DataReports.PDFExport
 				_watermark_pm = new PdfWatermark(doc_gm, doc.Report.WaterMark, doc.PrintBound, doc.PageHeight);
 			bool noCompress = ContentStream_gm.noCompress_gm;
 			ContentStream_gm.noCompress_gm = !doc_gm.Compress;
+			List<PDFPage> pages = new List<PDFPage>();
 			try
 			{
 				for (int p = from; p <= to; p++)
@@ -42,13 +46,37 @@ namespace DataReports.PDFExport
 					pp.Initialize(doc.PageWidth * 72f, doc.PageHeight * 72f, doc.LeftMargin * 72f, doc.RightMargin * 72f, doc.ReportWidth * 72f);
 					pp.PdfWMark = _watermark_pm;
 					_kids_pm.Add(pp.Write_gm(ref page, ref bs));
+					pages.Add(pp);
 				}
 			}
 			finally
 			{
 				ContentStream_gm.noCompress_gm = noCompress;
 			}
-			Write_gm(ref bs);
+			// Single pass: the pages of each report join the tree that Close() writes.
+			if (!doc_gm.IsSinglePassMode)
+				Write_gm(ref bs);
+			// Bookmarks made by an earlier export of this document are replaced (in single pass,
+			// the reports' bookmarks add up).
+			Bookmarks outline = doc_gm.outlines_gm.Bookmarks_gm;
+			if (!doc_gm.IsSinglePassMode)
+				foreach (Bookmark b in _reportBookmarks_pm)
+					outline.Remove(b);
+			_reportBookmarks_pm.Clear();
+			doc.SetBookmark();
+			if (doc.BookmarkNode != null && pages.Count > 0)
+				_reportBookmarks_pm.Add(AddBookmark_pm(outline, doc.BookmarkNode, pages, from));
+		}
+
+		/// <summary>A node's page outside the range exported goes to the nearest page written; its top is in 96-dpi pixels.</summary>
+		static Bookmark AddBookmark_pm(Bookmarks list, BookmarkNode node, List<PDFPage> pages, int from)
+		{
+			PDFPage page = pages[System.Math.Max(0, System.Math.Min(pages.Count - 1, node.PageIndex - from))];
+			Bookmark b = new Bookmark(node.Title, page, node.Bound.Top * 72f / 96f);
+			list.Add(b);
+			foreach (BookmarkNode child in node.Nodes)
+				AddBookmark_pm(b.Nodes, child, pages, from);
+			return b;
 		}
 
 		/// <summary>Single pass: a page already written joins the tree.</summary>
