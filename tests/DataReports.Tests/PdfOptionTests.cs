@@ -102,6 +102,7 @@ namespace DataReports.Tests
                 Title = "Secret title",
                 SecurityManager = new SecurityManager { UseEncryption = true, Encryption = encryption, UserPassword = "user", OwnerPassword = "owner", AllowPrint = false }
             };
+            pdf.EmbeddedFiles.Add(new PdfEmbeddedFile("note.txt", Encoding.ASCII.GetBytes("sealed")));
             string f = Save(pdf.Export(Names()), "enc" + encryption);
             AssertChecks(f, "user");
             string show = Run("qpdf", "--show-encryption --password=user \"" + f + "\"");
@@ -114,6 +115,7 @@ namespace DataReports.Tests
             Assert.Contains("Alpha", Run("pdftotext", "-upw user \"" + f + "\" -"));
             Assert.Matches(@"Title:\s+Secret title", Run("pdfinfo", "-upw user \"" + f + "\""));
             Assert.DoesNotContain("Alpha", Run("pdftotext", "-upw wrong \"" + f + "\" -"));
+            Assert.Equal("sealed", Run("qpdf", "--password=user --show-attachment=note.txt \"" + f + "\""));
         }
 
         [Theory]

@@ -66,9 +66,12 @@ namespace DataReports.PDFExport
 			if (doc.embeddedFiles_gm.Count > 0)
 			{
 				bs_pm.Write_gm("/Names << /EmbeddedFiles << /Names [");
+				Encryptor_gm enc = doc.Encryptor_gm;
+				if (enc != null)
+					enc.GenerateObjKey_gm(objIndex_gm, 0);
 				foreach (PdfEmbeddedFile f in doc.embeddedFiles_gm)
 				{
-					PdfString.WriteString_gm(bs_pm, f.FileName, null);
+					PdfString.WriteString_gm(bs_pm, f.FileName, enc);
 					bs_pm.Write_gm(string.Format(" {0} 0 R ", f.objIndex_gm));
 				}
 				bs_pm.Write13_gm("] >> >>");
