@@ -91,11 +91,11 @@ namespace DataReports.Tests
         }
 
         [Theory]
-        [InlineData(Encryption.RC4_40Bit, "R = 2", null)]
-        [InlineData(Encryption.RC4_128Bit, "R = 3", null)]
-        [InlineData(Encryption.AES_128Bit, "R = 4", "AESv2")]
-        [InlineData(Encryption.AES_256Bit, "R = 6", "AESv3")]
-        public void Encrypted_file_opens_with_its_passwords_only_and_keeps_its_permissions(Encryption encryption, string revision, string method)
+        [InlineData(Encryption.RC4_40Bit, "R = 2", null, "%PDF-1.4")]
+        [InlineData(Encryption.RC4_128Bit, "R = 3", null, "%PDF-1.4")]
+        [InlineData(Encryption.AES_128Bit, "R = 4", "AESv2", "%PDF-1.4")]
+        [InlineData(Encryption.AES_256Bit, "R = 6", "AESv3", "%PDF-1.7")]
+        public void Encrypted_file_opens_with_its_passwords_only_and_keeps_its_permissions(Encryption encryption, string revision, string method, string header)
         {
             var pdf = new PDFDocument
             {
@@ -105,6 +105,7 @@ namespace DataReports.Tests
             pdf.EmbeddedFiles.Add(new PdfEmbeddedFile("note.txt", Encoding.ASCII.GetBytes("sealed")));
             string f = Save(pdf.Export(Names()), "enc" + encryption);
             AssertChecks(f, "user");
+            Assert.StartsWith(header, File.ReadAllText(f));
             string show = Run("qpdf", "--show-encryption --password=user \"" + f + "\"");
             Assert.Contains(revision, show);
             Assert.Contains("print high resolution: not allowed", show);
@@ -125,7 +126,7 @@ namespace DataReports.Tests
         public void PdfA_levels_write_xmp_output_intent_and_embedded_fonts_and_no_encryption(ComformanceLevel level, string part, string header)
         {
             var pdf = new PDFDocument { ComformanceLevel = level, Title = "Invoice", Author = "Ann", SecurityManager = new SecurityManager { UseEncryption = true, UserPassword = "u" } };
-            pdf.OutputIntents.Add(new PdfOutputIntent(new PdfICCProfile()));
+            pdf.OutputIntents.Add(new PdfOutputIntent(new PdfICCProfile()) { OutputConditionIdentifier = "sRGB IEC61966-2.1" });
             if (level == ComformanceLevel.ZUGFeRDBasic)
                 pdf.EmbeddedFiles.Add(new PdfEmbeddedFile("ZUGFeRD-invoice.xml", Encoding.UTF8.GetBytes("<Invoice/>")) { MimeType = "text/xml" });
             string f = Save(pdf.Export(Names()), "pdfa" + level);
@@ -150,6 +151,7 @@ namespace DataReports.Tests
             {
                 Assert.Contains("<zf:ConformanceLevel>BASIC</zf:ConformanceLevel>", s);
                 Assert.Matches(@"/AF \[\d+ 0 R", raw);
+                Assert.Matches(@"/AFRelationship /Alternative", raw);
                 Assert.Contains("ZUGFeRD-invoice.xml", Run("qpdf", "--list-attachments \"" + f + "\""));
             }
         }

@@ -627,7 +627,7 @@ namespace DataReports.PDFExport
         /// <summary>
         /// Chooses the encryptor and may raise the PDF version. Encryption is turned off when a
         /// PDF/A validator does not allow it. AES-256 forces version "1.7" when the version is
-        /// unset or lower. Other encryption forces "1.4" only when no version is set.
+        /// unset or lower. Other encryption forces "1.4" when the version is unset or 1.3.
         /// </summary>
         void SetSecurityManager_pm(ref string ver_pm)
         {
@@ -643,10 +643,10 @@ namespace DataReports.PDFExport
                 }
                 if (this.SecurityManager.Encryption == Encryption.AES_256Bit) //  if any, the minimum requirement for AES 256 ...     
                 {
-                    if (this.Version == PDFVersion.NULL || this.Version == PDFVersion.PDF14 || this.Version == PDFVersion.PDF15 || this.Version == PDFVersion.PDF16)
+                    if (this.Version < PDFVersion.PDF17)
                         ver_pm = "1.7";
                 }
-                else if (this.Version == PDFVersion.NULL)
+                else if (this.Version <= PDFVersion.PDF13)
                     ver_pm = "1.4";
 
                 // A new encryptor is created on every call. It is registered so that the xref
