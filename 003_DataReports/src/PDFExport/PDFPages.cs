@@ -14,11 +14,6 @@ namespace DataReports.PDFExport
 		{
 		}
 
-		public int Count
-		{
-			get { return _kids_pm.Count; }
-		}
-
 		/// <summary>
 		/// Pages from..to (1-based, clamped to the report) become PDF pages of the report's page
 		/// size, each followed by its content stream; the tree object comes last. The report's
