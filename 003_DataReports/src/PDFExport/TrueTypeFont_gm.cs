@@ -27,12 +27,40 @@ namespace DataReports.PDFExport
 			try
 			{
 				TrueTypeFont_gm f = new TrueTypeFont_gm();
-				f.Data_gm = File.ReadAllBytes(path);
+				f.Data_gm = namesOnly ? ReadNameTables_pm(path) : File.ReadAllBytes(path);
 				return f.Parse_pm(namesOnly) ? f : null;
 			}
 			catch
 			{
 				return null;
+			}
+		}
+
+		/// <summary>
+		/// For the family lookup only the directory and the head, name and OS/2 tables are read from
+		/// disk; the rest of the file's bytes stay zero.
+		/// </summary>
+		static byte[] ReadNameTables_pm(string path)
+		{
+			using (FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
+			{
+				byte[] data = new byte[fs.Length];
+				fs.Read(data, 0, (int)Math.Min(12, fs.Length));
+				int n = (data[4] << 8) | data[5];
+				fs.Read(data, 12, Math.Min(16 * n, data.Length - 12));
+				for (int i = 0; i < n; i++)
+				{
+					int r = 12 + 16 * i;
+					string tag = Encoding.ASCII.GetString(data, r, 4);
+					int off = (data[r + 8] << 24) | (data[r + 9] << 16) | (data[r + 10] << 8) | data[r + 11];
+					int len = (data[r + 12] << 24) | (data[r + 13] << 16) | (data[r + 14] << 8) | data[r + 15];
+					if ((tag == "head" || tag == "name" || tag == "OS/2") && off >= 0 && len > 0 && off + len <= data.Length)
+					{
+						fs.Position = off;
+						fs.Read(data, off, len);
+					}
+				}
+				return data;
 			}
 		}
 
@@ -139,10 +167,11 @@ namespace DataReports.PDFExport
 			}
 		}
 
+		/// <summary>Symbol fonts map their codes at U+F000 + code.</summary>
 		internal int GlyphId_gm(int c)
 		{
 			int g;
-			return _cmap_pm.TryGetValue(c, out g) ? g : 0;
+			return _cmap_pm.TryGetValue(c, out g) || (c < 256 && _cmap_pm.TryGetValue(0xF000 + c, out g)) ? g : 0;
 		}
 
 		/// <summary>Advance of a glyph in 1/1000 em.</summary>
