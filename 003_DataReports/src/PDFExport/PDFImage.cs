@@ -111,8 +111,13 @@ namespace DataReports.PDFExport
 
 		void LoadJpeg_pm(Image image)
 		{
+			// GDI+ keeps no copy of the file's bytes, so the picture is written again as JPEG, at a
+			// quality that loses little.
 			MemoryStream ms = new MemoryStream();
-			image.Save(ms, ImageFormat.Jpeg);
+			ImageCodecInfo jpeg = Array.Find(ImageCodecInfo.GetImageEncoders(), c => c.FormatID == ImageFormat.Jpeg.Guid);
+			EncoderParameters quality = new EncoderParameters(1);
+			quality.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.Quality, 95L);
+			image.Save(ms, jpeg, quality);
 			_data_pm = ms.ToArray();
 			_dct_pm = true;
 			_width_pm = image.Width;
