@@ -38,6 +38,9 @@ namespace DataReports
                             g.RotateTransform(angle == Angle.Angle90 ? -90f : angle == Angle.Angle180 ? 180f : 90f);
                             r = new RectangleF(-w / 2f, -h / 2f, w, h);
                         }
+                        // A grown box holds its measured lines exactly; float rounding must not
+                        // drop the last whole line (LineLimit).
+                        r.Height += pad / 100f;
                         g.DrawString(text, font, brush, r, sf);
                     }
                 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
@@ -35,6 +36,33 @@ namespace DataReports.Tests
             }
             if (n > 0) runs.Add(n);
             return runs;
+        }
+
+        [Fact]
+        public void Grown_text_box_draws_its_last_line()
+        {
+            var t = new DataTable("t");
+            t.Columns.Add("Txt", typeof(string));
+            t.Rows.Add("one two three four five six seven eight nine ten eleven twelve");
+            var r = new obtaDexReport();
+            var d = new Detail("Detail") { Height = 30 };
+            d.Controls.Add(new obtaDexTextBox { Name = "grow", DataField = "Txt", TextFont = new Font("DejaVu Sans", 10), CanGrow = true, Size = new SizeF(120, 20) });
+            r.Sections.Add(d);
+            r.DataSource = t;
+            r.Generate();
+            PageRow row = r.Document.Pages.GetPage(0).PageRows.Cast<PageRow>().First();
+            PageField f = row.PFields.Cast<PageField>().First();
+            using (var b = new Bitmap(400, 400))
+            {
+                Graphics g = Graphics.FromImage(b);
+                g.Clear(Color.White);
+                g.PageUnit = GraphicsUnit.Display;
+                r.Document.PrintPage(g, 0, 0);
+                g.Dispose();
+                // The last line lies in the bottom line space of the box, above its 2 pt inset.
+                int bottom = (int)((row.Top + f.Y + f.Height) * 96 - 96f / 36f);
+                Assert.Contains(Enumerable.Range(bottom - 14, 14), y => Runs(b, y).Count > 0);
+            }
         }
 
         [Theory]
