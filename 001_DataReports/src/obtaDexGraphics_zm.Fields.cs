@@ -38,9 +38,17 @@ namespace DataReports
                             g.RotateTransform(angle == Angle.Angle90 ? -90f : angle == Angle.Angle180 ? 180f : 90f);
                             r = new RectangleF(-w / 2f, -h / 2f, w, h);
                         }
-                        // A grown box holds its measured lines exactly; float rounding must not
-                        // drop the last whole line (LineLimit).
-                        r.Height += pad / 100f;
+                        // The engine counts the whole lines a box holds at the font's line spacing
+                        // (TextBoxInfo.MaxLine), as GDI+ lays them out, and grows a box to its
+                        // measured lines. libgdiplus lays lines out taller and LineLimit drops one
+                        // that does not fit, so the rectangle takes the counted lines as far as the
+                        // insets allow, and a little for float rounding.
+                        int n = (int)(r.Height / font.GetHeight(g) + 0.01f);
+                        float room = Math.Min(n * g.MeasureString("X", font, PointF.Empty, sf).Height - r.Height,
+                            sf.LineAlignment == StringAlignment.Center ? 2f * pad : pad);
+                        room = Math.Max(room, 0f) + pad / 100f;
+                        r.Y -= room * (int)sf.LineAlignment / 2f;
+                        r.Height += room;
                         g.DrawString(text, font, brush, r, sf);
                     }
                 }

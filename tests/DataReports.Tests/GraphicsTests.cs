@@ -38,15 +38,18 @@ namespace DataReports.Tests
             return runs;
         }
 
-        [Fact]
-        public void Grown_text_box_draws_its_last_line()
+        /// <summary>A box grown to its measured lines, and a box the engine counts one line for at the font's line spacing.</summary>
+        [Theory]
+        [InlineData("one two three four five six seven eight nine ten eleven twelve", 10f, true)]
+        [InlineData("Short", 9f, false)]
+        public void Text_box_draws_the_lines_it_is_sized_for(string text, float size, bool canGrow)
         {
             var t = new DataTable("t");
             t.Columns.Add("Txt", typeof(string));
-            t.Rows.Add("one two three four five six seven eight nine ten eleven twelve");
+            t.Rows.Add(text);
             var r = new obtaDexReport();
             var d = new Detail("Detail") { Height = 30 };
-            d.Controls.Add(new obtaDexTextBox { Name = "grow", DataField = "Txt", TextFont = new Font("DejaVu Sans", 10), CanGrow = true, Size = new SizeF(120, 20) });
+            d.Controls.Add(new obtaDexTextBox { Name = "grow", DataField = "Txt", TextFont = new Font("DejaVu Sans", size), CanGrow = canGrow, Size = new SizeF(120, 20) });
             r.Sections.Add(d);
             r.DataSource = t;
             r.Generate();
