@@ -373,6 +373,45 @@ namespace DataReports
                     Select(index, str.Length);
                 return index;
             }
+
+            /// <summary>
+            /// Replaces the selection, the new text taking the formatting of its first character as
+            /// with RichEdit. Without a handle Mono puts the new text into the run before the
+            /// selection, and the emptied run takes over the run after it: both are put back.
+            /// </summary>
+            public new string SelectedText
+            {
+                get { return base.SelectedText; }
+                set
+                {
+                    int start = SelectionStart, end = start + SelectionLength, next = end;
+                    Select(start, 1);
+                    Font font = SelectionFont, nextFont = null;
+                    Color color = SelectionColor, nextColor = Color.Empty;
+                    for (; next < TextLength; next++)
+                    {
+                        Select(next, 1);
+                        if (next > end && (!Equals(SelectionFont, nextFont) || SelectionColor != nextColor))
+                            break;
+                        nextFont = SelectionFont;
+                        nextColor = SelectionColor;
+                    }
+                    Select(start, end - start);
+                    base.SelectedText = value;
+                    Format_zm(start, value.Length, font, color);
+                    Format_zm(start + value.Length, next - end, nextFont, nextColor);
+                    Select(start + value.Length, 0);
+                }
+            }
+
+            private void Format_zm(int start, int length, Font font, Color color)
+            {
+                if (length <= 0 || font == null)
+                    return;
+                Select(start, length);
+                SelectionFont = font;
+                SelectionColor = color;
+            }
         }
 
         /// <summary>A piece of one line in one font and colour; positions in points.</summary>

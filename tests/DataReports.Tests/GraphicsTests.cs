@@ -156,26 +156,35 @@ namespace DataReports.Tests
         }
 
         [Fact]
-        public void Field_box_keeps_the_rtf_colours_and_merges_fields()
+        public void Merged_field_keeps_the_formatting_of_its_placeholder()
         {
-            // The order of RichTextField.Render: RTF, the field's colours, then the handle and the merge.
-            using (var rtb = new obtaDexGraphics_zm.RichTextBox_zm())
+            var t = new DataTable("t");
+            t.Columns.Add("Name", typeof(string));
+            t.Rows.Add("Bob");
+            var r = new obtaDexReport();
+            var d = new Detail("Detail") { Height = 40 };
+            d.Controls.Add(new obtaDexRichText { Name = "rt", Size = new SizeF(300, 30),
+                RTF = @"{\rtf1\ansi{\fonttbl{\f0 Arial;}}{\colortbl;\red255\green0\blue0;}\f0\fs24 Dear {\b\cf1 [!Name]}, end\par}" });
+            r.Sections.Add(d);
+            r.DataSource = t;
+            r.Generate();
+            using (var b = new Bitmap(500, 200))
             {
-                rtb.Rtf = @"{\rtf1\ansi{\fonttbl{\f0 Arial;}}{\colortbl;\red255\green0\blue0;}\f0\fs24\cf1 Dear [!Name]\par}";
-                rtb.ForeColor = Color.Black;
-                rtb.BackColor = Color.Transparent;
-                IntPtr h = rtb.Handle;
-                Assert.Equal(5, rtb.Find("[!Name]"));
-                rtb.SelectedText = "Bob";
-                Assert.Equal("Dear Bob", rtb.Text.TrimEnd('\n'));
-                using (var b = (Bitmap)obtaDexGraphics_zm.RenderRTF(null, h, Color.White, null, new RectangleF(0, 0, 2f, 0.5f), false, false, 0, rtb.TextLength, false, false))
-                {
-                    bool red = false;
-                    for (int y = 0; y < b.Height && !red; y++)
-                        for (int x = 0; x < b.Width && !red; x++)
-                            red = b.GetPixel(x, y).R > 200 && b.GetPixel(x, y).G < 80;
-                    Assert.True(red);
-                }
+                Graphics g = Graphics.FromImage(b);
+                g.Clear(Color.White);
+                g.PageUnit = GraphicsUnit.Display;
+                r.Document.PrintPage(g, 0, 0);
+                g.Dispose();
+                // The value is red, and the text after it stays black.
+                int red = -1, ink = -1;
+                for (int y = 0; y < b.Height; y++)
+                    for (int x = 0; x < b.Width; x++)
+                    {
+                        Color c = b.GetPixel(x, y);
+                        if (c.R > 200 && c.G < 80) red = Math.Max(red, x);
+                        if (c.R < 100 && c.G < 100) ink = Math.Max(ink, x);
+                    }
+                Assert.InRange(red, 0, ink - 10);
             }
         }
     }
