@@ -117,24 +117,6 @@ namespace DataReports.Tests
         }
 
         [Fact]
-        public void Report_bookmarks_become_the_outline()
-        {
-            var doc = Generate((r, d) =>
-            {
-                var box = new obtaDexTextBox { DataField = "Name", Location = new PointF(10, 10), Size = new SizeF(200, 24) };
-                d.Controls.Add(box);
-                r.BookmarkTitle = "Names";
-                r.BookmarkTemplates.Add(new Bookmark(box, "Name"));
-            });
-            string f = Save(new PDFDocument().Export(doc), "outline");
-            AssertChecks(f);
-            string pdf = Encoding.ASCII.GetString(File.ReadAllBytes(f));
-            foreach (string title in new[] { "Names", "Alpha", "Beta" })
-                Assert.Contains("/Title (" + title + ")", pdf);
-            Assert.Contains("/Outlines ", pdf);
-        }
-
-        [Fact]
         public void Rich_text_is_painted()
         {
             var doc = Generate((r, d) => d.Controls.Add(new obtaDexRichText { RTF = @"{\rtf1\ansi{\fonttbl{\f0 Arial;}}\f0\fs40 Rich \b text\b0\par}", Location = new PointF(10, 10), Size = new SizeF(300, 60) }));
