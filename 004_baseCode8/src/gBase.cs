@@ -154,8 +154,8 @@ namespace baseCode8
                     cmd.Parameters.AddWithValue("@k", keyName);
                     cmd.Parameters.AddWithValue("@t", tableName);
                     cmd.Parameters.AddWithValue("@f", fldName);
-                    cmd.Parameters.AddWithValue("@s", sectionTag);
                     cmd.ExecuteNonQuery();
+                    cmd.Parameters.AddWithValue("@s", sectionTag);
                     if (!(values.Count == 1 && values[0].ToString() == "DELETE"))
                     {
                         cmd.CommandText = "INSERT INTO " + _tblCustomSettings + " (KeyName, TableName, FieldName, SectionTag, Sort_No, SettingValue) VALUES (@k, @t, @f, @s, @n, @v)";

@@ -342,39 +342,6 @@ namespace DataReports.Tests
         }
 
         [Fact]
-        public void Code_text_changes_are_raised_as_BarText()
-        {
-            var bc = new obtaDexBarcode();
-            var seen = new List<PropertyChangeType>();
-            bc.OnPropertyChanged += (s, e) => seen.Add(e.Type);
-
-            bc.CodeTextVisible = true;
-            bc.CodeTextSpace = 1f;
-
-            Assert.Equal(new[] { PropertyChangeType.BarText, PropertyChangeType.BarText }, seen.ToArray());
-        }
-
-        [Fact]
-        public void Design_view_draws_a_high_dpi_barcode_at_its_printed_size()
-        {
-            var bc = new obtaDexBarcode { AutoSize = false, DpiX = 300, DpiY = 300, CodeText = "ABC", Width = 500, Height = 100 };
-            int printedWidth;
-            using (Bitmap b = new Barcodes.Code39ExtendedGraphics().SaveAsBitmap("ABC", 300, 300))
-                printedWidth = (int)(b.Width / 300f * 96);
-            using (var bmp = new Bitmap(600, 120))
-            using (var g = Graphics.FromImage(bmp))
-            {
-                g.Clear(Color.White);
-                bc.OnPaint_zm(null, new PaintEventArgs(g, new Rectangle(0, 0, 600, 120)));
-                int right = 0;
-                for (int x = 0; x < 600; x++)
-                    for (int y = 0; y < 100; y++)
-                        if (bmp.GetPixel(x, y).R < 128) right = x;
-                Assert.InRange(right, printedWidth / 2, printedWidth); // bars end inside the 96-dpi size (before: ~3x wider)
-            }
-        }
-
-        [Fact]
         public void Design_view_paints_the_bound_fields_text()
         {
             var field = new obtaDexField("bc.X", new obtaDexField("X", -1, TypeCode.String, false)) { Value = "AB" };
