@@ -424,9 +424,9 @@ namespace DataReports
       {
         PField_lm = PFields_lm[i];
         top_lm = oPRow_pm.Top + PField_lm.Y;
-        // Only fields reaching past the cut are moved or split; the rest stay whole on the current
-        // page.
-        if (top_lm + PField_lm.Height > cutPos_pm)
+        // Only fields reaching past the cut, or starting at it, are moved or split; the rest stay
+        // whole on the current page.
+        if (top_lm + PField_lm.Height > cutPos_pm || top_lm >= cutPos_pm)
         {
           if (top_lm >= cutPos_pm)
           {

@@ -323,6 +323,19 @@ namespace DataReports.Tests
         }
 
         [Fact]
+        public void A_row_starting_at_the_page_bottom_takes_its_top_line_to_the_next_page()
+        {
+            // 36 rows of 0.25 in fill Letter's 9 in exactly; row 36 is cut at its top.
+            var r = new obtaDexReport();
+            r.PageSetting.PaperKind = System.Drawing.Printing.PaperKind.Letter;
+            Add(r, new Detail("Detail"), 24, new obtaDexLine { Name = "ln", X2 = 500 });
+            r.DataSource = Table(37);
+            PageRow next = Rows(Pages(r)[1]).First();
+            Assert.Equal(36, next.RowIndex);
+            Assert.Single(next.PFields.Cast<PageField>());   // before: left in the empty piece at the foot of page 1, never drawn
+        }
+
+        [Fact]
         public void Report_footer_printed_at_the_bottom()
         {
             var r = Grouped(Table(3));
