@@ -588,7 +588,7 @@ namespace DataReports
             {
                 pageRow_pm = mReportHeader.PRow;
                 bool printBeforePageHeader_pm = pageRow_pm.Info.RH.PrintBeforePageHeader;
-                NewPage new_pm = pageRow_pm.Info.RH.NewPage;
+                NewPage new_pm = Report.UseRollPaper ? NewPage.None : pageRow_pm.Info.RH.NewPage;
                 if (new_pm == NewPage.BeforeAfter || new_pm == NewPage.Before)
                 {
                     _Pages_pm.AddPage(oPage_pm);
@@ -1536,7 +1536,7 @@ namespace DataReports
             Page oPage_pm = _Pages_pm.GetPage(_Pages_pm.MaxPages - 1);
 
             bool useRoll_pm = this._Report_pm.UseRollPaper;
-            NewPage new_pm = info_pm.RF.NewPage;
+            NewPage new_pm = useRoll_pm ? NewPage.None : info_pm.RF.NewPage;
             if (new_pm != NewPage.None && (new_pm == NewPage.BeforeAfter || new_pm == NewPage.Before)
                 && oPage_pm.CountPageRow > 0)
             {

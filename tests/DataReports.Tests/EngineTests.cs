@@ -381,11 +381,15 @@ namespace DataReports.Tests
             Assert.Equal(new[] { "RGD", "DD", "DD", "DFE" }, Pages(r).Select(Kinds));
         }
 
-        [Fact]
-        public void Roll_paper_is_one_page_as_high_as_its_content()
+        [Theory]
+        [InlineData(NewPage.None, NewPage.None)]
+        [InlineData(NewPage.After, NewPage.Before)]   // before: three pages, all as high as the last one's content
+        public void Roll_paper_is_one_page_as_high_as_its_content(NewPage header, NewPage footer)
         {
             var r = Grouped(Table(60));
             r.UseRollPaper = true;
+            ((ReportHeader)Get(r, SectionType.ReportHeader)).NewPage = header;
+            ((ReportFooter)Get(r, SectionType.ReportFooter)).NewPage = footer;
             var pages = Pages(r);
             Assert.Single(pages);
             Assert.Equal(pages[0].PageFooterRow.Top + pages[0].PageFooterRow.Height + 1, r.Document.PageHeight, 2);
