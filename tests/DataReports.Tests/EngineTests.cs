@@ -323,6 +323,19 @@ namespace DataReports.Tests
         }
 
         [Fact]
+        public void A_row_starting_at_the_page_bottom_takes_its_top_line_to_the_next_page()
+        {
+            // 36 rows of 0.25 in fill Letter's 9 in exactly; row 36 is cut at its top.
+            var r = new obtaDexReport();
+            r.PageSetting.PaperKind = System.Drawing.Printing.PaperKind.Letter;
+            Add(r, new Detail("Detail"), 24, new obtaDexLine { Name = "ln", X2 = 500 });
+            r.DataSource = Table(37);
+            PageRow next = Rows(Pages(r)[1]).First();
+            Assert.Equal(36, next.RowIndex);
+            Assert.Single(next.PFields.Cast<PageField>());   // before: left in the empty piece at the foot of page 1, never drawn
+        }
+
+        [Fact]
         public void Report_footer_printed_at_the_bottom()
         {
             var r = Grouped(Table(3));
@@ -368,11 +381,15 @@ namespace DataReports.Tests
             Assert.Equal(new[] { "RGD", "DD", "DD", "DFE" }, Pages(r).Select(Kinds));
         }
 
-        [Fact]
-        public void Roll_paper_is_one_page_as_high_as_its_content()
+        [Theory]
+        [InlineData(NewPage.None, NewPage.None)]
+        [InlineData(NewPage.After, NewPage.Before)]   // before: three pages, all as high as the last one's content
+        public void Roll_paper_is_one_page_as_high_as_its_content(NewPage header, NewPage footer)
         {
             var r = Grouped(Table(60));
             r.UseRollPaper = true;
+            ((ReportHeader)Get(r, SectionType.ReportHeader)).NewPage = header;
+            ((ReportFooter)Get(r, SectionType.ReportFooter)).NewPage = footer;
             var pages = Pages(r);
             Assert.Single(pages);
             Assert.Equal(pages[0].PageFooterRow.Top + pages[0].PageFooterRow.Height + 1, r.Document.PageHeight, 2);
