@@ -203,14 +203,22 @@ namespace DataReports.Tests
         {
             string f = Path.Combine(Dir, "singlepass.pdf");
             Directory.CreateDirectory(Dir);
-            using (var fs = File.Create(f))
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
             {
-                var pdf = new PDFDocument();
-                pdf.SetSinglePassWriter(fs);
-                Assert.Empty(pdf.Export(Names()));
-                pdf.Export(Names((r, tb) => r.Sections[0].Controls.Add(new obtaDexLabel("l") { Text = "Gamma", Size = new SizeF(200, 24) })));
-                pdf.Close();
+                using (var fs = File.Create(f))
+                {
+                    var pdf = new PDFDocument();
+                    pdf.SetSinglePassWriter(fs);
+                    Assert.Empty(pdf.Export(Names()));
+                    pdf.Export(Names((r, tb) => r.Sections[0].Controls.Add(new obtaDexLabel("l") { Text = "Gamma", Size = new SizeF(200, 24) })));
+                    pdf.Close();
+                }
+                // the caller's culture is back after Close()
+                Assert.Equal("de-DE", System.Threading.Thread.CurrentThread.CurrentCulture.Name);
             }
+            finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
             AssertChecks(f);
             Assert.Equal("4", Run("qpdf", "--show-npages \"" + f + "\"").Trim());
             string text = Run("pdftotext", "\"" + f + "\" -");

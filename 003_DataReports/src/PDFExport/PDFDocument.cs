@@ -498,6 +498,16 @@ namespace DataReports.PDFExport
 		/// <param name="stream_pm">The data stream in which the generated PDF data are to be written.</param>
         private void Generate_pm(Document document_pm, BufferStream_gm stream_pm, int fromPageNo_pm, int toPageNo_pm, string OpenActionJS)
 		{
+            // In single-pass mode the pages go straight to the single-pass writer, after its header on
+            // the first export, which keeps the thread on invariant culture until Close().
+            if (isSinglePassMode_gm)
+            {
+                if (!Helper.IsNullString(OpenActionJS))
+                    this.OpenActionJavaScript = OpenActionJS;
+                IntializeSinglePass_gm();
+                this.pages_gm.Write(document_pm, fromPageNo_pm, toPageNo_pm, ref spOutStream_gm);
+                return;
+            }
             CultureInfo _currentCulture_pm = System.Threading.Thread.CurrentThread.CurrentCulture;
             System.Threading.Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
             try 
@@ -505,15 +515,6 @@ namespace DataReports.PDFExport
 				// add the javascript action
                 if (!Helper.IsNullString(OpenActionJS))
                     this.OpenActionJavaScript = OpenActionJS;
-
-                // In single-pass mode the pages go straight to the single-pass writer, after its
-                // header on the first export; Close() writes the rest.
-                if (isSinglePassMode_gm)
-                {
-                    IntializeSinglePass_gm();
-                    this.pages_gm.Write(document_pm, fromPageNo_pm, toPageNo_pm, ref spOutStream_gm);
-                    return;
-                }
 
                 // A new trailer is created on every call, and the document info is recreated if an
                 // earlier export disposed it. Offsets of an earlier export are dropped, so objects
