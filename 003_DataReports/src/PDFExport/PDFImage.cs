@@ -196,8 +196,6 @@ namespace DataReports.PDFExport
 			if (_lookup_pm != null)
 				cs = string.Format("[/Indexed /DeviceRGB {0} <{1}>]", _lookup_pm.Length / 6 - 1, _lookup_pm);
 			string extra = _alpha_pm != null ? string.Format(" /SMask {0} 0 R", objIndex_gm + 1) : "";
-			if (_components_pm == 4 && _dct_pm)
-				extra += " /Decode [1 0 1 0 1 0 1 0]";
 			WriteImage_pm(bs, objIndex_gm, cs, _data_pm, _dct_pm, extra);
 			if (_alpha_pm != null)
 				WriteImage_pm(bs, objIndex_gm + 1, "/DeviceGray", _alpha_pm, false, "");
@@ -216,11 +214,6 @@ namespace DataReports.PDFExport
 				enc != null ? enc.GetCliperDataSize_gm((int)s.Size_gm) : s.Size_gm));
 			s.WriteStream_gm(bs, n, enc);
 			bs.Write13_gm("endobj");
-		}
-
-		public override void Dispose()
-		{
-			base.Dispose();
 		}
 	}
 }
