@@ -156,6 +156,20 @@ namespace DataReports.Tests
             }
         }
 
+        [Theory]
+        [InlineData(ComformanceLevel.PDF1B)]
+        [InlineData(ComformanceLevel.PDF2B)]
+        [InlineData(ComformanceLevel.PDF3B)]
+        public void PdfA_report_with_a_ticked_check_box_embeds_every_font_and_draws_the_tick(ComformanceLevel level)
+        {
+            var doc = Names((r, tb) => r.Sections[0].Controls.Add(new obtaDexCheckBox { Text = "In stock", Checked = true, Location = new PointF(10, 10), Size = new SizeF(120, 24) }));
+            string f = Save(new PDFDocument { ComformanceLevel = level }.Export(doc), "tick" + level);
+            AssertChecks(f);
+            Assert.DoesNotMatch(@"\sno\s+(yes|no)\s+(yes|no)\s+\d+", Run("pdffonts", "\"" + f + "\""));
+            // Wingdings is not installed here: its stand-in, DejaVu Sans, draws the tick as U+2714.
+            Assert.Matches("<(?!0000)[0-9A-F]{4}> <2714>", Inflated(f));
+        }
+
         [Fact]
         public void Level_set_back_to_none_lifts_the_pdfa_rules_and_an_intent_may_come_without_profile()
         {

@@ -104,11 +104,13 @@ namespace DataReports.PDFExport
 
 		private static void RenderTick_pm(float x_pm, float y_pm, ref PageInfo_gm info_pm, ref ContentStream_gm cs_pm)
 		{
-			PDFFont font = info_pm.AddFont_gm(new PDFFont(StandardFonts.ZapfDingbats, System.Drawing.FontStyle.Regular));
+			// The document's check-box font: ZapfDingbats, or an embedded Wingdings under a conformance level.
+			PDFFont font = info_pm.AddFont_gm(DocumentBase.DefaultCheckFont);
 			GraphicsElement.SetFont_gm(font, 8, ref info_pm, ref cs_pm);
 			GraphicsElement.SetBrush_gm(new RGBColor(System.Drawing.Color.Black), ref info_pm, ref cs_pm);
-            // In the ZapfDingbats font, the character "4" renders as a check mark.
-            GraphicsElement.PathText_gm(cs_pm, x_pm, y_pm, 0, font.ConvertToPDFText_gm("4"));
+            // The check mark is "4" in ZapfDingbats and code 0xFC in Wingdings; where Wingdings is not
+            // installed, the font that stands in for it (DejaVu Sans on Debian) draws U+2714.
+            GraphicsElement.PathText_gm(cs_pm, x_pm, y_pm, 0, font.ConvertToPDFText_gm(!font.IsEmbedded ? "4" : font.FontName_gm == "Wingdings" ? "\u00FC" : "\u2714"));
 		}
 
 		#endregion
