@@ -122,12 +122,29 @@ namespace DataReports.Tests
             var doc = Generate((r, d) => d.Controls.Add(new obtaDexRichText { RTF = @"{\rtf1\ansi{\fonttbl{\f0 Arial;}}\f0\fs40 Rich \b text\b0\par}", Location = new PointF(10, 10), Size = new SizeF(300, 60) }));
             string f = Save(new PDFDocument().Export(doc), "richtext");
             AssertChecks(f);
+            int dark = Dark(f);
+            Assert.True(dark > 50, dark.ToString());
+        }
+
+        [Fact]
+        public void Pdfa_1b_rich_text_is_painted_on_white_without_a_soft_mask()
+        {
+            var doc = Generate((r, d) => d.Controls.Add(new obtaDexRichText { RTF = @"{\rtf1\ansi{\fonttbl{\f0 Arial;}}\f0\fs40 Rich \b text\b0\par}", Location = new PointF(10, 10), Size = new SizeF(300, 60) }));
+            string f = Save(new PDFDocument { ComformanceLevel = ComformanceLevel.PDF1B }.Export(doc), "richtextpdfa");
+            AssertChecks(f);
+            Assert.DoesNotContain("/SMask", File.ReadAllText(f));
+            // The text, not a black box: the 225 x 45 pt bitmap stays mostly white.
+            Assert.InRange(Dark(f), 50, 2000);
+        }
+
+        static int Dark(string file)
+        {
             int dark = 0;
-            using (var page = Render(f))
+            using (var page = Render(file))
                 for (int y = 0; y < page.Height; y++)
                     for (int x = 0; x < page.Width; x++)
                         if (page.GetPixel(x, y).GetBrightness() < 0.3f) dark++;
-            Assert.True(dark > 50, dark.ToString());
+            return dark;
         }
 
         [Fact]

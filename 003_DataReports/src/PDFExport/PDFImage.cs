@@ -9,7 +9,7 @@ namespace DataReports.PDFExport
 {
 	/// <summary>
 	/// An image XObject. JPEG images go in as they are (DCTDecode); other bitmaps and metafiles as
-	/// 8-bit RGB with Flate, plus a soft mask when a pixel is not opaque.
+	/// 8-bit RGB with Flate, plus a soft mask when a pixel is not opaque and the level allows one.
 	/// </summary>
 	public class PDFImage : PdfObject
 	{
@@ -156,7 +156,11 @@ namespace DataReports.PDFExport
 			using (Bitmap bmp = new Bitmap(_width_pm, _height_pm, PixelFormat.Format32bppArgb))
 			{
 				using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(bmp))
+				{
+					// Where the level allows no soft mask (PDF/A-1) the image is laid on white, opaque.
+					if (doc_gm.PdfAValidator != null && !doc_gm.PdfAValidator.AllowSMask) g.Clear(Color.White);
 					g.DrawImage(image, 0, 0, _width_pm, _height_pm);
+				}
 				BitmapData bd = bmp.LockBits(new Rectangle(0, 0, _width_pm, _height_pm), ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
 				byte[] argb = new byte[bd.Stride * _height_pm];
 				Marshal.Copy(bd.Scan0, argb, 0, argb.Length);
