@@ -213,6 +213,18 @@ namespace DataReports.Tests
         }
 
         [Fact]
+        public void Files_attached_out_of_name_order_open_by_name()
+        {
+            var pdf = new PDFDocument();
+            pdf.EmbeddedFiles.Add(new PdfEmbeddedFile("b.txt", Encoding.ASCII.GetBytes("bee")));
+            pdf.EmbeddedFiles.Add(new PdfEmbeddedFile("a.csv", Encoding.ASCII.GetBytes("a;1")));
+            string f = Save(pdf.Export(Names()), "attached");
+            AssertChecks(f);
+            Assert.Equal("a;1", Run("qpdf", "--show-attachment=a.csv \"" + f + "\""));
+            Assert.Equal("bee", Run("qpdf", "--show-attachment=b.txt \"" + f + "\""));
+        }
+
+        [Fact]
         public void Single_pass_writer_streams_two_reports_into_one_file()
         {
             string f = Path.Combine(Dir, "singlepass.pdf");

@@ -69,7 +69,10 @@ namespace DataReports.PDFExport
 				Encryptor_gm enc = doc.Encryptor_gm;
 				if (enc != null)
 					enc.GenerateObjKey_gm(objIndex_gm, 0);
-				foreach (PdfEmbeddedFile f in doc.embeddedFiles_gm)
+				// A name tree's keys go in sorted order, whatever order the files were added in.
+				List<PdfEmbeddedFile> byName = new List<PdfEmbeddedFile>(doc.embeddedFiles_gm);
+				byName.Sort((a, b) => string.CompareOrdinal(a.FileName, b.FileName));
+				foreach (PdfEmbeddedFile f in byName)
 				{
 					PdfString.WriteString_gm(bs_pm, f.FileName, enc);
 					bs_pm.Write_gm(string.Format(" {0} 0 R ", f.objIndex_gm));
