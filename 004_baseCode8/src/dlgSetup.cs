@@ -459,9 +459,9 @@ namespace baseCode8
                 // exactly.
                 withBlock.Text = "Contacts Form";
                 withBlock = null;
-                // Custom settings are read here for the notes, inventory and inventory items
-                // tables only; the contacts table is not among these calls. They run after
-                // cboFormName is filled and before ReadSettings.
+                // Custom settings are read here for all four tables. They run after cboFormName
+                // is filled and before ReadSettings.
+                ReadCustomSettings(_contactsTblName, "");
                 ReadCustomSettings(_contactNotesTblName, "");
                 ReadCustomSettings(_inventoryTblName, "");
                 ReadCustomSettings(_inventoryItmsTblName, "");

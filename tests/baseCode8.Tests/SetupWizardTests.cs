@@ -103,6 +103,33 @@ namespace baseCode8.Tests
             Assert.Equal(0, gBase.CustomFormCount());
         }
 
+        [Fact]
+        public void A_saved_Contacts_design_is_shown_in_the_pick_lists_after_a_restart()
+        {
+            Wizard.NewDatabase();
+            new Wizard().Run(x =>
+            {
+                x.Dlg.TabControl1.SelectedTab = x.Dlg.TabPage2;
+                x.Dlg.cboFormName.SelectedIndex = 0;
+                Wizard.Call(x.Dlg, "cboFormName_DropDownClosed", x.Dlg.cboFormName, EventArgs.Empty);
+                foreach (DataGridViewRow row in x.Dlg.CtrlCustomOpts1.dgvFields.Rows)
+                    if ((string)row.Cells["colField"].Value == "Contact_Type")
+                        row.Cells["colLabel"].Value = "Relation";
+                    else if ((string)row.Cells["colField"].Value == "Phone_Type")
+                        row.Cells["colVisible"].Value = false;
+                x.Dlg.CtrlCustomOpts1.btnSaveOpts.PerformClick();
+            });
+            string label = null;
+            bool enabled = true;
+            new Wizard().Run(x =>
+            {
+                label = x.Dlg.pnlLists.Controls["lblContact_Type"].Text;
+                enabled = x.List("Phone_Type").Enabled;
+            });
+            Assert.Equal("Relation", label);
+            Assert.False(enabled);
+        }
+
         [Theory]
         [InlineData(true, "0")]
         [InlineData(false, "1")]
