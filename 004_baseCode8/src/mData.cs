@@ -27,15 +27,16 @@ namespace baseCode8
         /// <summary>
         /// Field maps of the import, one per old version and table: "Source=Target" entries separated
         /// by '|'; a ":yn" after the target turns the old 0/1 flags into 'No'/'Yes'. Text after the
-        /// "##^^##" marker is a note and not part of the map.
+        /// "##^^##" marker is a note and not part of the map. Contacts map neither Contacts_ID nor
+        /// Is_Our_Company: an imported contact is not the owner, and it gets the next number when saved.
         /// </summary>
         private static readonly string[,] FieldMaps =
         {
-            { "Contacts:1StepInventory_v4", "GuidID=KeyID|Contact_No=Contacts_ID|First_Name=First_Name|Last_Name=Last_Name|Company=Company_Name|Street=Address|City=City_Name|State=State_Name|Zip=Zip_Code|Country=Country|Phone=Phone_1|Email=Main_Email_Address|Contact_Type=Contact_Type|Is_Our_Company=Is_Our_Company:yn##^^##4.x contacts" },
+            { "Contacts:1StepInventory_v4", "GuidID=KeyID|First_Name=First_Name|Last_Name=Last_Name|Company=Company_Name|Street=Address|City=City_Name|State=State_Name|Zip=Zip_Code|Country=Country|Phone=Phone_1|Email=Main_Email_Address|Contact_Type=Contact_Type##^^##4.x contacts" },
             { "Contact_Notes:1StepInventory_v4", "GuidID=KeyID|Note_No=Notes_ID|Contacts_GuidID=Contacts_KeyID|Note_Date=Note_Date|Communication_Type=Communication_Type|Notes=Note_Text##^^##4.x contact notes" },
             { "Inventory:1StepInventory_v4", "GuidID=KeyID|Inventory_No=Inventory_ID|Inventory_Name=Inventory_Name|Description=Description|Status=Current_Status|Location=Location_Name|Location_Group=Location_Group##^^##4.x inventory" },
             { "Inventory_Items:1StepInventory_v4", "GuidID=KeyID|Item_No=Item_ID|Inventory_GuidID=Inventory_KeyID|Item_Name=Item_Name|Stock_Type=Stock_Type|Unit=Unit_Type|Marker_No=Marker_No|Qty=Quantity|Cost=Unit_Cost##^^##4.x items; Inventory_ID is set from the parent after the import" },
-            { "Contacts:1StepInventory_v5", "KeyID=KeyID|Contacts_ID=Contacts_ID|First_Name=First_Name|Last_Name=Last_Name|Company_Name=Company_Name|Address=Address|City_Name=City_Name|State_Name=State_Name|Zip_Code=Zip_Code|Country=Country|Phone_1=Phone_1|Phone_Type=Phone_Type|Main_Email_Address=Main_Email_Address|Contact_Type=Contact_Type|Is_Our_Company=Is_Our_Company##^^##5.x contacts" },
+            { "Contacts:1StepInventory_v5", "KeyID=KeyID|First_Name=First_Name|Last_Name=Last_Name|Company_Name=Company_Name|Address=Address|City_Name=City_Name|State_Name=State_Name|Zip_Code=Zip_Code|Country=Country|Phone_1=Phone_1|Phone_Type=Phone_Type|Main_Email_Address=Main_Email_Address|Contact_Type=Contact_Type##^^##5.x contacts" },
             { "Contact_Notes:1StepInventory_v5", "KeyID=KeyID|Notes_ID=Notes_ID|Contacts_KeyID=Contacts_KeyID|Note_Date=Note_Date|Communication_Type=Communication_Type|Notes=Note_Text##^^##5.x contact notes" },
             { "Inventory:1StepInventory_v5", "KeyID=KeyID|Inventory_ID=Inventory_ID|Inventory_Name=Inventory_Name|Description=Description|Current_Status=Current_Status|Location_Name=Location_Name|Location_Group=Location_Group##^^##5.x inventory" },
             { "Inventory_Items:1StepInventory_v5", "KeyID=KeyID|Item_ID=Item_ID|Inventory_KeyID=Inventory_KeyID|Item_Name=Item_Name|Stock_Type=Stock_Type|Unit_Type=Unit_Type|Marker_No=Marker_No|Quantity=Quantity|Unit_Cost=Unit_Cost##^^##5.x items; Inventory_ID is set from the parent after the import" },

@@ -39,10 +39,9 @@ namespace baseCode8.Tests
             return file;
         }
 
-        private static Wizard Import(int fileVersion, int chosenVersion, params string[] answers)
+        /// <summary>Imports <paramref name="file"/> as the version chosen into the current database.</summary>
+        private static Wizard Import(string file, int chosenVersion, params string[] answers)
         {
-            Wizard.NewDatabase();
-            string file = OldDatabase(fileVersion);
             return new Wizard().Run(x =>
             {
                 x.Dlg.txtFirstName.Text = "Ann";
@@ -66,21 +65,39 @@ namespace baseCode8.Tests
         [InlineData(5)]
         public void Import_copies_active_rows_by_the_field_maps_and_links_items_to_their_inventory(int version)
         {
-            Wizard w = Import(version, version, "Yes", "OK");
+            Wizard.NewDatabase();
+            Wizard w = Import(OldDatabase(version), version, "Yes", "OK");
             Assert.Equal(new[] { "Continue?", "Import Complete" }, w.Shown);
             string ownerKey = Rows("SELECT KeyID FROM Contacts WHERE Is_Our_Company = 'Yes'").Single()[0].ToString();
             Assert.Equal(new[] { new object[] { "g1", "INV-7", "Drill", "Shelf 3", "1", ownerKey } }, Rows("SELECT KeyID, Inventory_ID, Inventory_Name, Location_Name, Contacts_ID, Contacts_KeyID FROM Inventory"));
             Assert.Equal(new[] { new object[] { "i1", "INV-7", "g1", "Bit", 3d } }, Rows("SELECT KeyID, Inventory_ID, Inventory_KeyID, Item_Name, Quantity FROM Inventory_Items"));
-            Assert.Equal(new[] { new object[] { "17", "Vendor Co", "2 Side St", "No" } }, Rows("SELECT Contacts_ID, Company_Name, Address, Is_Our_Company FROM Contacts WHERE KeyID = 'c1'"));
+            Assert.Equal(new[] { new object[] { "Vendor Co", "2 Side St" } }, Rows("SELECT Company_Name, Address FROM Contacts WHERE KeyID = 'c1'"));
             Assert.Equal(new[] { "Shelf 3" }, gBase.SysLookupsCustomSetting(gBase.LKUP_FILLIST, "Inventory", "Location_Name").Cast<string>());
         }
 
         [Fact]
         public void Import_rejects_a_file_of_the_other_version()
         {
-            Wizard w = Import(5, 4, "OK");
+            Wizard.NewDatabase();
+            Wizard w = Import(OldDatabase(5), 4, "OK");
             Assert.Equal(new[] { "Incorrect Database" }, w.Shown);
             Assert.Empty(Rows("SELECT * FROM Inventory"));
+        }
+
+        [Fact]
+        public void An_old_files_own_company_is_no_second_owner_and_imported_contacts_get_new_numbers()
+        {
+            Wizard.NewDatabase();
+            string file = OldDatabase(4);
+            gData.Execute("Data Source=" + file, "INSERT INTO Contacts VALUES ('c0', '1', 'Old Co', '9 Old Rd', 1, 0, 1)");
+            Import(file, 4, "Yes", "OK");
+            file = OldDatabase(5);
+            gData.Execute("Data Source=" + file, "UPDATE Contacts SET KeyID = KeyID || '5'; UPDATE Inventory SET KeyID = KeyID || '5'");
+            Import(file, 5, "Yes", "OK");
+            object[][] owner = Rows("SELECT KeyID, Contacts_ID FROM Contacts WHERE Is_Our_Company = 'Yes'");
+            Assert.Equal(new object[] { "1" }, owner.Select(o => o[1]));
+            Assert.Equal(new object[] { "1", "2", "3", "4" }, Rows("SELECT Contacts_ID FROM Contacts ORDER BY Contacts_ID").Select(o => o[0]));
+            Assert.Equal(new object[] { owner[0][0], owner[0][0] }, Rows("SELECT Contacts_KeyID FROM Inventory").Select(o => o[0]));
         }
     }
 }
