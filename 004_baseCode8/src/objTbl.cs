@@ -74,14 +74,18 @@ namespace baseCode8
             return defValue;
         }
 
-        /// <summary>The CREATE TABLE statement of the design.</summary>
+        /// <summary>
+        /// The CREATE TABLE statement of the design. A child's copy of its parent's ID (Inventory_ID
+        /// beside Inventory_KeyID) may be NULL: the import sets it from the parent, NULL when the parent
+        /// was not imported.
+        /// </summary>
         internal string CreateTableSql()
         {
             var sql = new StringBuilder("CREATE TABLE " + _tableName + " (KeyID TEXT PRIMARY KEY");
             string[] names = _fldNames.Split('|');
             string[] types = _fldTypes.Split('|');
             for (int i = 0; i < names.Length; i++)
-                sql.Append(", " + names[i] + (types[i] == "N" ? " REAL NOT NULL DEFAULT 0" : " TEXT NOT NULL DEFAULT ''"));
+                sql.Append(", " + names[i] + (types[i] == "N" ? " REAL NOT NULL DEFAULT 0" : names[i] == _parentKeyFld.Replace("_KeyID", "_ID") ? " TEXT DEFAULT ''" : " TEXT NOT NULL DEFAULT ''"));
             return sql + ", IsDeleted TEXT NOT NULL DEFAULT 'No', IsActive TEXT NOT NULL DEFAULT 'Yes')";
         }
 

@@ -17,7 +17,7 @@ namespace baseCode8.Tests
             "CREATE TABLE Inventory (GuidID TEXT, Inventory_No TEXT, Inventory_Name TEXT, Location TEXT, IsDeleted INTEGER, IsActive INTEGER)",
             "INSERT INTO Inventory VALUES ('g1', 'INV-7', 'Drill', 'Shelf 3', 0, 1), ('g2', 'INV-8', 'Old saw', 'Shelf 9', 1, 1)",
             "CREATE TABLE Inventory_Items (GuidID TEXT, Item_No TEXT, Inventory_GuidID TEXT, Item_Name TEXT, Marker_No INTEGER, Qty REAL, IsDeleted INTEGER, IsActive INTEGER)",
-            "INSERT INTO Inventory_Items VALUES ('i1', '1', 'g1', 'Bit', 5, 3, 0, 1), ('i2', '2', 'g1', 'No marker', 0, 1, 0, 1), ('i3', '3', '', 'Orphan', 1, 1, 0, 1)",
+            "INSERT INTO Inventory_Items VALUES ('i1', '1', 'g1', 'Bit', 5, 3, 0, 1), ('i2', '2', 'g1', 'No marker', 0, 1, 0, 1), ('i3', '3', '', 'No parent', 1, 1, 0, 1), ('i4', '4', 'g2', 'Orphan', 1, 1, 0, 1)",
             "CREATE TABLE File_Attachments_BIN (GuidID TEXT)",
         };
 
@@ -28,7 +28,7 @@ namespace baseCode8.Tests
             "CREATE TABLE Inventory (KeyID TEXT, Inventory_ID TEXT, Inventory_Name TEXT, Location_Name TEXT, IsDeleted TEXT, IsActive TEXT)",
             "INSERT INTO Inventory VALUES ('g1', 'INV-7', 'Drill', 'Shelf 3', 'No', 'Yes'), ('g2', 'INV-8', 'Old saw', 'Shelf 9', 'Yes', 'Yes')",
             "CREATE TABLE Inventory_Items (KeyID TEXT, Item_ID TEXT, Inventory_KeyID TEXT, Item_Name TEXT, Marker_No INTEGER, Quantity REAL, IsDeleted TEXT, IsActive TEXT)",
-            "INSERT INTO Inventory_Items VALUES ('i1', '1', 'g1', 'Bit', 5, 3, 'No', 'Yes'), ('i2', '2', 'g1', 'No marker', 0, 1, 'No', 'Yes'), ('i3', '3', '', 'Orphan', 1, 1, 'No', 'Yes')",
+            "INSERT INTO Inventory_Items VALUES ('i1', '1', 'g1', 'Bit', 5, 3, 'No', 'Yes'), ('i2', '2', 'g1', 'No marker', 0, 1, 'No', 'Yes'), ('i3', '3', '', 'No parent', 1, 1, 'No', 'Yes'), ('i4', '4', 'g2', 'Orphan', 1, 1, 'No', 'Yes')",
         };
 
         private static string OldDatabase(int version)
@@ -63,14 +63,14 @@ namespace baseCode8.Tests
         [Theory]
         [InlineData(4)]
         [InlineData(5)]
-        public void Import_copies_active_rows_by_the_field_maps_and_links_items_to_their_inventory(int version)
+        public void Import_copies_active_rows_by_the_field_maps_and_links_items_to_their_inventory_an_orphan_to_none(int version)
         {
             Wizard.NewDatabase();
             Wizard w = Import(OldDatabase(version), version, "Yes", "OK");
             Assert.Equal(new[] { "Continue?", "Import Complete" }, w.Shown);
             string ownerKey = Rows("SELECT KeyID FROM Contacts WHERE Is_Our_Company = 'Yes'").Single()[0].ToString();
             Assert.Equal(new[] { new object[] { "g1", "INV-7", "Drill", "Shelf 3", "1", ownerKey } }, Rows("SELECT KeyID, Inventory_ID, Inventory_Name, Location_Name, Contacts_ID, Contacts_KeyID FROM Inventory"));
-            Assert.Equal(new[] { new object[] { "i1", "INV-7", "g1", "Bit", 3d } }, Rows("SELECT KeyID, Inventory_ID, Inventory_KeyID, Item_Name, Quantity FROM Inventory_Items"));
+            Assert.Equal(new[] { new object[] { "i1", "INV-7", "g1", "Bit", 3d }, new object[] { "i4", DBNull.Value, "g2", "Orphan", 1d } }, Rows("SELECT KeyID, Inventory_ID, Inventory_KeyID, Item_Name, Quantity FROM Inventory_Items"));
             Assert.Equal(new[] { new object[] { "Vendor Co", "2 Side St" } }, Rows("SELECT Company_Name, Address FROM Contacts WHERE KeyID = 'c1'"));
             Assert.Equal(new[] { "Shelf 3" }, gBase.SysLookupsCustomSetting(gBase.LKUP_FILLIST, "Inventory", "Location_Name").Cast<string>());
         }
