@@ -53,6 +53,8 @@ namespace baseCode8
         private bool _generalChanged, _contactsChanged, _contactNotesChanged, _inventoryChanged, _inventoryItmsChanged, _isClosing, _isLoaded;
         private int _versionToRun;
         private Color _backcolorDark;
+        // The list box the pick-list menu was opened on (Mono's ContextMenuStrip leaves SourceControl null).
+        private ListBox _menuListBox;
 
         internal dlgSetup()
         {
@@ -542,12 +544,13 @@ namespace baseCode8
             if (i >= 0)
                 lst.SelectedIndex = i;
             miListPaste.Enabled = lst.Enabled && Clipboard.ContainsText();
+            _menuListBox = lst;
             mnuLists.Show(lst, e.Location);
         }
 
         private void miListCopy_Click(object sender, EventArgs e)
         {
-            var lst = mnuLists.SourceControl as ListBox;
+            var lst = _menuListBox;
             if (lst == null || lst.Items.Count == 0)
                 return;
             var values = new string[lst.Items.Count];
@@ -558,7 +561,7 @@ namespace baseCode8
         /// <summary>Adds each line of the clipboard's text that the list does not hold yet.</summary>
         private void miListPaste_Click(object sender, EventArgs e)
         {
-            var lst = mnuLists.SourceControl as ListBox;
+            var lst = _menuListBox;
             if (lst == null || !Clipboard.ContainsText())
                 return;
             bool added = false;
