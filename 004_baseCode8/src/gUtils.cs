@@ -22,7 +22,11 @@ namespace baseCode8
         {
             try
             {
-                Process.Start(new ProcessStartInfo(target) { UseShellExecute = true });
+                // Mono's shell start fails on a URL or mailto: there the desktop's opener (xdg-open) gets the target
+                if (Type.GetType("Mono.Runtime") != null)
+                    Process.Start(new ProcessStartInfo("xdg-open", "\"" + target + "\"") { UseShellExecute = false });
+                else
+                    Process.Start(new ProcessStartInfo(target) { UseShellExecute = true });
             }
             catch (Exception ex)
             {
