@@ -2323,7 +2323,7 @@ namespace DataReports.Design
                 else if ((e.Component is Margins &&
                     (propName_pm == "Left" || propName_pm == "Right")) ||
                     propName_pm == "Orientation" || propName_pm == "PaperHeight" ||
-                    propName_pm == "PaperWidth" || propName_pm == "PaperKind")
+                    propName_pm == "PaperWidth" || propName_pm == "PaperKind" || propName_pm == "PageSetting")
                     OnChangedReportWidth_pm();
                 else if (propName_pm == "ReportUnits" || propName_pm == "ShowMargin")
                     ReDrawAll_pm(true);

@@ -92,8 +92,9 @@ namespace DataReports.Design
         /// <summary>
         /// Serialization for the undo engine. Mono's CodeDom service does not bring a destroyed
         /// section or control back, so a whole component is kept as the object itself and put
-        /// back into the container under its old name (with its controls, parent and values);
-        /// single members are left to the CodeDom service.
+        /// back into the container under its old name (with its controls, parent and values).
+        /// A single member is kept as its value (a copy of a Border or PageSettings, on which the
+        /// CodeDom service recurses without end) and set back through its descriptor.
         /// </summary>
         private class SerializationService_pm : ComponentSerializationService
         {
@@ -108,6 +109,7 @@ namespace DataReports.Design
             {
                 internal SerializationStore Inner;
                 internal List<KeyValuePair<IComponent, string>> Components = new List<KeyValuePair<IComponent, string>>();
+                internal List<Tuple<object, PropertyDescriptor, object>> Members = new List<Tuple<object, PropertyDescriptor, object>>();
                 public override ICollection Errors { get { return Inner.Errors; } }
                 public override void Close() { Inner.Close(); }
                 public override void Save(System.IO.Stream stream) { Inner.Save(stream); }
@@ -142,8 +144,33 @@ namespace DataReports.Design
             }
 
             public override void SerializeAbsolute(SerializationStore store, object value) { Serialize(store, value); }
-            public override void SerializeMember(SerializationStore store, object owningObject, MemberDescriptor member) { _Inner_pm.SerializeMember(Store_pm_(store).Inner, owningObject, member); }
-            public override void SerializeMemberAbsolute(SerializationStore store, object owningObject, MemberDescriptor member) { _Inner_pm.SerializeMemberAbsolute(Store_pm_(store).Inner, owningObject, member); }
+            public override void SerializeMember(SerializationStore store, object owningObject, MemberDescriptor member)
+            {
+                PropertyDescriptor pd = (PropertyDescriptor)member;
+                Store_pm_(store).Members.Add(Tuple.Create(owningObject, pd, Copy_pm(pd.GetValue(owningObject))));
+            }
+
+            public override void SerializeMemberAbsolute(SerializationStore store, object owningObject, MemberDescriptor member) { SerializeMember(store, owningObject, member); }
+
+            private static object Copy_pm(object value)
+            {
+                PageSettings p = value as PageSettings;
+                if (p == null)
+                    return value is Border ? frmFormatBorder.CopyBorder((Border)value) : value;
+                PageSettings n = new PageSettings();
+                n.PaperKind = p.PaperKind;
+                n.PaperWidth = p.PaperWidth;
+                n.PaperHeight = p.PaperHeight;
+                n.Orientation = p.Orientation;
+                n.Margins = new Margins(p.Margins.Left, p.Margins.Top, p.Margins.Right, p.Margins.Bottom);
+                return n;
+            }
+
+            private static void SetMembers_pm(Store_pm store)
+            {
+                foreach (Tuple<object, PropertyDescriptor, object> m in store.Members)
+                    m.Item2.SetValue(m.Item1, Copy_pm(m.Item3));
+            }
 
             public override ICollection Deserialize(SerializationStore store) { return Deserialize(store, null); }
 
@@ -156,6 +183,7 @@ namespace DataReports.Design
                         container.Add(item.Key, item.Value);
                     list.Add(item.Key);
                 }
+                SetMembers_pm(Store_pm_(store));
                 list.AddRange(_Inner_pm.Deserialize(Store_pm_(store).Inner, container));
                 return list;
             }
@@ -165,6 +193,7 @@ namespace DataReports.Design
                 foreach (KeyValuePair<IComponent, string> item in Store_pm_(store).Components)
                     if (item.Key.Site == null)
                         container.Add(item.Key, item.Value);
+                SetMembers_pm(Store_pm_(store));
                 _Inner_pm.DeserializeTo(Store_pm_(store).Inner, container, validateRecycledTypes, applyDefaults);
             }
         }

@@ -223,6 +223,20 @@ public class DesignerTests : IDisposable
     }
 
     [Fact]
+    public void FormatBorder_IsUndoneAndRedone()
+    {
+        DesignerSection d = Designer("Detail");
+        SelectTool("Label");
+        Drag(60, d.BodyTop + 12, 150, d.BodyTop + 42);
+        obtaDexControl c = Panel.SelectionUI.ControlSelected;
+        Panel.SelectionUI.SetBorder(new Border { BorderTopStyle = BorderLineStyle.Solid });
+        _ud.Undo();
+        Assert.Equal(BorderLineStyle.None, c.Border.BorderTopStyle);
+        _ud.Redo();
+        Assert.Equal(BorderLineStyle.Solid, c.Border.BorderTopStyle);
+    }
+
+    [Fact]
     public void DeletingACrossSectionBox_IsUndone()
     {
         DesignerSection ph = Designer("PageHeader"), d = Designer("Detail");
