@@ -2129,8 +2129,8 @@ namespace DataReports.Design
                 ReOrderList_pm(item.GH, tmpPosition, item.GH.Index);
 
                 tmpPosition = _Sections_pm.IndexOf(item.GF);
-                eIndex = ipos + (ipos - item.GH.Index);
-                ReOrderList_pm(item.GF, tmpPosition, eIndex);
+                int fIndex = ipos + (ipos - item.GH.Index);
+                ReOrderList_pm(item.GF, tmpPosition, fIndex);
             }
 
             for (int i = sIndex; i <= eIndex; i++)

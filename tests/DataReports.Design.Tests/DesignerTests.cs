@@ -100,6 +100,12 @@ public class DesignerTests : IDisposable
         Panel.AddSection(SectionType.ReportHeader);
         Panel.AddSection(SectionType.GroupHeader);
         Assert.Equal("ReportHeader PageHeader GroupHeader1 GroupHeader2 Detail GroupFooter2 GroupFooter1 ReportFooter PageFooter", Sections());
+        AssertStacked();
+    }
+
+    /// <summary>Each band starts where the one above it ends.</summary>
+    void AssertStacked()
+    {
         DesignerSection prev = null;
         foreach (DesignerSection ds in Panel.SectionDesigners)
         {
@@ -220,6 +226,9 @@ public class DesignerTests : IDisposable
         Assert.Equal("PageHeader GroupHeader2 GroupHeader1 Detail GroupFooter1 GroupFooter2 PageFooter", Sections());
         _ud.Undo();
         Assert.Equal("PageHeader GroupHeader1 GroupHeader2 Detail GroupFooter2 GroupFooter1 PageFooter", Sections());
+        AssertStacked();
+        _ud.Redo();
+        AssertStacked();
     }
 
     [Fact]
