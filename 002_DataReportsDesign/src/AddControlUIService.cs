@@ -258,6 +258,7 @@ namespace DataReports.Design
                                 }
                             }
                         c.Parent = sc;
+                        c.Index = sc.Controls.Count;
                         sc.Controls.Add(c);
                         // Re-assigning IsDirty through its property descriptor raises a component
                         // change notification without changing the value, so the designer records

@@ -886,6 +886,7 @@ namespace DataReports.Design
                         catch { }
                     }
                     c.Parent = s;
+                    c.Index = s.Controls.Count;
                     s.Controls.Add(c);
                     added.Add(c);
                 }

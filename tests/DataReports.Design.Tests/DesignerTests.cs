@@ -246,6 +246,20 @@ public class DesignerTests : IDisposable
     }
 
     [Fact]
+    public void UndoOfDeletingTheTopControl_PutsItBackOnTop()
+    {
+        DesignerSection d = Designer("Detail");
+        SelectTool("Label");
+        Drag(60, d.BodyTop + 12, 150, d.BodyTop + 42);
+        SelectTool("Shape");
+        Drag(100, d.BodyTop + 24, 200, d.BodyTop + 60);
+        obtaDexControl top = d.Section.Controls[1];
+        Key(Keys.Delete);
+        _ud.Undo();
+        Assert.Same(top, d.Section.Controls[1]);
+    }
+
+    [Fact]
     public void DeletingACrossSectionBox_IsUndone()
     {
         DesignerSection ph = Designer("PageHeader"), d = Designer("Detail");
