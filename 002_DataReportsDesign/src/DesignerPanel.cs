@@ -405,11 +405,14 @@ namespace DataReports.Design
         
         private void DoLoadLayout_pm()
         {
-            // The first section starts 22 pixels down, below the top ruler.
+            // The first section starts 22 pixels down, below the top ruler, so the view goes to
+            // the top.
             int scTop = 22;
             int index = 0;
             int count;
             Section s;
+
+            this.AutoScrollPosition = new Point(-AutoScrollPosition.X, 0);
 
             _VisibleWidth_pm = this.Width;
             _Sections_pm = Report.Sections;

@@ -13,6 +13,7 @@ namespace DataReports.Design
     {
         internal event ScrollEventHandler HScrolled;
         internal event ScrollEventHandler VScrolled;
+        private Point _ScrolledTo_pm;
 
         internal DesignerPanelBase()
         {
@@ -47,15 +48,28 @@ namespace DataReports.Design
             AutoScrollPosition = new Point(-AutoScrollPosition.X, -AutoScrollPosition.Y);
         }
 
+        /// <summary>
+        /// The bar is told by the coordinate of AutoScrollPosition that moved: Mono reports
+        /// HorizontalScroll for the vertical bar too.
+        /// </summary>
         private void OnScroll_pm(object sender_pm, ScrollEventArgs e)
         {
-            if (e.ScrollOrientation == ScrollOrientation.HorizontalScroll)
-            {
-                if (HScrolled != null)
-                    HScrolled(this, e);
-            }
-            else if (VScrolled != null)
+            Point from_pm = _ScrolledTo_pm;
+            _ScrolledTo_pm = AutoScrollPosition;
+            if (from_pm.X != _ScrolledTo_pm.X && HScrolled != null)
+                HScrolled(this, e);
+            if (from_pm.Y != _ScrolledTo_pm.Y && VScrolled != null)
                 VScrolled(this, e);
+        }
+
+        /// <summary>
+        /// A paint shows the bands laid out for the current position, also after the panel set
+        /// it (a new layout, a clamp): the next Scroll is compared with that.
+        /// </summary>
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            _ScrolledTo_pm = AutoScrollPosition;
+            base.OnPaint(e);
         }
 
         protected override void OnMouseWheel(MouseEventArgs e)
