@@ -804,9 +804,10 @@ namespace DataReports.Design
             #region draw cross section control
             Graphics g = e.Graphics;
             Region clip = g.Clip;
-            // Clipped below the 22-pixel ruler. Rendering also rebuilds the hit-test shapes, so
+            // Clipped below the top ruler and right of the side ruler (22 pixels each), which a
+            // scrolled control passes under. Rendering also rebuilds the hit-test shapes, so
             // HitTestCSC_pm only finds what was visible in the last paint.
-            Rectangle clipBounds = new Rectangle(0, 22, this.Width, this.Height);
+            Rectangle clipBounds = new Rectangle(22, 22, this.Width, this.Height);
             g.SetClip(clipBounds);
             foreach (obtaDexControl item in Report.CrossSectionControls)
             {

@@ -257,7 +257,8 @@ namespace DataReports.Design
         /// <summary>
         /// A box inside one section is drawn as a whole rectangle. Across sections it is drawn as
         /// an open top, vertical sides through the middle sections and an open bottom. Each piece
-        /// adds to the same hit path.
+        /// adds to the same hit path. x is taken from the scrolled body, as the controls are; the
+        /// body's clip stays at the side ruler.
         /// </summary>
         private void RenderCrossSectionBox(CrossSectionBox csb, PaintEventArgs e)
         {
@@ -276,7 +277,7 @@ namespace DataReports.Design
                         if (ds.Section == csb.EndSection)
                         {
                             RectangleF b = new RectangleF(
-                                _clipView.Left + csb.StartPointX,
+                                ds.TranslatePoint.X + csb.StartPointX,
                                 _clipView.Top + csb.StartPointY,
                                 (float)csb.Width,
                                 csb.EndPointY - csb.StartPointY);
@@ -298,16 +299,16 @@ namespace DataReports.Design
                             PointF[] Pa = new PointF[]
                             {
                                 new PointF(
-                                    _clipView.Left + csb.StartPointX, 
+                                    ds.TranslatePoint.X + csb.StartPointX, 
                                     _clipView.Bottom),
                                 new PointF(
-                                    _clipView.Left + csb.StartPointX, 
+                                    ds.TranslatePoint.X + csb.StartPointX, 
                                     _clipView.Top + csb.StartPointY),
                                 new PointF(
-                                    _clipView.Left + csb.StartPointX + (float)csb.Width, 
+                                    ds.TranslatePoint.X + csb.StartPointX + (float)csb.Width, 
                                     _clipView.Top + csb.StartPointY),
                                 new PointF(
-                                    _clipView.Left + csb.StartPointX + (float)csb.Width, 
+                                    ds.TranslatePoint.X + csb.StartPointX + (float)csb.Width, 
                                     _clipView.Bottom)
                             };
                             if (_clipView.Top + csb.StartPointY <= (float)_clipView.Bottom && Pa != null)
@@ -333,16 +334,16 @@ namespace DataReports.Design
                         PointF[] P = new PointF[]
                         {
                             new PointF(
-                                clipView.Left + csb.EndPointX, 
+                                ds.TranslatePoint.X + csb.EndPointX, 
                                 (float)clipView.Top),
                             new PointF(
-                                clipView.Left + csb.EndPointX,
+                                ds.TranslatePoint.X + csb.EndPointX,
                                 clipView.Top + csb.EndPointY),
                             new PointF(
-                                clipView.Left + csb.EndPointX + (float)csb.Width,
+                                ds.TranslatePoint.X + csb.EndPointX + (float)csb.Width,
                                 clipView.Top + csb.EndPointY),
                             new PointF(
-                                clipView.Left + csb.EndPointX + (float)csb.Width,
+                                ds.TranslatePoint.X + csb.EndPointX + (float)csb.Width,
                                 (float)clipView.Top)
                         };
                         obtaDexGraphics_zm.RenderLines_zm(ref g, P, csb.LineColor, csb.LineStyle, csb.LineWeight);
@@ -353,18 +354,18 @@ namespace DataReports.Design
                     else
                     {
                         Rectangle clipRect = ds.ClipBody;
-                        float A1P1x = clipRect.Left + csb.EndPointX;
+                        float A1P1x = ds.TranslatePoint.X + csb.EndPointX;
                         float A1P1y = clipRect.Top;
-                        float A1P2x = clipRect.Left + csb.EndPointX;
+                        float A1P2x = ds.TranslatePoint.X + csb.EndPointX;
                         float A1P2y = clipRect.Bottom;
                         obtaDexGraphics_zm.RenderLine_zm(ref g, A1P1x, A1P1y, A1P2x, A1P2y,
                             csb.LineColor, csb.LineStyle, csb.LineWeight);
 
                         this.UpdateHitTestPath_pm(csb, A1P1x, A1P1y, A1P2x, A1P2y);
 
-                        A1P1x = clipRect.Left + csb.EndPointX + (float)csb.Width;
+                        A1P1x = ds.TranslatePoint.X + csb.EndPointX + (float)csb.Width;
                         A1P1y = clipRect.Top;
-                        A1P2x = clipRect.Left + csb.EndPointX + (float)csb.Width;
+                        A1P2x = ds.TranslatePoint.X + csb.EndPointX + (float)csb.Width;
                         A1P2y = clipRect.Bottom;
                         obtaDexGraphics_zm.RenderLine_zm(ref g, A1P1x, A1P1y, A1P2x, A1P2y,
                             csb.LineColor, csb.LineStyle, csb.LineWeight);
@@ -390,9 +391,9 @@ namespace DataReports.Design
                         Rectangle clipRect = ds.ClipBody;
                         if (clipRect.Top + csl.StartPointY <= clipRect.Bottom)
                         {
-                            float A1P1x = clipRect.Left + csl.StartPointX;
+                            float A1P1x = ds.TranslatePoint.X + csl.StartPointX;
                             float A1P1y = clipRect.Top + csl.StartPointY;
-                            float A1P2x = clipRect.Left + csl.StartPointX;
+                            float A1P2x = ds.TranslatePoint.X + csl.StartPointX;
                             float A1P2y = clipRect.Bottom;
                             if (ds.Section == csl.EndSection)
                             {
@@ -416,9 +417,9 @@ namespace DataReports.Design
                         Region oldClip = g.Clip;
                         g.SetClip(clipRect);
 
-                        float A1P1x = clipRect.Left + csl.EndPointX;
+                        float A1P1x = ds.TranslatePoint.X + csl.EndPointX;
                         float A1P1y = clipRect.Top;
-                        float A1P2x = clipRect.Left + csl.EndPointX;
+                        float A1P2x = ds.TranslatePoint.X + csl.EndPointX;
                         // The line is clamped to the end section's body height.
                         float A1P2y = clipRect.Top + (csl.EndPointY > clipRect.Height 
                             ? clipRect.Height : csl.EndPointY);
@@ -432,9 +433,9 @@ namespace DataReports.Design
                     else
                     {
                         Rectangle clipRect = ds.ClipBody;
-                        float A1P1x = clipRect.Left + csl.EndPointX;
+                        float A1P1x = ds.TranslatePoint.X + csl.EndPointX;
                         float A1P1y = clipRect.Top;
-                        float A1P2x = clipRect.Left + csl.EndPointX;
+                        float A1P2x = ds.TranslatePoint.X + csl.EndPointX;
                         float A1P2y = clipRect.Bottom;
                         obtaDexGraphics_zm.RenderLine_zm(ref g, A1P1x, A1P1y, A1P2x, A1P2y,
                             csl.LineColor, csl.LineStyle, csl.LineWeight);
