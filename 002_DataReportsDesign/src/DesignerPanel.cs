@@ -334,7 +334,7 @@ namespace DataReports.Design
             set
             {
                 if (Report.ShowGrid != value)
-                    Report.ShowGrid = value;
+                    TypeDescriptor.GetProperties(Report)["ShowGrid"].SetValue(Report, value);
             }
             get { return Report.ShowGrid; }
         }

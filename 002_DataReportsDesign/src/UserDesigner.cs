@@ -162,6 +162,8 @@ namespace DataReports.Design
             ISelectionService ss = (ISelectionService)host.GetService(typeof(ISelectionService));
             if (ss != null)
                 ss.SelectionChanged += new EventHandler(OnSelectionChanged_pm);
+            ((IComponentChangeService)host.GetService(typeof(IComponentChangeService))).ComponentChanged +=
+                new ComponentChangedEventHandler(OnComponentChanged_pm);
 
             Control view = (Control)_Surface_pm.View;
             view.Dock = DockStyle.Fill;
@@ -400,6 +402,14 @@ namespace DataReports.Design
             object[] objs = new object[sel.Count];
             sel.CopyTo(objs, 0);
             _Grid_pm.SelectedObjects = objs;
+        }
+
+        /// <summary>
+        /// ShowGrid changed in the property grid (or by undo) shows in the Grid button.
+        /// </summary>
+        private void OnComponentChanged_pm(object sender, ComponentChangedEventArgs e)
+        {
+            _GridButton_pm.Checked = ShowGrid;
         }
 
         private void OnLayoutChanged_pm(object sender, LayoutChangedArgs e)
