@@ -35,6 +35,7 @@ namespace DataReports.Design
         private ImageList _Images_pm;
         private object _DataSource_pm;
         private string _FileName_pm;
+        private bool _IsGridStale_pm;
 
         private ToolStrip _Tools_pm;
         private ToolStripButton _GridButton_pm;
@@ -101,6 +102,7 @@ namespace DataReports.Design
             _ViewDesignPanel.Dock = DockStyle.Fill;
             _Grid_pm = new PropertyGrid();
             _Grid_pm.Dock = DockStyle.Fill;
+            _Grid_pm.PropertyValueChanged += delegate { _IsGridStale_pm = false; };
 
             SplitContainer left = new SplitContainer();
             left.Dock = DockStyle.Fill;
@@ -405,11 +407,25 @@ namespace DataReports.Design
         }
 
         /// <summary>
-        /// ShowGrid changed in the property grid (or by undo) shows in the Grid button.
+        /// ShowGrid changed in the property grid (or by undo) shows in the Grid button. A change
+        /// made on the canvas (or by undo) shows in the property grid once it is over; the grid's
+        /// own edits are not read again (Mono's Refresh would select its first row).
         /// </summary>
         private void OnComponentChanged_pm(object sender, ComponentChangedEventArgs e)
         {
             _GridButton_pm.Checked = ShowGrid;
+            if (!_IsGridStale_pm && IsHandleCreated)
+            {
+                _IsGridStale_pm = true;
+                BeginInvoke(new MethodInvoker(RefreshGrid_pm));
+            }
+        }
+
+        private void RefreshGrid_pm()
+        {
+            if (_IsGridStale_pm)
+                _Grid_pm.Refresh();
+            _IsGridStale_pm = false;
         }
 
         private void OnLayoutChanged_pm(object sender, LayoutChangedArgs e)
