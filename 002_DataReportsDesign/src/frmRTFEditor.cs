@@ -19,6 +19,7 @@ namespace DataReports.Design
     {
         private RichTextBox _Box_pm;
         private ToolStrip _Tools_pm;
+        private string _Rtf_pm;
 
         public frmRTFEditor()
         {
@@ -114,6 +115,7 @@ namespace DataReports.Design
             get { return _Box_pm.Rtf; }
             set
             {
+                _Rtf_pm = value;
                 if (string.IsNullOrEmpty(value))
                     _Box_pm.Clear();
                 else if (value.TrimStart().StartsWith(@"{\rtf"))
@@ -121,6 +123,16 @@ namespace DataReports.Design
                 else
                     _Box_pm.Text = value;
             }
+        }
+
+        /// <summary>
+        /// Mono drops the formatting of Rtf set before the box is created: the text is set again
+        /// when the form loads.
+        /// </summary>
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+            RtfText = _Rtf_pm;
         }
 
         public DialogResult ShowDialogEx()
