@@ -334,7 +334,7 @@ namespace DataReports.Design
             set
             {
                 if (Report.ShowGrid != value)
-                    Report.ShowGrid = value;
+                    TypeDescriptor.GetProperties(Report)["ShowGrid"].SetValue(Report, value);
             }
             get { return Report.ShowGrid; }
         }
@@ -405,11 +405,14 @@ namespace DataReports.Design
         
         private void DoLoadLayout_pm()
         {
-            // The first section starts 22 pixels down, below the top ruler.
+            // The first section starts 22 pixels down, below the top ruler, so the view goes to
+            // the top.
             int scTop = 22;
             int index = 0;
             int count;
             Section s;
+
+            this.AutoScrollPosition = new Point(-AutoScrollPosition.X, 0);
 
             _VisibleWidth_pm = this.Width;
             _Sections_pm = Report.Sections;
@@ -801,9 +804,10 @@ namespace DataReports.Design
             #region draw cross section control
             Graphics g = e.Graphics;
             Region clip = g.Clip;
-            // Clipped below the 22-pixel ruler. Rendering also rebuilds the hit-test shapes, so
+            // Clipped below the top ruler and right of the side ruler (22 pixels each), which a
+            // scrolled control passes under. Rendering also rebuilds the hit-test shapes, so
             // HitTestCSC_pm only finds what was visible in the last paint.
-            Rectangle clipBounds = new Rectangle(0, 22, this.Width, this.Height);
+            Rectangle clipBounds = new Rectangle(22, 22, this.Width, this.Height);
             g.SetClip(clipBounds);
             foreach (obtaDexControl item in Report.CrossSectionControls)
             {
@@ -2129,8 +2133,8 @@ namespace DataReports.Design
                 ReOrderList_pm(item.GH, tmpPosition, item.GH.Index);
 
                 tmpPosition = _Sections_pm.IndexOf(item.GF);
-                eIndex = ipos + (ipos - item.GH.Index);
-                ReOrderList_pm(item.GF, tmpPosition, eIndex);
+                int fIndex = ipos + (ipos - item.GH.Index);
+                ReOrderList_pm(item.GF, tmpPosition, fIndex);
             }
 
             for (int i = sIndex; i <= eIndex; i++)
@@ -2323,7 +2327,7 @@ namespace DataReports.Design
                 else if ((e.Component is Margins &&
                     (propName_pm == "Left" || propName_pm == "Right")) ||
                     propName_pm == "Orientation" || propName_pm == "PaperHeight" ||
-                    propName_pm == "PaperWidth" || propName_pm == "PaperKind")
+                    propName_pm == "PaperWidth" || propName_pm == "PaperKind" || propName_pm == "PageSetting")
                     OnChangedReportWidth_pm();
                 else if (propName_pm == "ReportUnits" || propName_pm == "ShowMargin")
                     ReDrawAll_pm(true);

@@ -100,6 +100,12 @@ public class DesignerTests : IDisposable
         Panel.AddSection(SectionType.ReportHeader);
         Panel.AddSection(SectionType.GroupHeader);
         Assert.Equal("ReportHeader PageHeader GroupHeader1 GroupHeader2 Detail GroupFooter2 GroupFooter1 ReportFooter PageFooter", Sections());
+        AssertStacked();
+    }
+
+    /// <summary>Each band starts where the one above it ends.</summary>
+    void AssertStacked()
+    {
         DesignerSection prev = null;
         foreach (DesignerSection ds in Panel.SectionDesigners)
         {
@@ -220,6 +226,37 @@ public class DesignerTests : IDisposable
         Assert.Equal("PageHeader GroupHeader2 GroupHeader1 Detail GroupFooter1 GroupFooter2 PageFooter", Sections());
         _ud.Undo();
         Assert.Equal("PageHeader GroupHeader1 GroupHeader2 Detail GroupFooter2 GroupFooter1 PageFooter", Sections());
+        AssertStacked();
+        _ud.Redo();
+        AssertStacked();
+    }
+
+    [Fact]
+    public void FormatBorder_IsUndoneAndRedone()
+    {
+        DesignerSection d = Designer("Detail");
+        SelectTool("Label");
+        Drag(60, d.BodyTop + 12, 150, d.BodyTop + 42);
+        obtaDexControl c = Panel.SelectionUI.ControlSelected;
+        Panel.SelectionUI.SetBorder(new Border { BorderTopStyle = BorderLineStyle.Solid });
+        _ud.Undo();
+        Assert.Equal(BorderLineStyle.None, c.Border.BorderTopStyle);
+        _ud.Redo();
+        Assert.Equal(BorderLineStyle.Solid, c.Border.BorderTopStyle);
+    }
+
+    [Fact]
+    public void UndoOfDeletingTheTopControl_PutsItBackOnTop()
+    {
+        DesignerSection d = Designer("Detail");
+        SelectTool("Label");
+        Drag(60, d.BodyTop + 12, 150, d.BodyTop + 42);
+        SelectTool("Shape");
+        Drag(100, d.BodyTop + 24, 200, d.BodyTop + 60);
+        obtaDexControl top = d.Section.Controls[1];
+        Key(Keys.Delete);
+        _ud.Undo();
+        Assert.Same(top, d.Section.Controls[1]);
     }
 
     [Fact]
