@@ -52,6 +52,9 @@ namespace DataReports {
 			int j = 0;
 			for (int i = 0; i < names.Length; i ++) {
 				target = this.GetTargetObject_pm(target,names[i],-1);
+				if (target == null) {
+					return null;
+				}
 				j ++;
 				if (target != null && j == names.Length - 1) {
 					break;

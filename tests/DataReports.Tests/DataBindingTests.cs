@@ -62,6 +62,20 @@ namespace DataReports.Tests
             Assert.Equal(expected, string.Join("|", Rows(Report(source), "Name", "Qty")));
         }
 
+        public class Node { public string Name { get; set; } public Node Up { get; set; } public Node Next { get; set; } }
+
+        [Fact]
+        public void Dotted_list_field_is_null_where_a_step_of_its_path_is_null()
+        {
+            var a = new Node { Name = "a" };
+            var b = new Node { Name = "b", Up = a };
+            a.Next = b;
+            var list = new IListDataSource(new List<Node> { a, b });
+            list.AddDataFieldSchema("Name", TypeCode.String);
+            list.AddDataFieldSchema("Up.Next.Name", TypeCode.String);
+            Assert.Equal("a:|b:b", string.Join("|", Rows(Report(list), "Name", "Up.Next.Name")));
+        }
+
         [Fact]
         public void Unnamed_detail_and_total_boxes_on_one_field_both_get_values()
         {
