@@ -259,7 +259,7 @@ namespace DataReports
 
 			// Items are only ever appended, so pages already measured are reused and only the new
 			// ones up to ToPageNo are built.
-			if (_toPageNo_pm > _thumbnailList_pm.Count)
+			if (_toPageNo_pm >= _thumbnailList_pm.Count)
 			{
 				// Each new item's top is derived from its position in the list, so items must be
 				// appended in page order.

@@ -209,6 +209,12 @@ namespace DataReports.Tests
             int selected = 0;
             thumbs.SelectionChanged += (s, e) => selected = thumbs.SelectedPageNo;
             thumbs.SetDocument(r.Document);
+            // Scrolled one page down after page 1 was shown, page 2 is built and hit.
+            int slot = thumbs.Height / 3;
+            thumbs.SetPageRange(new Rectangle(0, 0, thumbs.Width, slot));
+            RectangleF first = thumbs.PageThumbnailList[1].PageBound;
+            var second = thumbs.GetPageThumbnail(Point.Round(new PointF(first.X + 5, first.Y + slot + 5)), new Rectangle(0, slot, thumbs.Width, slot), false);
+            Assert.Same(thumbs.PageThumbnailList[2], second);
             var client = new Rectangle(0, 0, thumbs.Width, thumbs.Height);
             thumbs.SetPageRange(client);
             Assert.Equal(3, thumbs.ToPageNo);
