@@ -181,6 +181,7 @@ namespace DataReports
             // returns the height of the remainder. A negative result leaves the original's charTo
             // unchanged.
             obtaDexGraphics_zm.SplitRTF(richTextBox.Handle, richTextBox.TextLength, ret_zr.bounddata.Width, ret_zr.bounddata.Height, splitHeight_pm, ref charFrom_zr, out height_zr, out overlongWidth_zr);
+            richTextBox.Dispose();
             if (charFrom_zr > -1)
             {
                 richField_pm.charTo = charFrom_zr - 1;
@@ -190,7 +191,7 @@ namespace DataReports
 
             ret_zr.charFrom = charFrom_zr;
             // The clone runs to the end of the text, which also covers any later split.
-            ret_zr.charTo = richTextBox.TextLength;
+            ret_zr.charTo = -1;
 
             ret_zr.Y = 0;
             ret_zr.Height = height_zr;
@@ -217,10 +218,11 @@ namespace DataReports
                     // Placeholders appear in the text as [!Name]. Every occurrence is replaced.
                     formattedName = string.Format("[!{0}]", fld.Name);
                     findIdx_zm = richTextBox.Find(formattedName);
-                    // Values are read in order only for fields whose placeholder is found, so
-                    // index moves forward only on a match.
+                    // Values are stored one per field in field order, so index moves forward for
+                    // every field, whether or not its placeholder is found.
                     if (findIdx_zm == -1)
                     {
+                        index++;
                         continue;
                     }
                     fieldValue = richField_pm.Values[index];
@@ -265,8 +267,10 @@ namespace DataReports
             // A charTo of -1 resolves to the length of the text after replacement, so a field that
             // was never split draws all of its text.
             int charTo_zm = (richField_pm.charTo == -1) ? richTextBox.TextLength : richField_pm.charTo;
-            return obtaDexGraphics_zm.RenderRTF(g, richTextBox.Handle, richTextBox.BackColor, richField_pm.border, bound_pm, false,
+            Image image = obtaDexGraphics_zm.RenderRTF(g, richTextBox.Handle, richTextBox.BackColor, richField_pm.border, bound_pm, false,
                                                     richField_pm.rightToLeft, richField_pm.charFrom, charTo_zm, useMetafile_pm, drawToInputGraphics);
+            richTextBox.Dispose();
+            return image;
         }
     }
 }
