@@ -97,6 +97,7 @@ namespace DataReports
                 _chart_pm.Height = (int)Height;
                 ms = new MemoryStream();
                 _chart_pm.SaveImage(ms, _imagFormat_pm);
+                ms.Position = 0;
                 mkImg = Image.FromStream(ms);
                 // Clipping to the element's bounds keeps the chart image inside them; finally
                 // restores the previous clip even on failure.
@@ -134,6 +135,7 @@ namespace DataReports
                 _chart_pm.SaveImage(ms, _imagFormat_pm);
                 // Image.FromStream needs its stream open for the image's lifetime, so ms stays
                 // open on success.
+                ms.Position = 0;
                 _chartImage_pm = Image.FromStream(ms);
             }
             catch { _chartImage_pm = null; if (ms != null) ms.Dispose(); }
