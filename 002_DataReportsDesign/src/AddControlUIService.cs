@@ -152,7 +152,8 @@ namespace DataReports.Design
             {
                 // A line only needs distinct endpoints, so a purely horizontal or vertical line
                 // (zero width or height) is still allowed; a page break needs no area at all;
-                // every other type is rejected when either dimension is zero.
+                // a cross-section line needs only height; every other type is rejected when either
+                // dimension is zero.
                 if (_Type_pm == ControlType.Line)
                 {
                     if (_StartPoint_pm.Equals(_EndPoint_pm))
@@ -161,7 +162,7 @@ namespace DataReports.Design
                 else if (_Type_pm == ControlType.PageBreak)
                 {
                 }
-                else if(_Width_pm == 0 || _Height_pm == 0)
+                else if((_Width_pm == 0 && _Type_pm != ControlType.CrossSectionLine) || _Height_pm == 0)
                     return;
 
                 obtaDexReport report = _designerpanel_pm.Report;
