@@ -112,7 +112,9 @@ namespace DataReports.Design
 		}
 		internal void Clear()
 		{
-			// Clear raises no Removed_zm events, so listeners are not told about these removals.
+			// Clear raises Removed_zm for each designer, last first, so listeners can mirror the removals.
+			for(int i = _al_pm.Count - 1; i >= 0; i--)
+				RemoveAt(i);
 			_al_pm.Clear();
 		}
 		public IEnumerator GetEnumerator()
