@@ -387,7 +387,7 @@ namespace DataReports.Design
                 {
                     if (ds.Section == csl.StartSection)
                     {
-                        bool mf = false;
+                        bool mf = ds.Section == csl.EndSection;
                         Rectangle clipRect = ds.ClipBody;
                         if (clipRect.Top + csl.StartPointY <= clipRect.Bottom)
                         {
