@@ -438,6 +438,7 @@ namespace DataReports.Design
 						g.DrawLine(SystemPens.ControlText, x - 1, y, x + 1, y);
 				}
 			}
+			g.Dispose();
 		}
 
 		//===============================================================
@@ -470,6 +471,7 @@ namespace DataReports.Design
 				new PaintEventArgs(g, new Rectangle(0, 0, _BodyImg_pm.Width, _BodyImg_pm.Height)));
 			
 			g.Restore(gs);
+			g.Dispose();
 		}
 
 		//===============================================================
