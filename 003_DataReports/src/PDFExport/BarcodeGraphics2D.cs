@@ -267,7 +267,7 @@ namespace DataReports.PDFExport
 				int wpix = w / this.bitMatrix_gm.Width;
 				int hpix = h / this.bitMatrix_gm.Height;
 				// With no preferred size both factors are 1, so each module is one unit.
-				int pix = wpix > hpix ? wpix : hpix;
+				int pix = wpix < hpix ? wpix : hpix;
 
 				// calculate the real dimensions based on our pixel size
 				w = this.bitMatrix_gm.Width * pix;
@@ -280,8 +280,6 @@ namespace DataReports.PDFExport
 				float initYOfs = this._margin;
 				// When the symbol is smaller than the preferred box it is centred within that box,
 				// and the box becomes the drawn extent. Otherwise the margin alone is the offset.
-				// In the example above: (100-84)/2 = 8 horizontally, while 84+8 exceeds 80
-				// vertically, so the margin of 4 is used there.
 				if (this._preferredSize.Width > 0 && iw < this._preferredSize.Width)
 				{
 					initXOfs = (this._preferredSize.Width - w) / 2.0f;
