@@ -778,7 +778,7 @@ namespace DataReports.PDFExport.Form
                 font_pm.NameRef_gm,
                 Converter_gm.ToString_gm(fontsize_pm, false)));
             if (field_pm._charspace_pm > 0f)
-                cs_pm.Write13_gm(String.Format("{0} Tc", field_pm._charspace_pm));
+                cs_pm.Write13_gm(String.Format("{0} Tc", Converter_gm.ToString_gm(field_pm._charspace_pm, false)));
             cs_pm.Write13_gm(forecolor_pm.GetPdfInfo_gm(false));
             // Right-to-left layout is used when the flag is set, or when the text itself is
             // detected as right-to-left.
@@ -860,7 +860,7 @@ namespace DataReports.PDFExport.Form
                     {
                         line_px = field_pm.Pad;
                     }
-                    cs_pm.Write13_gm(String.Format("1 0 0 1 {0} {1} Tm", line_px, line_py));
+                    cs_pm.Write13_gm(String.Format("1 0 0 1 {0} {1} Tm", Converter_gm.ToString_gm(line_px, false), Converter_gm.ToString_gm(line_py, false)));
                     cs_pm.Write13_gm(String.Format("{0} Tj", linestr));
                 }
                 cs_pm.Write13_gm("ET");
