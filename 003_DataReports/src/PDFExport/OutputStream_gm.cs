@@ -53,6 +53,7 @@ namespace DataReports.PDFExport
 			this._stream_pm.Seek(this._start_pm + srcIndex_pm, SeekOrigin.Begin);
 			// Stream.Read may return fewer bytes than asked; unread entries stay zero.
 			this._stream_pm.Read(data, 0, srcCount_pm);
+			this._stream_pm.Seek(0, SeekOrigin.End);
 			return data;
 		}
 		#region Private members
