@@ -43,9 +43,9 @@ namespace DataReports.PDFExport
             defaultFontR = new PDFFont(StandardFonts.Helvetica, System.Drawing.FontStyle.Regular);
             defaultFontB = new PDFFont(StandardFonts.Helvetica, System.Drawing.FontStyle.Bold);
             defaultFontI = new PDFFont(StandardFonts.Helvetica, System.Drawing.FontStyle.Italic);
-            // This is the Regular style, not BoldItalic, so defaultFontBI looks the same as
+            // This is the combined Bold and Italic style, so defaultFontBI differs from
             // defaultFontR.
-            defaultFontBI = new PDFFont(StandardFonts.Helvetica, System.Drawing.FontStyle.Regular);
+            defaultFontBI = new PDFFont(StandardFonts.Helvetica, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic);
 		}
 
 		#region Document Properties
