@@ -22,7 +22,7 @@ namespace DataReports.PDFExport
 			// The document's own font instance replaces the caller's, so later calls use the one
 			// it registered.
 			font_pm = info_pm.AddFont_gm(font_pm);//get Document Font[same family & style]
-			font_pm = Graphics.GraphicsElement.SetFont_gm(font_pm, 8, ref info_pm, ref cs_pm);
+			font_pm = Graphics.GraphicsElement.SetFont_gm(font_pm, fontsize_pm, ref info_pm, ref cs_pm);
 			font_pm.RegisterText_gm(text_pm);
 			Graphics.GraphicsElement.SetBrush_gm(new Graphics.RGBColor(textcolor_pm), ref info_pm, ref cs_pm);
 			if (!underline_pm)
