@@ -155,10 +155,14 @@ namespace DataReports.Tests
                 d.Controls.Add(new obtaDexLabel("down") { Text = "down", Angle = Angle.Angle270, Location = new PointF(200, 0), Size = new SizeF(24, 96) });
                 d.Controls.Add(new obtaDexLabel("upside") { Text = "upside", Angle = Angle.Angle180, Location = new PointF(230, 0), Size = new SizeF(96, 24) });
                 d.Controls.Add(new obtaDexLine { Name = "rise", X1 = 0, Y1 = 180, X2 = 96, Y2 = 120 });
+                d.Controls.Add(new obtaDexLine { Name = "flat", X1 = 0, Y1 = 186, X2 = 96, Y2 = 186 });
                 r.DataSource = t;
                 r.Generate();
                 string x = Save("invariant.xlsx");
-                new XLSDocument().Export(r.Document, x);
+                var xls = new XLSDocument();
+                xls.Export(r.Document, x);
+                // The same exporter writes the file again.
+                xls.Export(r.Document, x);
                 using (var s = SpreadsheetDocument.Open(x, false))
                 {
                     var values = s.WorkbookPart.WorksheetParts.First().Worksheet.Descendants<X.CellValue>().Select(v => v.Text).ToList();
@@ -171,8 +175,11 @@ namespace DataReports.Tests
                         .Select(c => formats[(int)c.StyleIndex.Value].Alignment?.TextRotation?.Value ?? 0).Single();
                     Assert.Equal(180u, rotation("down"));
                     Assert.Equal(0u, rotation("upside"));
-                    var line = s.WorkbookPart.WorksheetParts.First().DrawingsPart.WorksheetDrawing.Descendants<DocumentFormat.OpenXml.Drawing.Spreadsheet.ConnectionShape>().Single();
-                    Assert.True(line.Descendants<DocumentFormat.OpenXml.Drawing.Transform2D>().Single().VerticalFlip?.Value);
+                    var lines = s.WorkbookPart.WorksheetParts.First().DrawingsPart.WorksheetDrawing.Elements<DocumentFormat.OpenXml.Drawing.Spreadsheet.TwoCellAnchor>().ToList();
+                    Assert.True(lines[0].Descendants<DocumentFormat.OpenXml.Drawing.Transform2D>().Single().VerticalFlip?.Value);
+                    // The flat line covers one column, from its left boundary to its right one.
+                    Assert.Equal("0", lines[1].FromMarker.ColumnId.Text);
+                    Assert.Equal("1", lines[1].ToMarker.ColumnId.Text);
                 }
             }
             finally

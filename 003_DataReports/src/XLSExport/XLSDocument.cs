@@ -104,9 +104,9 @@ namespace DataReports.XLSExport
 			PageField pfCurrent = null;
 			List<PageField> pfListSorted = new List<PageField>(pfs.GetFields());
 			pfListSorted.Sort(new PFSortTop());
-			// The last field has no later field to compare against, so the loop stops one short of
-			// the end.
-			int loopTo = pfListSorted.Count - 1;
+			// The last field has no later field to compare against, so its inner loop does not
+			// run, but it is still visited in case it is a subreport.
+			int loopTo = pfListSorted.Count;
 			int itemsCount = pfListSorted.Count;
 			
 			for (int pfIdx = 0; pfIdx < loopTo; pfIdx++)
@@ -634,6 +634,11 @@ namespace DataReports.XLSExport
 			// The public page numbers count from 1, but GetPage counts from 0. With the exclusive
 			// upper bound in the loop below, pages from 3 to 5 become indexes 2, 3 and 4.
 			fromPageNo--;
+
+			colWidths_pm.Clear();
+			sectionTemplates.Clear();
+			xlsFonts_pm.Clear();
+			styleId_pm = 164;
 			
 			// Seeding the grid with 0 and ReportWidth makes sure the full report width is always a
 			// column boundary, so the section span found below runs from the left edge to the
@@ -961,13 +966,17 @@ namespace DataReports.XLSExport
 						rowIndex += curRowIndex;
 						int colSpan = ctlTemplate.ColSpan;
 
-						// A purely horizontal or vertical line is widened by one cell in each
-						// spanned direction, so its end marker lands on the far boundary and not
-						// at the start of the last cell.
+						// A line is widened by one cell in each spanned direction, so its end
+						// marker lands on the far boundary and not at the start of the last cell.
 						if (lineBaseData.X1 == lineBaseData.X2 || lineBaseData.Y1 == lineBaseData.Y2)
 						{
-							colSpan = colSpan > 0 ? ctlTemplate.ColSpan + 1 : 0;
-							rowSpan = rowSpan > 0 ? rowSpan + 1 : 0;
+							colSpan = colSpan > 0 || lineBaseData.X1 != lineBaseData.X2 ? ctlTemplate.ColSpan + 1 : 0;
+							rowSpan = rowSpan > 0 || lineBaseData.Y1 != lineBaseData.Y2 ? rowSpan + 1 : 0;
+						}
+						else
+						{
+							colSpan = ctlTemplate.ColSpan + 1;
+							rowSpan = rowSpan + 1;
 						}
 
 						AddXlsShapes_pm(ctlTemplate.ColIdx + 1, colSpan, rowIndex + 1, rowSpan, DocumentFormat.OpenXml.Drawing.ShapeTypeValues.Line, lineData.LineStyle, lineData.LineWeight, lineData.LineColor,
