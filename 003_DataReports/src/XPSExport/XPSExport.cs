@@ -310,9 +310,11 @@ namespace DataReports.XPSExport
             }
             catch (Exception ex1)
             {
-                // Errors are swallowed; completed is set regardless, so it only signals that the
-                // attempt ended.
+                // Completed is set regardless, so it only signals that the attempt ended; the
+                // error is passed on to the caller.
                 string errmsg = ex1.Message;
+                completed = true;
+                throw;
             }
             completed = true;
         }
@@ -323,10 +325,18 @@ namespace DataReports.XPSExport
             if (document.MaxPages < 1 || fromPageNo < 1 || fromPageNo > toPageNo) return;
 
             System.Threading.Thread theThread = null;
+            Exception exportError = null;
             try
             {
                 theThread = new System.Threading.Thread(new System.Threading.ThreadStart(() => {
-                    Export(document, stream, fromPageNo, toPageNo);
+                    try
+                    {
+                        Export(document, stream, fromPageNo, toPageNo);
+                    }
+                    catch (Exception ex1)
+                    {
+                        exportError = ex1;
+                    }
                 }));
                 // WPF visuals and the XPS writer require an STA thread.
                 theThread.SetApartmentState(System.Threading.ApartmentState.STA);
@@ -341,6 +351,10 @@ namespace DataReports.XPSExport
                 {
                     System.Threading.Thread.Sleep(1);
                 }
+                if (completed)
+                    theThread.Join();
+                if (exportError != null)
+                    throw new InvalidOperationException(exportError.Message, exportError);
             }
             finally
             {
