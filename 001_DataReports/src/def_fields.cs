@@ -405,6 +405,7 @@ namespace DataReports
                     float height_pm = obtaDexGraphics_zm.MeasureRTF_zm(null, rtb_pm.Handle, rtb_pm.TextLength,
                         bd_pm.Width,
                         bd_pm.Height);
+                    rtb_pm.Dispose();
                     
                     if(height_pm > 0.0)
                     {
