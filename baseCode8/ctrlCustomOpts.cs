@@ -50,7 +50,7 @@ namespace baseCode8
         }
 
         /// <summary>Fills the editor with a form's fields; all lists are parallel pipe lists.</summary>
-        internal void LoadFormEditorControls(string fldNames, string fldLabelsDef, string fldVisibleDef, string fldGroups, string fldRequired, string fldLabels, string fldVisible, string fldRequiredXNH, string tableName, string sectionTag, string formTitle)
+        internal void LoadFormEditorControls(string fldNames, string fldLabelsDef, string fldVisibleDef, string fldGroups, string fldRequiredDef, string fldLabels, string fldVisible, string fldRequired, string tableName, string sectionTag, string formTitle)
         {
             _isLoading = true;
             try
@@ -60,8 +60,8 @@ namespace baseCode8
                 _fldNames = fldNames;
                 _labelsDef = fldLabelsDef.Split('|');
                 _visibleDef = fldVisibleDef.Split('|');
-                _requiredDef = fldRequired.Split('|');
-                string[] names = fldNames.Split('|'), groups = fldGroups.Split('|'), labels = fldLabels.Split('|'), visible = fldVisible.Split('|'), required = fldRequiredXNH.Split('|');
+                _requiredDef = fldRequiredDef.Split('|');
+                string[] names = fldNames.Split('|'), groups = fldGroups.Split('|'), labels = fldLabels.Split('|'), visible = fldVisible.Split('|'), required = fldRequired.Split('|');
                 lblTitle.Text = formTitle + " Form";
                 dgvFields.Rows.Clear();
                 for (int i = 0; i < names.Length; i++)

@@ -757,7 +757,7 @@ namespace baseCode8
 							if (objCTS != null)
 							{
 								objCTS.InitializeDesign();
-								CtrlCustomOpts1.LoadFormEditorControls(objCTS._fldNames, objCTS._fldLabelsDef, objCTS._fldVisibleDef, objCTS._fldGroups, objCTS._fldRequired, objCTS._fldLabels, objCTS._fldVisible, objCTS._fldRequiredXNH, objCTS._tableName, sectionTag, objCTS._formTitle);
+								CtrlCustomOpts1.LoadFormEditorControls(objCTS._fldNames, objCTS._fldLabelsDef, objCTS._fldVisibleDef, objCTS._fldGroups, objCTS._fldRequiredDef, objCTS._fldLabels, objCTS._fldVisible, objCTS._fldRequired, objCTS._tableName, sectionTag, objCTS._formTitle);
 								// The table object is closed once its arrays have been handed to
 								// the editor.
 								gApp.CloseAppObject(tableName);
@@ -771,7 +771,7 @@ namespace baseCode8
 							if (objCPN != null)
 							{
 								objCPN.InitializeDesign();
-								CtrlCustomOpts1.LoadFormEditorControls(objCPN._fldNames, objCPN._fldLabelsDef, objCPN._fldVisibleDef, objCPN._fldGroups, objCPN._fldRequired, objCPN._fldLabels, objCPN._fldVisible, objCPN._fldRequiredXNH, objCPN._tableName, sectionTag, objCPN._formTitle);
+								CtrlCustomOpts1.LoadFormEditorControls(objCPN._fldNames, objCPN._fldLabelsDef, objCPN._fldVisibleDef, objCPN._fldGroups, objCPN._fldRequiredDef, objCPN._fldLabels, objCPN._fldVisible, objCPN._fldRequired, objCPN._tableName, sectionTag, objCPN._formTitle);
 								gApp.CloseAppObject(tableName);
 							}
 							break;
@@ -783,7 +783,7 @@ namespace baseCode8
 							if (objINV != null)
 							{
 								objINV.InitializeDesign();
-								CtrlCustomOpts1.LoadFormEditorControls(objINV._fldNames, objINV._fldLabelsDef, objINV._fldVisibleDef, objINV._fldGroups, objINV._fldRequired, objINV._fldLabels, objINV._fldVisible, objINV._fldRequiredXNH, objINV._tableName, sectionTag, objINV._formTitle);
+								CtrlCustomOpts1.LoadFormEditorControls(objINV._fldNames, objINV._fldLabelsDef, objINV._fldVisibleDef, objINV._fldGroups, objINV._fldRequiredDef, objINV._fldLabels, objINV._fldVisible, objINV._fldRequired, objINV._tableName, sectionTag, objINV._formTitle);
 								gApp.CloseAppObject(tableName);
 							}
 							break;
@@ -795,7 +795,7 @@ namespace baseCode8
 							if (objITM != null)
 							{
 								objITM.InitializeDesign();
-								CtrlCustomOpts1.LoadFormEditorControls(objITM._fldNames, objITM._fldLabelsDef, objITM._fldVisibleDef, objITM._fldGroups, objITM._fldRequired, objITM._fldLabels, objITM._fldVisible, objITM._fldRequiredXNH, objITM._tableName, sectionTag, objITM._formTitle);
+								CtrlCustomOpts1.LoadFormEditorControls(objITM._fldNames, objITM._fldLabelsDef, objITM._fldVisibleDef, objITM._fldGroups, objITM._fldRequiredDef, objITM._fldLabels, objITM._fldVisible, objITM._fldRequired, objITM._tableName, sectionTag, objITM._formTitle);
 								gApp.CloseAppObject(tableName);
 							}
 							break;

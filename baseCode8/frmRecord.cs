@@ -35,7 +35,7 @@ namespace baseCode8
             grid.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 150));
             grid.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100));
             string[] fields = tbl._fldNames.Split('|'), ctrls = tbl._fldControls.Split('|'), labels = tbl._fldLabels.Split('|');
-            string[] visible = tbl._fldVisible.Split('|'), groups = tbl._fldGroups.Split('|'), required = tbl._fldRequiredXNH.Split('|');
+            string[] visible = tbl._fldVisible.Split('|'), groups = tbl._fldGroups.Split('|'), required = tbl._fldRequired.Split('|');
             string group = null;
             for (int i = 0; i < fields.Length; i++)
             {
@@ -87,7 +87,7 @@ namespace baseCode8
 
         private void btnSave_Click(object sender, EventArgs e)
         {
-            string[] fields = _tbl._fldNames.Split('|'), labels = _tbl._fldLabels.Split('|'), required = _tbl._fldRequiredXNH.Split('|');
+            string[] fields = _tbl._fldNames.Split('|'), labels = _tbl._fldLabels.Split('|'), required = _tbl._fldRequired.Split('|');
             for (int i = 0; i < fields.Length; i++)
             {
                 Control ed;

@@ -26,10 +26,10 @@ namespace baseCode8
         internal string _fldLabelsDef = "";
         internal string _fldVisibleDef = "";
         internal string _fldGroups = "";
-        internal string _fldRequired = "";
+        internal string _fldRequiredDef = "";
         internal string _fldLabels = "";
         internal string _fldVisible = "";
-        internal string _fldRequiredXNH = "";
+        internal string _fldRequired = "";
         internal bool _isImporting;
 
         /// <param name="fields">one "Name,Type,Control,Label,Visible,Group,Required" entry per field</param>
@@ -54,7 +54,7 @@ namespace baseCode8
             _fldLabelsDef = string.Join("|", parts[3]);
             _fldVisibleDef = string.Join("|", parts[4]);
             _fldGroups = string.Join("|", parts[5]);
-            _fldRequired = string.Join("|", parts[6]);
+            _fldRequiredDef = string.Join("|", parts[6]);
             InitializeDesign();
         }
 
@@ -63,7 +63,7 @@ namespace baseCode8
         {
             _fldLabels = CustomOrDefault(gBase.LKUP_FRMLABELS, _fldLabelsDef);
             _fldVisible = CustomOrDefault(gBase.LKUP_FRMVISIBLE, _fldVisibleDef);
-            _fldRequiredXNH = CustomOrDefault(gBase.LKUP_FRMREQUIRED, _fldRequired);
+            _fldRequired = CustomOrDefault(gBase.LKUP_FRMREQUIRED, _fldRequiredDef);
         }
 
         private string CustomOrDefault(string keyName, string defValue)
