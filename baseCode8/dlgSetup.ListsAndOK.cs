@@ -396,7 +396,7 @@ namespace baseCode8
         private void btnCancel_Click(object sender, EventArgs e)
         {
             /// Let the user know if anything hasn't been saved before closing:
-            bool bCanush = true;
+            bool bCanClose = true;
             string sMsg = "";
             try
             {
@@ -414,14 +414,14 @@ namespace baseCode8
                 {
                     sMsg = "There are unsaved changes for: \r\n\r\n" + sMsg + "\r\n";
                     if (MessageBox.Show(sMsg + "Do you want to close the Setup Wizard without saving these changes?", "Close?", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.No)
-                        bCanush = false;
+                        bCanClose = false;
                 }
                 else
                 {
-                    bCanush = true;
+                    bCanClose = true;
                 }
 
-                if (bCanush)
+                if (bCanClose)
                 {
                     // The flag is set before DialogResult because assigning DialogResult closes a
                     // modal form.
