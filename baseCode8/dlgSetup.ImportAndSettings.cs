@@ -352,12 +352,10 @@ namespace baseCode8
 		{
 			string[] snglArr = null;
 			string tblName = "";
-			string lstName = "";
 			string strCsv = "";
 			string filter = "";
 			bool isSecAdmin = gBase.UserIsAdmin();
 			bool isSecOn = false;
-			bool thisIsOn = true;
 			int ndx = 0;
 			int i = 0;
 			try
