@@ -12,7 +12,7 @@ namespace DataReports.Tests
 {
     public class ControlTests
     {
-        // ---- J11: setters raise the property group the engine's per-row copies listen to ----
+        // ---- setters raise the property group the engine's per-row copies listen to ----
 
         public static IEnumerable<object[]> Changes()
         {
@@ -72,7 +72,7 @@ namespace DataReports.Tests
             Assert.Equal(new RectangleF(0.5f, 1f, 2f, 0.25f), box.Bounds);
         }
 
-        // ---- J7: check-box layout follows CheckAlignment and the control's units ----
+        // ---- check-box layout follows CheckAlignment and the control's units ----
 
         [Theory]
         [InlineData(ContentAlignment.MiddleLeft, 2, 14, 16, 84)]
@@ -107,7 +107,7 @@ namespace DataReports.Tests
             Assert.Equal(new obtaDexControl[] { b, c, a }, new[] { coll[0], coll[1], coll[2] });
         }
 
-        // ---- J8: picture placement; Border sides ----
+        // ---- picture placement; Border sides ----
 
         [Theory]
         [InlineData(SizeMode.Clip, "BottomRight", 35, 5)]
@@ -155,7 +155,7 @@ namespace DataReports.Tests
             }
         }
 
-        // ---- J15: margins shown in the report's units ----
+        // ---- margins shown in the report's units ----
 
         public class RootDesigner : ComponentDesigner, IRootDesigner
         {
@@ -194,7 +194,7 @@ namespace DataReports.Tests
             }
         }
 
-        // ---- J14: string[] editor ----
+        // ---- string[] editor ----
 
         private class FakeListDialog : IListEditorDialog
         {
@@ -246,7 +246,7 @@ namespace DataReports.Tests
             }
         }
 
-        // ---- J12/J13: themed button ----
+        // ---- themed button ----
 
         private class HoverButton : obtaDexButton
         {
@@ -277,7 +277,7 @@ namespace DataReports.Tests
             }
         }
 
-        // ---- J11 through the engine: per-row copies; slips of the page fields and the barcode control ----
+        // ---- through the engine: per-row copies; slips of the page fields and the barcode control ----
 
         public static IEnumerable<object[]> RunTimeChanges()
         {
