@@ -9,7 +9,7 @@ using Xunit;
 namespace DataReports.Tests
 {
     /// <summary>
-    /// Page generation, drawing, printing, find and thumbnails on reports built in code (core.md J4-J20).
+    /// Page generation, drawing, printing, find and thumbnails on reports built in code.
     /// </summary>
     public class EngineTests
     {
@@ -130,10 +130,10 @@ namespace DataReports.Tests
         [InlineData("apple", false, false, 1, "1:Apple|1:apple pie")]
         [InlineData("apple", false, false, -1, "1:apple pie|1:Apple")]
         [InlineData("Apple", true, false, 1, "1:Apple")]
-        [InlineData("APPLE", false, true, 1, "1:Apple")]       // whole word, any case (before: case-sensitive)
-        [InlineData("apple", true, true, 1, "")]               // whole word, match case (before: "Apple")
-        [InlineData("1.5", false, false, 1, "1:1.5")]          // the text is no pattern (before: "145" too)
-        [InlineData("a(b", false, false, 1, "1:a(b")]          // (before: ArgumentException)
+        [InlineData("APPLE", false, true, 1, "1:Apple")]       // whole word, any case
+        [InlineData("apple", true, true, 1, "")]               // whole word, match case
+        [InlineData("1.5", false, false, 1, "1:1.5")]          // the text is no pattern
+        [InlineData("a(b", false, false, 1, "1:a(b")]          // nor is a bracket
         public void Finds_text_forward_and_back(string text, bool matchCase, bool whole, int step, string expected)
         {
             Document doc = Items("145", "Apple", "apple pie", "1.5", "a(b");
@@ -146,7 +146,7 @@ namespace DataReports.Tests
             var r = Grouped(Table(60));
             r.Generate();
             int page = 1;
-            Assert.True(r.Document.Find("Item 0", ref page));   // before: page 1 was read as the second page
+            Assert.True(r.Document.Find("Item 0", ref page));   // page 1 is the first page
             Assert.Equal(1, page);
             page = 3;
             Assert.True(r.Document.Find("Item 1", ref page));
@@ -269,7 +269,7 @@ namespace DataReports.Tests
             r.Generate();
             PageRow detail = Rows(r.Document.Pages.GetPage(0)).First(x => x.Type == SectionType.Detail);
             Assert.Equal(new[] { CrossSectionVertex_zm.Top, CrossSectionVertex_zm.Bottom, CrossSectionVertex_zm.None },
-                detail.CrossSectionFields.Cast<CrossSectionField>().Select(f => f.Info.Vertex).ToArray());   // before: Top, Both, Both
+                detail.CrossSectionFields.Cast<CrossSectionField>().Select(f => f.Info.Vertex).ToArray());
         }
 
         [Fact]
@@ -286,7 +286,7 @@ namespace DataReports.Tests
             r.DataSource = t;
             r.Generate();
             PageRow detail = Rows(r.Document.Pages.GetPage(0)).Single(x => x.Type == SectionType.Detail);
-            Assert.True(detail.Height > 1f, "grown to the merged text, not to \"[!Item]\" (before: " + detail.Height + " in)");
+            Assert.True(detail.Height > 1f, "grown to the merged text, not to \"[!Item]\" (height: " + detail.Height + " in)");
         }
 
         static List<Page> Pages(obtaDexReport r) { r.Generate(); return r.Document.Pages.Cast<Page>().ToList(); }
@@ -338,7 +338,7 @@ namespace DataReports.Tests
             r.DataSource = Table(37);
             PageRow next = Rows(Pages(r)[1]).First();
             Assert.Equal(36, next.RowIndex);
-            Assert.Single(next.PFields.Cast<PageField>());   // before: left in the empty piece at the foot of page 1, never drawn
+            Assert.Single(next.PFields.Cast<PageField>());   // the line goes with its row
         }
 
         [Fact]
@@ -389,7 +389,7 @@ namespace DataReports.Tests
 
         [Theory]
         [InlineData(NewPage.None, NewPage.None)]
-        [InlineData(NewPage.After, NewPage.Before)]   // before: three pages, all as high as the last one's content
+        [InlineData(NewPage.After, NewPage.Before)]
         public void Roll_paper_is_one_page_as_high_as_its_content(NewPage header, NewPage footer)
         {
             var r = Grouped(Table(60));
@@ -555,7 +555,7 @@ namespace DataReports.Tests
         [InlineData("\u0628\u064E\u0627 ab", "\uFE91\u064E\uFE8E ab")]          // a mark between joined letters, Latin kept
         public void Arabic_letters_take_their_joined_forms(string text, string shaped)
         {
-            Assert.Equal(shaped, new ArabicShaping(8).shape(text));
+            Assert.Equal(shaped, new ArabicShaping(ArabicShaping.LETTERS_SHAPE).shape(text));
         }
 
         [Fact]
@@ -569,7 +569,7 @@ namespace DataReports.Tests
             Assert.True(lines.Length > 2, "wrapped into " + lines.Length + " lines");
             Assert.Equal(text.Replace(" ", ""), string.Concat(lines.Select(l => l.Data.Substring(l.StartIndex, l.Length))).Replace(" ", ""));
             var metrics = new ComplexFont(font);
-            Assert.All(lines, l => Assert.InRange(metrics.GetTextWidth(new ArabicShaping(8).shape(l.Data.Substring(l.StartIndex, l.Length).Trim()), 12) / 72f, 0.2f, 1.5f));
+            Assert.All(lines, l => Assert.InRange(metrics.GetTextWidth(new ArabicShaping(ArabicShaping.LETTERS_SHAPE).shape(l.Data.Substring(l.StartIndex, l.Length).Trim()), 12) / 72f, 0.2f, 1.5f));
         }
 
         [Fact]
@@ -585,7 +585,7 @@ namespace DataReports.Tests
                 Assert.InRange(metrics.GetTextWidth(line, 10), 0, 144);
                 Assert.True(metrics.GetTextWidth(line + " abcde", 10) > 144 - 4, "line " + i + " could take another word: " + line);
             }
-            Assert.InRange(lines[0].Height, 0.14f, 0.18f);   // one 10 pt line (before: 0.22 in, measured in pixels as points)
+            Assert.InRange(lines[0].Height, 0.14f, 0.18f);   // one 10 pt line
         }
 
         [Fact]
