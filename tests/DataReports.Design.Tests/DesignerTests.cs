@@ -277,6 +277,11 @@ public class DesignerTests : IDisposable
         Assert.Empty(_ud.Report.CrossSectionControls.Cast_pm());
         _ud.Undo();
         Assert.Same(box, Assert.Single(_ud.Report.CrossSectionControls.Cast_pm()));
+
+        // A cross-section line drawn straight down on the 6-px grid is added too.
+        SelectTool("CrossSectionLine");
+        Drag(196, ph.BodyTop + 12, 196, d.BodyTop + 52);
+        Assert.IsType<CrossSectionLine>(_ud.Report.CrossSectionControls.Cast_pm()[1]);
     }
 }
 
