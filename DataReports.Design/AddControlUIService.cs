@@ -169,7 +169,7 @@ namespace DataReports.Design
                 // Margins are in inches and the canvas is in pixels at 96 per inch, so a 0.5 inch
                 // margin shifts points left by 48. With ShowMargin off the canvas has no margin
                 // strip to subtract.
-                float report_left_margin = ((obtaDexReport)report).ShowMargin ? ((obtaDexReport)report).Margins.Left * 96.0f : 0.0f;
+                float report_left_margin = report.ShowMargin ? report.Margins.Left * 96.0f : 0.0f;
                 using (DesignerTransaction t = _host_pm.CreateTransaction("Add-" + _Type_pm.ToString())) {
                     // Cleared before creation and set true only after a commit, so callers see
                     // false if creation returns null or throws.
@@ -184,27 +184,27 @@ namespace DataReports.Design
                         // missing end section means the drag stayed in one section.
                         if (_Type_pm == ControlType.CrossSectionBox) {
                             CrossSectionBox box1 = (CrossSectionBox)c;
-                            ((CrossSectionControl)box1).StartSection = _StartSection_pm.Section;
-                            ((CrossSectionControl)box1).StartPointX = _StartPoint_pm.X;
-                            ((CrossSectionControl)box1).StartPointY = _StartPoint_pm.Y;
-                            ((CrossSectionControl)box1).EndSection = (_EndSection_pm != null ? _EndSection_pm.Section : ((CrossSectionControl)box1).StartSection);
-                            ((CrossSectionControl)box1).EndPointX = ((CrossSectionControl)box1).StartPointX;
-                            ((CrossSectionControl)box1).EndPointY = _EndPoint_pm.Y;
-                            ((obtaDexControl)box1).Width = this._Width_pm;
-                            ((obtaDexReport)_designerpanel_pm.Report).CrossSectionControls.Add((obtaDexControl)box1);
+                            box1.StartSection = _StartSection_pm.Section;
+                            box1.StartPointX = _StartPoint_pm.X;
+                            box1.StartPointY = _StartPoint_pm.Y;
+                            box1.EndSection = (_EndSection_pm != null ? _EndSection_pm.Section : box1.StartSection);
+                            box1.EndPointX = box1.StartPointX;
+                            box1.EndPointY = _EndPoint_pm.Y;
+                            box1.Width = this._Width_pm;
+                            _designerpanel_pm.Report.CrossSectionControls.Add(box1);
                             t.Commit();
                             IsVsInternal_pm = true;
                             return;
                         }
                         if (_Type_pm == ControlType.CrossSectionLine) {
                             CrossSectionLine box2 = (CrossSectionLine)c;
-                            ((CrossSectionControl)box2).StartSection = _StartSection_pm.Section;
-                            ((CrossSectionControl)box2).StartPointX = _StartPoint_pm.X;
-                            ((CrossSectionControl)box2).StartPointY = _StartPoint_pm.Y;
-                            ((CrossSectionControl)box2).EndSection = (_EndSection_pm != null ? _EndSection_pm.Section : ((CrossSectionControl)box2).StartSection);
-                            ((CrossSectionControl)box2).EndPointX = ((CrossSectionControl)box2).StartPointX;
-                            ((CrossSectionControl)box2).EndPointY = _EndPoint_pm.Y;
-                            ((obtaDexReport)_designerpanel_pm.Report).CrossSectionControls.Add((obtaDexControl)box2);
+                            box2.StartSection = _StartSection_pm.Section;
+                            box2.StartPointX = _StartPoint_pm.X;
+                            box2.StartPointY = _StartPoint_pm.Y;
+                            box2.EndSection = (_EndSection_pm != null ? _EndSection_pm.Section : box2.StartSection);
+                            box2.EndPointX = box2.StartPointX;
+                            box2.EndPointY = _EndPoint_pm.Y;
+                            _designerpanel_pm.Report.CrossSectionControls.Add(box2);
                             t.Commit();
                             IsVsInternal_pm = true;
                             return;
@@ -245,7 +245,7 @@ namespace DataReports.Design
                                     if (c.Height < 100) {
                                         c.Height = (float)100;
                                     }
-                                    ChartEx ex1 = (ChartEx)((IComponent)_host_pm.CreateComponent(typeof(ChartEx)));
+                                    ChartEx ex1 = (ChartEx)_host_pm.CreateComponent(typeof(ChartEx));
                                     // A freshly created chart gets one area, one series and one
                                     // legend so it renders something at design time.
                                     if ((ex1.ChartAreas.Count == 0) && (ex1.Series.Count == 0)) {
