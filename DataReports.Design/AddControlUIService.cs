@@ -183,28 +183,28 @@ namespace DataReports.Design
                         // below. EndPointX copies StartPointX, keeping the box edge vertical; a
                         // missing end section means the drag stayed in one section.
                         if (_Type_pm == ControlType.CrossSectionBox) {
-                            CrossSectionBox box1 = (CrossSectionBox)c;
-                            box1.StartSection = _StartSection_pm.Section;
-                            box1.StartPointX = _StartPoint_pm.X;
-                            box1.StartPointY = _StartPoint_pm.Y;
-                            box1.EndSection = (_EndSection_pm != null ? _EndSection_pm.Section : box1.StartSection);
-                            box1.EndPointX = box1.StartPointX;
-                            box1.EndPointY = _EndPoint_pm.Y;
-                            box1.Width = this._Width_pm;
-                            _designerpanel_pm.Report.CrossSectionControls.Add(box1);
+                            CrossSectionBox box = (CrossSectionBox)c;
+                            box.StartSection = _StartSection_pm.Section;
+                            box.StartPointX = _StartPoint_pm.X;
+                            box.StartPointY = _StartPoint_pm.Y;
+                            box.EndSection = (_EndSection_pm != null ? _EndSection_pm.Section : box.StartSection);
+                            box.EndPointX = box.StartPointX;
+                            box.EndPointY = _EndPoint_pm.Y;
+                            box.Width = this._Width_pm;
+                            _designerpanel_pm.Report.CrossSectionControls.Add(box);
                             t.Commit();
                             IsVsInternal_pm = true;
                             return;
                         }
                         if (_Type_pm == ControlType.CrossSectionLine) {
-                            CrossSectionLine box2 = (CrossSectionLine)c;
-                            box2.StartSection = _StartSection_pm.Section;
-                            box2.StartPointX = _StartPoint_pm.X;
-                            box2.StartPointY = _StartPoint_pm.Y;
-                            box2.EndSection = (_EndSection_pm != null ? _EndSection_pm.Section : box2.StartSection);
-                            box2.EndPointX = box2.StartPointX;
-                            box2.EndPointY = _EndPoint_pm.Y;
-                            _designerpanel_pm.Report.CrossSectionControls.Add(box2);
+                            CrossSectionLine csLine = (CrossSectionLine)c;
+                            csLine.StartSection = _StartSection_pm.Section;
+                            csLine.StartPointX = _StartPoint_pm.X;
+                            csLine.StartPointY = _StartPoint_pm.Y;
+                            csLine.EndSection = (_EndSection_pm != null ? _EndSection_pm.Section : csLine.StartSection);
+                            csLine.EndPointX = csLine.StartPointX;
+                            csLine.EndPointY = _EndPoint_pm.Y;
+                            _designerpanel_pm.Report.CrossSectionControls.Add(csLine);
                             t.Commit();
                             IsVsInternal_pm = true;
                             return;
