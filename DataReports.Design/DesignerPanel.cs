@@ -1035,7 +1035,7 @@ namespace DataReports.Design
                     || AddControlUI.ControlType == ControlType.CrossSectionLine)
             {
                 DesignerSection startSection = AddControlUI.StartSection;
-                bool flag_pm = false;
+                bool overSection_pm = false;
                 // The loop does not stop at the first match. On a shared edge the later section
                 // wins.
                 foreach (DesignerSection item in _DesignSections_pm)
@@ -1045,10 +1045,10 @@ namespace DataReports.Design
                     {
                         AddControlUI.EndSection = item;
                         AddControlUI.EndPoint = new Point(e.X - bounds_pm.X, e.Y - bounds_pm.Y);
-                        flag_pm = true;
+                        overSection_pm = true;
                     }
                 }
-                if (!flag_pm)// it means that mouse is out of area.
+                if (!overSection_pm)// it means that mouse is out of area.
                 {
                     DesignerSection lastSection = _DesignSections_pm[_DesignSections_pm.Count - 1];
                     Rectangle bounds_pm = lastSection.BoundSection;
@@ -1896,9 +1896,9 @@ namespace DataReports.Design
             }
         }
 
-        private void InitializeRTF_pm(obtaDexRichText Rtf_pm, Boolean flag_pm)
+        private void InitializeRTF_pm(obtaDexRichText Rtf_pm, Boolean showEditor_pm)
         {
-            if (flag_pm)
+            if (showEditor_pm)
             {
                 IRTFEditorDialog _RTFEditor = RTFEditorForm;
                 _RTFEditor.RtfText = Rtf_pm.RTF;
@@ -1908,7 +1908,7 @@ namespace DataReports.Design
                         SetValue(Rtf_pm, _RTFEditor.RtfText);
             }
 
-            if (flag_pm && SelectionUI.DesignSection != null)
+            if (showEditor_pm && SelectionUI.DesignSection != null)
             {
                 SelectionUI.DesignSection.DoBody();
                 SelectionUI.Invalidate(false);
