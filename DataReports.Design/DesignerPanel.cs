@@ -354,9 +354,9 @@ namespace DataReports.Design
 
             // With a 12-pixel grid the page header and footer are 36 pixels high and the detail is
             // 192, the same sizes CreateSection_pm uses.
-            psect.Height = (float)_GridSize_pm * 3;
-            dsect.Height = (float)_GridSize_pm * 16;
-            pfsect.Height = (float)_GridSize_pm * 3;
+            psect.Height = _GridSize_pm * 3;
+            dsect.Height = _GridSize_pm * 16;
+            pfsect.Height = _GridSize_pm * 3;
 
             // 6 inches at 96 pixels per inch, which is 576 pixels.
             Report.ReportWidth = 6.0F * 96;
@@ -927,7 +927,7 @@ namespace DataReports.Design
 
             // 내부
             g.FillRectangle(SystemBrushes.Window, (float)22, 4, width, 14);
-            g.FillRectangle(SystemBrushes.AppWorkspace, (float)width, 4, (float)this.Width, 14);
+            g.FillRectangle(SystemBrushes.AppWorkspace, width, 4, (float)this.Width, 14);
 
             width = 0;
 
