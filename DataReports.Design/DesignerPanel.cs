@@ -694,8 +694,6 @@ namespace DataReports.Design
             int top_pm;
             Section sect;
             Section sect2;
-            int heightStart = 0;
-            int heightEnd = 0;
             int count = _Sections_pm.Count;
 
             if (SelectionUI.SectionSelected.Type == SectionType.GroupHeader)
@@ -732,16 +730,12 @@ namespace DataReports.Design
             this.SuspendLayout();
             top_pm = _DesignSections_pm[sIndex].Top;
             count = count - 3;
-            Rectangle b = _DesignSections_pm[sIndex].Bound;
-            heightStart = b.Height;
             // Both lists are shortened in step, so the indices stay aligned between the remove
             // calls.
             _DesignSections_pm.RemoveAt(sIndex);
 
             sect = _Sections_pm[sIndex];
             _Sections_pm.RemoveAt(sIndex);
-            b = _DesignSections_pm[eIndex].Bound;
-            heightEnd = b.Height;
             _DesignSections_pm.RemoveAt(eIndex);
             sect2 = _Sections_pm[eIndex];
             _Sections_pm.RemoveAt(eIndex);
@@ -1034,7 +1028,6 @@ namespace DataReports.Design
             if (AddControlUI.ControlType == ControlType.CrossSectionBox
                     || AddControlUI.ControlType == ControlType.CrossSectionLine)
             {
-                DesignerSection startSection = AddControlUI.StartSection;
                 bool overSection_pm = false;
                 // The loop does not stop at the first match. On a shared edge the later section
                 // wins.
@@ -2055,10 +2048,8 @@ namespace DataReports.Design
             this.SuspendLayout();
             top_pm = _DesignSections_pm[sIndex].Top;
             count = count - 3;
-            Int32 heightStart = _DesignSections_pm[sIndex].Bound.Height;
             _DesignSections_pm.RemoveAt(sIndex);
             _Sections_pm.RemoveAt(sIndex);
-            Int32 heightEnd = _DesignSections_pm[eIndex].Bound.Height;
             _DesignSections_pm.RemoveAt(eIndex);
             _Sections_pm.RemoveAt(eIndex);
 
