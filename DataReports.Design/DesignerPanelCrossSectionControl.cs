@@ -81,20 +81,20 @@ namespace DataReports.Design
         {
             tm_pm = PointF.Empty;
             RectangleF bound = new RectangleF(0, 0, (float)csb.Width, 0);
-            Boolean flag_pm = false;
+            Boolean startFound_pm = false;
             
             foreach (DesignerSection ds in _DesignSections_pm)
             {
-                if (!flag_pm && ds.Section == csb.StartSection)
+                if (!startFound_pm && ds.Section == csb.StartSection)
                 {
                     tm_pm = ds.TranslatePoint;
                     Rectangle clipView = ds.ClipBody;
                     bound.X = csb.StartPointX;
                     bound.Y = csb.StartPointY;
-                    flag_pm = true;
+                    startFound_pm = true;
                 }
 
-                if (flag_pm && ds.Section == csb.EndSection)
+                if (startFound_pm && ds.Section == csb.EndSection)
                 {
                     // The end section's body top plus the end Y, converted into the start
                     // section's coordinates.
@@ -111,20 +111,20 @@ namespace DataReports.Design
         {
             tm_pm = PointF.Empty;
             RectangleF bound = new RectangleF(0, 0, 3, 0);
-            Boolean flag_pm = false;
+            Boolean startFound_pm = false;
 
             foreach (DesignerSection ds in _DesignSections_pm)
             {
-                if (!flag_pm && ds.Section == csl.StartSection)
+                if (!startFound_pm && ds.Section == csl.StartSection)
                 {
                     tm_pm = ds.TranslatePoint;
                     Rectangle clipView = ds.ClipBody;
                     bound.X = csl.StartPointX;
                     bound.Y = csl.StartPointY;
-                    flag_pm = true;
+                    startFound_pm = true;
                 }
 
-                if (flag_pm && ds.Section == csl.EndSection)
+                if (startFound_pm && ds.Section == csl.EndSection)
                 {
                     bound.Height = (ds.ClipBody.Top + csl.EndPointY
                         - bound.Y - tm_pm.Y);
@@ -138,11 +138,11 @@ namespace DataReports.Design
         internal Section GetCrossSectionEndSection(Section startSection, Rectangle resizeRect_pm,
             out PointF endPoint_pm)
         {
-            bool flag_pm = false;
+            bool startFound_pm = false;
             endPoint_pm = PointF.Empty;
             foreach (DesignerSection ds in _DesignSections_pm)
             {
-                if (!flag_pm)
+                if (!startFound_pm)
                 {
                     if (ds.Section != startSection)
                         continue;
@@ -150,10 +150,10 @@ namespace DataReports.Design
                     // Converts the rectangle to panel coordinates, then finds the section that
                     // contains its bottom edge.
                     resizeRect_pm.Y = resizeRect_pm.Y + ds.TranslatePoint.Y;
-                    flag_pm = true;
+                    startFound_pm = true;
                 }
 
-                if (flag_pm)
+                if (startFound_pm)
                 {
                     Rectangle termBounds = ds.BoundSection;
                     if (resizeRect_pm.Bottom >= termBounds.Y
@@ -264,11 +264,11 @@ namespace DataReports.Design
         {
             ResetHitTestPaths_pm(csb);
 
-            bool flag_pm = false;
+            bool startFound_pm = false;
             Graphics g = e.Graphics;
             foreach (DesignerSection ds in _DesignSections_pm)
             {
-                if (!flag_pm)
+                if (!startFound_pm)
                 {
                     if (ds.Section == csb.StartSection)
                     {
@@ -319,7 +319,7 @@ namespace DataReports.Design
                         }
                         if (leave)
                             break;
-                        flag_pm = true;
+                        startFound_pm = true;
                     }
                 }
                 else
@@ -380,14 +380,14 @@ namespace DataReports.Design
         {
             ResetHitTestPaths_pm(csl);
             Graphics g = e.Graphics;
-            bool flag_pm = false;
+            bool startFound_pm = false;
             foreach (DesignerSection ds in _DesignSections_pm)
             {
-                if (!flag_pm)
+                if (!startFound_pm)
                 {
                     if (ds.Section == csl.StartSection)
                     {
-                        bool mf = ds.Section == csl.EndSection;
+                        bool endsHere = ds.Section == csl.EndSection;
                         Rectangle clipRect = ds.ClipBody;
                         if (clipRect.Top + csl.StartPointY <= clipRect.Bottom)
                         {
@@ -398,15 +398,15 @@ namespace DataReports.Design
                             if (ds.Section == csl.EndSection)
                             {
                                 A1P2y = clipRect.Top + csl.EndPointY;
-                                mf = true;
+                                endsHere = true;
                             }
                             obtaDexGraphics_zm.RenderLine_zm(ref g, A1P1x, A1P1y, A1P2x, A1P2y,
                                 csl.LineColor, csl.LineStyle, csl.LineWeight);
 
                             this.UpdateHitTestPath_pm(csl, A1P1x, A1P1y, A1P2x, A1P2y);
                         }
-                        if (mf) break;
-                        flag_pm = true;
+                        if (endsHere) break;
+                        startFound_pm = true;
                     }
                 }
                 else
