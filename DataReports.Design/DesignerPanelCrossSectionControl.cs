@@ -80,7 +80,7 @@ namespace DataReports.Design
         internal RectangleF GetCrossSectionBoxBound(CrossSectionBox csb, out PointF tm_pm)
         {
             tm_pm = PointF.Empty;
-            RectangleF bound = new RectangleF(0, 0, (float)csb.Width, 0);
+            RectangleF bound = new RectangleF(0, 0, csb.Width, 0);
             Boolean startFound_pm = false;
             
             foreach (DesignerSection ds in _DesignSections_pm)
@@ -279,7 +279,7 @@ namespace DataReports.Design
                             RectangleF b = new RectangleF(
                                 ds.TranslatePoint.X + csb.StartPointX,
                                 _clipView.Top + csb.StartPointY,
-                                (float)csb.Width,
+                                csb.Width,
                                 csb.EndPointY - csb.StartPointY);
                             // Nothing is drawn when the start point lies below the visible body of
                             // the section.
@@ -305,10 +305,10 @@ namespace DataReports.Design
                                     ds.TranslatePoint.X + csb.StartPointX, 
                                     _clipView.Top + csb.StartPointY),
                                 new PointF(
-                                    ds.TranslatePoint.X + csb.StartPointX + (float)csb.Width, 
+                                    ds.TranslatePoint.X + csb.StartPointX + csb.Width, 
                                     _clipView.Top + csb.StartPointY),
                                 new PointF(
-                                    ds.TranslatePoint.X + csb.StartPointX + (float)csb.Width, 
+                                    ds.TranslatePoint.X + csb.StartPointX + csb.Width, 
                                     _clipView.Bottom)
                             };
                             if (_clipView.Top + csb.StartPointY <= (float)_clipView.Bottom && Pa != null)
@@ -340,10 +340,10 @@ namespace DataReports.Design
                                 ds.TranslatePoint.X + csb.EndPointX,
                                 clipView.Top + csb.EndPointY),
                             new PointF(
-                                ds.TranslatePoint.X + csb.EndPointX + (float)csb.Width,
+                                ds.TranslatePoint.X + csb.EndPointX + csb.Width,
                                 clipView.Top + csb.EndPointY),
                             new PointF(
-                                ds.TranslatePoint.X + csb.EndPointX + (float)csb.Width,
+                                ds.TranslatePoint.X + csb.EndPointX + csb.Width,
                                 (float)clipView.Top)
                         };
                         obtaDexGraphics_zm.RenderLines_zm(ref g, P, csb.LineColor, csb.LineStyle, csb.LineWeight);
@@ -363,9 +363,9 @@ namespace DataReports.Design
 
                         this.UpdateHitTestPath_pm(csb, A1P1x, A1P1y, A1P2x, A1P2y);
 
-                        A1P1x = ds.TranslatePoint.X + csb.EndPointX + (float)csb.Width;
+                        A1P1x = ds.TranslatePoint.X + csb.EndPointX + csb.Width;
                         A1P1y = clipRect.Top;
-                        A1P2x = ds.TranslatePoint.X + csb.EndPointX + (float)csb.Width;
+                        A1P2x = ds.TranslatePoint.X + csb.EndPointX + csb.Width;
                         A1P2y = clipRect.Bottom;
                         obtaDexGraphics_zm.RenderLine_zm(ref g, A1P1x, A1P1y, A1P2x, A1P2y,
                             csb.LineColor, csb.LineStyle, csb.LineWeight);
