@@ -88,7 +88,6 @@ namespace DataReports.Design
                 if (!startFound_pm && ds.Section == csb.StartSection)
                 {
                     tm_pm = ds.TranslatePoint;
-                    Rectangle clipView = ds.ClipBody;
                     bound.X = csb.StartPointX;
                     bound.Y = csb.StartPointY;
                     startFound_pm = true;
@@ -118,7 +117,6 @@ namespace DataReports.Design
                 if (!startFound_pm && ds.Section == csl.StartSection)
                 {
                     tm_pm = ds.TranslatePoint;
-                    Rectangle clipView = ds.ClipBody;
                     bound.X = csl.StartPointX;
                     bound.Y = csl.StartPointY;
                     startFound_pm = true;
