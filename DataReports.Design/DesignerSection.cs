@@ -426,9 +426,9 @@ namespace DataReports.Design
 				}
 				else if (X == 8)
 				{
-					float h1 = g.MeasureString(((int)m).ToString(), _FntRuler_pm).Height;
-					float w1 = g.MeasureString(((int)m).ToString(), _FntRuler_pm).Width;
-					g.DrawString(((int)m).ToString(), _FntRuler_pm, brh, x - w1 / 2.2f, y - h1 / 2.2f);
+					float h1 = g.MeasureString(m.ToString(), _FntRuler_pm).Height;
+					float w1 = g.MeasureString(m.ToString(), _FntRuler_pm).Width;
+					g.DrawString(m.ToString(), _FntRuler_pm, brh, x - w1 / 2.2f, y - h1 / 2.2f);
 					m++;
 					X = 0;
 				}
