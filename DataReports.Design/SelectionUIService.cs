@@ -444,8 +444,8 @@ namespace DataReports.Design
                 return;
             Point tp = _DesignSection_pm.TranslatePoint;
             Point delta = new Point(
-                (int)(Math.Ceiling((e.X - tp.X) / 6d) * 6) - _DestPoint_pm.X,
-                (int)(Math.Ceiling((e.Y - tp.Y) / 6d) * 6) - _DestPoint_pm.Y);
+                (int)(Math.Ceiling((e.X - tp.X) / (double)Grid_pm) * Grid_pm) - _DestPoint_pm.X,
+                (int)(Math.Ceiling((e.Y - tp.Y) / (double)Grid_pm) * Grid_pm) - _DestPoint_pm.Y);
             if (delta != _MoveDelta_pm)
             {
                 _MoveDelta_pm = delta;
