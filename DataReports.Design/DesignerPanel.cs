@@ -354,9 +354,9 @@ namespace DataReports.Design
 
             // With a 12-pixel grid the page header and footer are 36 pixels high and the detail is
             // 192, the same sizes CreateSection_pm uses.
-            psect.Height = (float)_GridSize_pm * 3;
-            dsect.Height = (float)_GridSize_pm * 16;
-            pfsect.Height = (float)_GridSize_pm * 3;
+            psect.Height = _GridSize_pm * 3;
+            dsect.Height = _GridSize_pm * 16;
+            pfsect.Height = _GridSize_pm * 3;
 
             // 6 inches at 96 pixels per inch, which is 576 pixels.
             Report.ReportWidth = 6.0F * 96;
@@ -694,8 +694,6 @@ namespace DataReports.Design
             int top_pm;
             Section sect;
             Section sect2;
-            int heightStart = 0;
-            int heightEnd = 0;
             int count = _Sections_pm.Count;
 
             if (SelectionUI.SectionSelected.Type == SectionType.GroupHeader)
@@ -732,16 +730,12 @@ namespace DataReports.Design
             this.SuspendLayout();
             top_pm = _DesignSections_pm[sIndex].Top;
             count = count - 3;
-            Rectangle b = _DesignSections_pm[sIndex].Bound;
-            heightStart = b.Height;
             // Both lists are shortened in step, so the indices stay aligned between the remove
             // calls.
             _DesignSections_pm.RemoveAt(sIndex);
 
             sect = _Sections_pm[sIndex];
             _Sections_pm.RemoveAt(sIndex);
-            b = _DesignSections_pm[eIndex].Bound;
-            heightEnd = b.Height;
             _DesignSections_pm.RemoveAt(eIndex);
             sect2 = _Sections_pm[eIndex];
             _Sections_pm.RemoveAt(eIndex);
@@ -927,7 +921,7 @@ namespace DataReports.Design
 
             // 내부
             g.FillRectangle(SystemBrushes.Window, (float)22, 4, width, 14);
-            g.FillRectangle(SystemBrushes.AppWorkspace, (float)width, 4, (float)this.Width, 14);
+            g.FillRectangle(SystemBrushes.AppWorkspace, width, 4, (float)this.Width, 14);
 
             width = 0;
 
@@ -1034,8 +1028,7 @@ namespace DataReports.Design
             if (AddControlUI.ControlType == ControlType.CrossSectionBox
                     || AddControlUI.ControlType == ControlType.CrossSectionLine)
             {
-                DesignerSection startSection = AddControlUI.StartSection;
-                bool flag_pm = false;
+                bool overSection_pm = false;
                 // The loop does not stop at the first match. On a shared edge the later section
                 // wins.
                 foreach (DesignerSection item in _DesignSections_pm)
@@ -1045,10 +1038,10 @@ namespace DataReports.Design
                     {
                         AddControlUI.EndSection = item;
                         AddControlUI.EndPoint = new Point(e.X - bounds_pm.X, e.Y - bounds_pm.Y);
-                        flag_pm = true;
+                        overSection_pm = true;
                     }
                 }
-                if (!flag_pm)// it means that mouse is out of area.
+                if (!overSection_pm)// it means that mouse is out of area.
                 {
                     DesignerSection lastSection = _DesignSections_pm[_DesignSections_pm.Count - 1];
                     Rectangle bounds_pm = lastSection.BoundSection;
@@ -1896,9 +1889,9 @@ namespace DataReports.Design
             }
         }
 
-        private void InitializeRTF_pm(obtaDexRichText Rtf_pm, Boolean flag_pm)
+        private void InitializeRTF_pm(obtaDexRichText Rtf_pm, Boolean showEditor_pm)
         {
-            if (flag_pm)
+            if (showEditor_pm)
             {
                 IRTFEditorDialog _RTFEditor = RTFEditorForm;
                 _RTFEditor.RtfText = Rtf_pm.RTF;
@@ -1908,7 +1901,7 @@ namespace DataReports.Design
                         SetValue(Rtf_pm, _RTFEditor.RtfText);
             }
 
-            if (flag_pm && SelectionUI.DesignSection != null)
+            if (showEditor_pm && SelectionUI.DesignSection != null)
             {
                 SelectionUI.DesignSection.DoBody();
                 SelectionUI.Invalidate(false);
@@ -2055,10 +2048,8 @@ namespace DataReports.Design
             this.SuspendLayout();
             top_pm = _DesignSections_pm[sIndex].Top;
             count = count - 3;
-            Int32 heightStart = _DesignSections_pm[sIndex].Bound.Height;
             _DesignSections_pm.RemoveAt(sIndex);
             _Sections_pm.RemoveAt(sIndex);
-            Int32 heightEnd = _DesignSections_pm[eIndex].Bound.Height;
             _DesignSections_pm.RemoveAt(eIndex);
             _Sections_pm.RemoveAt(eIndex);
 

@@ -80,21 +80,20 @@ namespace DataReports.Design
         internal RectangleF GetCrossSectionBoxBound(CrossSectionBox csb, out PointF tm_pm)
         {
             tm_pm = PointF.Empty;
-            RectangleF bound = new RectangleF(0, 0, (float)csb.Width, 0);
-            Boolean flag_pm = false;
+            RectangleF bound = new RectangleF(0, 0, csb.Width, 0);
+            Boolean startFound_pm = false;
             
             foreach (DesignerSection ds in _DesignSections_pm)
             {
-                if (!flag_pm && ds.Section == csb.StartSection)
+                if (!startFound_pm && ds.Section == csb.StartSection)
                 {
                     tm_pm = ds.TranslatePoint;
-                    Rectangle clipView = ds.ClipBody;
                     bound.X = csb.StartPointX;
                     bound.Y = csb.StartPointY;
-                    flag_pm = true;
+                    startFound_pm = true;
                 }
 
-                if (flag_pm && ds.Section == csb.EndSection)
+                if (startFound_pm && ds.Section == csb.EndSection)
                 {
                     // The end section's body top plus the end Y, converted into the start
                     // section's coordinates.
@@ -111,20 +110,19 @@ namespace DataReports.Design
         {
             tm_pm = PointF.Empty;
             RectangleF bound = new RectangleF(0, 0, 3, 0);
-            Boolean flag_pm = false;
+            Boolean startFound_pm = false;
 
             foreach (DesignerSection ds in _DesignSections_pm)
             {
-                if (!flag_pm && ds.Section == csl.StartSection)
+                if (!startFound_pm && ds.Section == csl.StartSection)
                 {
                     tm_pm = ds.TranslatePoint;
-                    Rectangle clipView = ds.ClipBody;
                     bound.X = csl.StartPointX;
                     bound.Y = csl.StartPointY;
-                    flag_pm = true;
+                    startFound_pm = true;
                 }
 
-                if (flag_pm && ds.Section == csl.EndSection)
+                if (startFound_pm && ds.Section == csl.EndSection)
                 {
                     bound.Height = (ds.ClipBody.Top + csl.EndPointY
                         - bound.Y - tm_pm.Y);
@@ -138,11 +136,11 @@ namespace DataReports.Design
         internal Section GetCrossSectionEndSection(Section startSection, Rectangle resizeRect_pm,
             out PointF endPoint_pm)
         {
-            bool flag_pm = false;
+            bool startFound_pm = false;
             endPoint_pm = PointF.Empty;
             foreach (DesignerSection ds in _DesignSections_pm)
             {
-                if (!flag_pm)
+                if (!startFound_pm)
                 {
                     if (ds.Section != startSection)
                         continue;
@@ -150,10 +148,10 @@ namespace DataReports.Design
                     // Converts the rectangle to panel coordinates, then finds the section that
                     // contains its bottom edge.
                     resizeRect_pm.Y = resizeRect_pm.Y + ds.TranslatePoint.Y;
-                    flag_pm = true;
+                    startFound_pm = true;
                 }
 
-                if (flag_pm)
+                if (startFound_pm)
                 {
                     Rectangle termBounds = ds.BoundSection;
                     if (resizeRect_pm.Bottom >= termBounds.Y
@@ -264,11 +262,11 @@ namespace DataReports.Design
         {
             ResetHitTestPaths_pm(csb);
 
-            bool flag_pm = false;
+            bool startFound_pm = false;
             Graphics g = e.Graphics;
             foreach (DesignerSection ds in _DesignSections_pm)
             {
-                if (!flag_pm)
+                if (!startFound_pm)
                 {
                     if (ds.Section == csb.StartSection)
                     {
@@ -279,7 +277,7 @@ namespace DataReports.Design
                             RectangleF b = new RectangleF(
                                 ds.TranslatePoint.X + csb.StartPointX,
                                 _clipView.Top + csb.StartPointY,
-                                (float)csb.Width,
+                                csb.Width,
                                 csb.EndPointY - csb.StartPointY);
                             // Nothing is drawn when the start point lies below the visible body of
                             // the section.
@@ -305,10 +303,10 @@ namespace DataReports.Design
                                     ds.TranslatePoint.X + csb.StartPointX, 
                                     _clipView.Top + csb.StartPointY),
                                 new PointF(
-                                    ds.TranslatePoint.X + csb.StartPointX + (float)csb.Width, 
+                                    ds.TranslatePoint.X + csb.StartPointX + csb.Width, 
                                     _clipView.Top + csb.StartPointY),
                                 new PointF(
-                                    ds.TranslatePoint.X + csb.StartPointX + (float)csb.Width, 
+                                    ds.TranslatePoint.X + csb.StartPointX + csb.Width, 
                                     _clipView.Bottom)
                             };
                             if (_clipView.Top + csb.StartPointY <= (float)_clipView.Bottom && Pa != null)
@@ -319,7 +317,7 @@ namespace DataReports.Design
                         }
                         if (leave)
                             break;
-                        flag_pm = true;
+                        startFound_pm = true;
                     }
                 }
                 else
@@ -340,10 +338,10 @@ namespace DataReports.Design
                                 ds.TranslatePoint.X + csb.EndPointX,
                                 clipView.Top + csb.EndPointY),
                             new PointF(
-                                ds.TranslatePoint.X + csb.EndPointX + (float)csb.Width,
+                                ds.TranslatePoint.X + csb.EndPointX + csb.Width,
                                 clipView.Top + csb.EndPointY),
                             new PointF(
-                                ds.TranslatePoint.X + csb.EndPointX + (float)csb.Width,
+                                ds.TranslatePoint.X + csb.EndPointX + csb.Width,
                                 (float)clipView.Top)
                         };
                         obtaDexGraphics_zm.RenderLines_zm(ref g, P, csb.LineColor, csb.LineStyle, csb.LineWeight);
@@ -363,9 +361,9 @@ namespace DataReports.Design
 
                         this.UpdateHitTestPath_pm(csb, A1P1x, A1P1y, A1P2x, A1P2y);
 
-                        A1P1x = ds.TranslatePoint.X + csb.EndPointX + (float)csb.Width;
+                        A1P1x = ds.TranslatePoint.X + csb.EndPointX + csb.Width;
                         A1P1y = clipRect.Top;
-                        A1P2x = ds.TranslatePoint.X + csb.EndPointX + (float)csb.Width;
+                        A1P2x = ds.TranslatePoint.X + csb.EndPointX + csb.Width;
                         A1P2y = clipRect.Bottom;
                         obtaDexGraphics_zm.RenderLine_zm(ref g, A1P1x, A1P1y, A1P2x, A1P2y,
                             csb.LineColor, csb.LineStyle, csb.LineWeight);
@@ -380,14 +378,14 @@ namespace DataReports.Design
         {
             ResetHitTestPaths_pm(csl);
             Graphics g = e.Graphics;
-            bool flag_pm = false;
+            bool startFound_pm = false;
             foreach (DesignerSection ds in _DesignSections_pm)
             {
-                if (!flag_pm)
+                if (!startFound_pm)
                 {
                     if (ds.Section == csl.StartSection)
                     {
-                        bool mf = ds.Section == csl.EndSection;
+                        bool endsHere = ds.Section == csl.EndSection;
                         Rectangle clipRect = ds.ClipBody;
                         if (clipRect.Top + csl.StartPointY <= clipRect.Bottom)
                         {
@@ -398,15 +396,15 @@ namespace DataReports.Design
                             if (ds.Section == csl.EndSection)
                             {
                                 A1P2y = clipRect.Top + csl.EndPointY;
-                                mf = true;
+                                endsHere = true;
                             }
                             obtaDexGraphics_zm.RenderLine_zm(ref g, A1P1x, A1P1y, A1P2x, A1P2y,
                                 csl.LineColor, csl.LineStyle, csl.LineWeight);
 
                             this.UpdateHitTestPath_pm(csl, A1P1x, A1P1y, A1P2x, A1P2y);
                         }
-                        if (mf) break;
-                        flag_pm = true;
+                        if (endsHere) break;
+                        startFound_pm = true;
                     }
                 }
                 else
