@@ -39,7 +39,7 @@ namespace DataReports.XLSExport
 		private NumberingFormats styleNumberFormats_pm;
 		private CellFormats styleCellFormats_pm;
 		private uint sheetId_pm = 0;
-		ExcelExportSettings dummyClass_pm = new ExcelExportSettings();
+		ExcelExportSettings excelSettings_pm = new ExcelExportSettings();
 		private string _title_pm;
 		private string _subject_pm;
 		private bool _ismultipage_pm;
@@ -628,7 +628,7 @@ namespace DataReports.XLSExport
 		/// </summary>
 		private void Export_pm(Document doc, int fromPageNo, int toPageNo)
 		{
-			if (dummyClass_pm == null)
+			if (excelSettings_pm == null)
 				return;
 			
 			// The public page numbers count from 1, but GetPage counts from 0. With the exclusive
