@@ -150,7 +150,7 @@ namespace DataReports.XLSExport
 				if (pfType == ControlType.ReportSummary)
 				{
 					PageSRField srPF = (PageSRField)pf; 
-					PageRowCollection prw = ((PageSRField)pf).pageRows;
+					PageRowCollection prw = srPF.pageRows;
 					int prwCount = prw.Count;
 					
 					for (int prowIdx = 0; prowIdx < prwCount; prowIdx++)
