@@ -1273,7 +1273,7 @@ namespace DataReports.XLSExport
 				excelFont.Underline = new DocumentFormat.OpenXml.Spreadsheet.Underline();
 			styleFonts_pm.Append(excelFont);
 			styleFonts_pm.Count = styleFonts_pm.Count + 1;
-			xlsFonts_pm.Add(fontKey, new XlsFont((uint)id, excelFont));
+			xlsFonts_pm.Add(fontKey, new XlsFont(id, excelFont));
 			return id;
 		}
 

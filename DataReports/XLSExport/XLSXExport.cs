@@ -107,7 +107,7 @@ namespace DataReports.XLSExport
                 // Subtracting one before the modulo maps 1..26 onto A..Z.
                 modulo = (dividend - 1) % 26;
                 columnName = Convert.ToChar(65 + modulo).ToString() + columnName;
-                dividend = (int)((dividend - modulo) / 26);
+                dividend = (dividend - modulo) / 26;
             }
 
             return columnName;
