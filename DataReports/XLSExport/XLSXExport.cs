@@ -13,7 +13,7 @@ namespace DataReports.XLSExport
 {
     class XlsHelper
     {
-        #region Convert Pixel/Point into EClick Unit Strucutre 
+        #region Convert Inch/Point into English Metric Units (EMU) 
         internal static int InchToEMU(float val)
         {
             // 914400 EMUs per inch; 0.5 inch gives 457200.
