@@ -206,9 +206,8 @@ namespace DataReports.XPSExport
                 bitmap.StreamSource = ms;
                 bitmap.EndInit();
             }
-            catch (Exception ex1)
+            catch (Exception)
             {
-                string errmsg = ex1.Message;
             }
             return bitmap;
         }
@@ -308,11 +307,10 @@ namespace DataReports.XPSExport
                     }
                 }
             }
-            catch (Exception ex1)
+            catch (Exception)
             {
                 // Completed is set regardless, so it only signals that the attempt ended; the
                 // error is passed on to the caller.
-                string errmsg = ex1.Message;
                 completed = true;
                 throw;
             }
