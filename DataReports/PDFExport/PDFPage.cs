@@ -276,7 +276,6 @@ namespace DataReports.PDFExport
         }
         private void Write_pm(ref BufferStream_gm bs_pm, ref ContentStream_gm cstream, ref PageInfo_gm pageInfo_pm, bool hasCont)
         {
-            DocInfo_gm docInfo_pm = doc_gm.docInfo_gm;
             // The cross-reference offset is recorded before the first byte of "n 0 obj" is
             // written, so it points at the start of the object header.
             doc_gm.SetXRefByteOffset_gm(this.objIndex_gm, (int)bs_pm.Size_gm);
@@ -382,7 +381,6 @@ namespace DataReports.PDFExport
         }
         internal static void WriteResources_gm(ref PageInfo_gm pageInfo_pm, ref BufferStream_gm bs_pm)
         {
-            var docInfo_pm = pageInfo_pm.Document_gm;
             bs_pm.Write13_gm("/Resources <<");
             // The procedure set list is constant, and each of the following resource
             // subdictionaries is emitted only when it has entries.

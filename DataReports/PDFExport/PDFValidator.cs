@@ -318,8 +318,6 @@ namespace DataReports.PDFExport
 				throw new PdfAComformanceException(className + " Opacity should be 1");
 			}
 
-			bool isNew = extGState.IsNew;
-
 			return true;
 		}
 

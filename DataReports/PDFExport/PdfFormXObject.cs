@@ -176,7 +176,6 @@ namespace DataReports.PDFExport
 		/// </summary>
 		internal static void WriteResources_gm(ref PageInfo_gm pageInfo_pm, ref BufferStream_gm bs_pm)
 		{
-			DocumentBase doc_l_lm = pageInfo_pm.Document_gm;
 			bs_pm.Write13_gm("/Resources <<");
             bs_pm.Write13_gm("/ProcSet[/PDF/Text/ImageC]");
 
