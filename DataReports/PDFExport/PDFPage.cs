@@ -437,7 +437,7 @@ namespace DataReports.PDFExport
             if (layers.Size > 0)
             {
                 bs_pm.Write13_gm("/Properties << ");
-                for (int cnt = 0; cnt < (int)layers.Size; cnt++)
+                for (int cnt = 0; cnt < layers.Size; cnt++)
                 {
                     // Each layer is keyed by its own object number, so layer 12 becomes "/L12 12 0
                     // R"; the content stream has to use the same name.
