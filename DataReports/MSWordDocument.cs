@@ -1677,7 +1677,6 @@ namespace DataReports
 		private void FillRectangle_pm(System.Drawing.RectangleF boundField_pm, System.Drawing.Color fillColor_pm, ref DocumentFormat.OpenXml.Wordprocessing.Paragraph para)
 		{
 			DocumentFormat.OpenXml.Wordprocessing.Run bkRun = new DocumentFormat.OpenXml.Wordprocessing.Run();
-			DocumentFormat.OpenXml.Wordprocessing.RunProperties bkRunPrp = new DocumentFormat.OpenXml.Wordprocessing.RunProperties();
 			DocumentFormat.OpenXml.Wordprocessing.Picture pic = new DocumentFormat.OpenXml.Wordprocessing.Picture();
 
 			DocumentFormat.OpenXml.Vml.Rectangle bgRect = new DocumentFormat.OpenXml.Vml.Rectangle()
