@@ -39,14 +39,14 @@ namespace DataReports.PDFExport
 			EmfGraphics emfGraph = new EmfGraphics(Width, Height, info_pm.Document_gm, true);
 			emfGraph.ReadMetafile_gm((Metafile)context_pm.Image);
 
-			Element.IFormXObject bitmap = emfGraph as IFormXObject;
+			Element.IFormXObject form = emfGraph as IFormXObject;
 
 			// Height is recomputed from the form's aspect ratio, e.g. Width 144 over a form 100
 			// wide and 200 high gives Height 288 and scale 1.44.
-			Height = Width * (bitmap.Height / bitmap.Width);
-			float scale = Height / bitmap.Height;
+			Height = Width * (form.Height / form.Width);
+			float scale = Height / form.Height;
 
-			new Graphics.FormXObject((Element.PdfObject)bitmap, X, Y, Width, Height, scale, 0, new Graphics.RGBColor(context_pm.BackColor), null, null).Draw_gm(ref info_pm, ref cs_pm);
+			new Graphics.FormXObject((Element.PdfObject)form, X, Y, Width, Height, scale, 0, new Graphics.RGBColor(context_pm.BackColor), null, null).Draw_gm(ref info_pm, ref cs_pm);
 
 			PDFBorder.Draw(X, Y, Width, Height, context_pm.Border, ref info_pm, ref cs_pm);
 		}
