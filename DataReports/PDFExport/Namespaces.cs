@@ -1,4 +1,4 @@
-// Namespaces named by `using` lines of the PDF writer that hold no type of their own yet.
+// Namespaces named by `using` lines of the PDF writer that hold no type of their own.
 namespace DataReports.PDFExport.Security { }
 namespace DataReports.PDFExport.Effects { }
 namespace DataReports.PDFExport.Xmp { }
