@@ -45,9 +45,9 @@ namespace DataReports.PDFExport
 			Font font = context_pm.Font;
 			TextStyle texstyle = new TextStyle(info_pm.AddFont_gm(font), font.SizeInPoints, new RGBColor(context_pm.ForeColor));
 			Angle angle = context_pm.TextAngle;
-			// tmp and height keep the unrotated width and height; the rotation offsets below need
+			// width and height keep the unrotated size; the rotation offsets below need
 			// them after width_pm and height_pm are swapped.
-			float tmp = width_pm;
+			float width = width_pm;
 			float height = height_pm;
 
 			// At 90 and 270 degrees the text runs along the box height, so the measuring width and
@@ -55,7 +55,7 @@ namespace DataReports.PDFExport
 			if (angle == Angle._90 || angle == Angle._270)
 			{
 				width_pm = height;
-				height_pm = tmp;
+				height_pm = width;
 			}
 			InputInfoList_gm inputlist = new InputInfoList_gm();
 			inputlist.Add_gm(new InputText_gm(context_pm.Text, texstyle, context_pm.RightToLeft));
@@ -128,11 +128,11 @@ namespace DataReports.PDFExport
 				}
 				else if (angle == Angle._180)
 				{
-					Graphics.GraphicsElement.DrawRotateMatrix_gm(x_pm, y_pm, tmp, -height, 180, ref info_pm, ref cs_pm);
+					Graphics.GraphicsElement.DrawRotateMatrix_gm(x_pm, y_pm, width, -height, 180, ref info_pm, ref cs_pm);
 				}
 				else if (angle == Angle._270)
 				{
-					Graphics.GraphicsElement.DrawRotateMatrix_gm(x_pm, y_pm, tmp, 0f, 270, ref info_pm, ref cs_pm);
+					Graphics.GraphicsElement.DrawRotateMatrix_gm(x_pm, y_pm, width, 0f, 270, ref info_pm, ref cs_pm);
 				}
 			}
 			// All lines are drawn; any that overflow the box are hidden by the clip.
