@@ -298,9 +298,9 @@ namespace DataReports
 						{
 							if (vtx == CrossSectionVertex_zm.RightOf || currentCSF.Type == ControlType.Horizontal_Line)
 							{
-								Single temp2 = csf_bound.Y - prevY;
+								Single gap = csf_bound.Y - prevY;
 								csf_bound.Y = prevY;
-								csf_bound.Height += temp2;
+								csf_bound.Height += gap;
 							}
 						}
 
