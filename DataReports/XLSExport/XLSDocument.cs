@@ -39,7 +39,7 @@ namespace DataReports.XLSExport
 		private NumberingFormats styleNumberFormats_pm;
 		private CellFormats styleCellFormats_pm;
 		private uint sheetId_pm = 0;
-		ExcelExportSettings dummyClass_pm = new ExcelExportSettings();
+		ExcelExportSettings excelSettings_pm = new ExcelExportSettings();
 		private string _title_pm;
 		private string _subject_pm;
 		private bool _ismultipage_pm;
@@ -150,7 +150,7 @@ namespace DataReports.XLSExport
 				if (pfType == ControlType.ReportSummary)
 				{
 					PageSRField srPF = (PageSRField)pf; 
-					PageRowCollection prw = ((PageSRField)pf).pageRows;
+					PageRowCollection prw = srPF.pageRows;
 					int prwCount = prw.Count;
 					
 					for (int prowIdx = 0; prowIdx < prwCount; prowIdx++)
@@ -628,7 +628,7 @@ namespace DataReports.XLSExport
 		/// </summary>
 		private void Export_pm(Document doc, int fromPageNo, int toPageNo)
 		{
-			if (dummyClass_pm == null)
+			if (excelSettings_pm == null)
 				return;
 			
 			// The public page numbers count from 1, but GetPage counts from 0. With the exclusive
@@ -1273,7 +1273,7 @@ namespace DataReports.XLSExport
 				excelFont.Underline = new DocumentFormat.OpenXml.Spreadsheet.Underline();
 			styleFonts_pm.Append(excelFont);
 			styleFonts_pm.Count = styleFonts_pm.Count + 1;
-			xlsFonts_pm.Add(fontKey, new XlsFont((uint)id, excelFont));
+			xlsFonts_pm.Add(fontKey, new XlsFont(id, excelFont));
 			return id;
 		}
 

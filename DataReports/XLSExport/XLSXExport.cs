@@ -13,7 +13,7 @@ namespace DataReports.XLSExport
 {
     class XlsHelper
     {
-        #region Convert Pixel/Point into EClick Unit Strucutre 
+        #region Convert Inch/Point into English Metric Units (EMU) 
         internal static int InchToEMU(float val)
         {
             // 914400 EMUs per inch; 0.5 inch gives 457200.
@@ -107,7 +107,7 @@ namespace DataReports.XLSExport
                 // Subtracting one before the modulo maps 1..26 onto A..Z.
                 modulo = (dividend - 1) % 26;
                 columnName = Convert.ToChar(65 + modulo).ToString() + columnName;
-                dividend = (int)((dividend - modulo) / 26);
+                dividend = (dividend - modulo) / 26;
             }
 
             return columnName;
