@@ -910,7 +910,7 @@ namespace DataReports
             return nPage_pm;
         }
 
-        private Page DoGroupKeepTogether_pm(ref PageRow PRow_pm, ref Page nPage_pm, ref float curPos_pm, out bool flag_pm)
+        private Page DoGroupKeepTogether_pm(ref PageRow PRow_pm, ref Page nPage_pm, ref float curPos_pm, out bool moved_pm)
         {
             if (PRow_pm != null)
             {
@@ -935,13 +935,13 @@ namespace DataReports
                             <= this._PRBottom_pm - this._PRTop_pm)
                         {
                             nPage_pm = this.MoveGroupToNewPage_pm(ref curPos_pm, index_pm, ref oPage_pm, ref nPage_pm);
-                            flag_pm = true;
+                            moved_pm = true;
                             return nPage_pm;
                         }
                     }
                 }
             }
-            flag_pm = false;
+            moved_pm = false;
             return nPage_pm;
         }
 
