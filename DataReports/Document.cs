@@ -1027,7 +1027,7 @@ namespace DataReports
             int columnCount_pm = mPageRow_pm.ColCount;
             bool hasGroup_pm = (GroupFields != null && GroupFields.Length > 0);
             PageRow pr_pm = null;
-            bool flag_pm;
+            bool rowComplete_pm;
             bool useRoll_pm = this._Report_pm.UseRollPaper;
 
             while (!_dataManager_pm.EOF)
@@ -1088,7 +1088,7 @@ namespace DataReports
                 mPageRow_pm.IsFirstDetail = false;
                 if (detail_pm.Visible == true)
                 {
-                    flag_pm = false;
+                    rowComplete_pm = false;
                     // Columns fill left to right, and the page row is placed only once the last
                     // column is used. For example, with 3 columns, data rows 1 to 3 share one page
                     // row.
@@ -1096,11 +1096,11 @@ namespace DataReports
                     {
                         columnIndex_pm++;
                         if (columnIndex_pm >= columnCount_pm)
-                            flag_pm = true;
+                            rowComplete_pm = true;
                     }
                     else
-                        flag_pm = true;
-                    if (flag_pm)
+                        rowComplete_pm = true;
+                    if (rowComplete_pm)
                     {
                         if (pb_pm.Count > 0 && !useRoll_pm)
                         {
