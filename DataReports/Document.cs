@@ -23,7 +23,7 @@ namespace DataReports
 
         private Graphics g;
 
-        private DocHelper _Hfx_pm;
+        private DocHelper _docHelper_pm;
         internal SectionCollection Sections;
        
         internal bool IsPageBreakDetail;
@@ -544,7 +544,7 @@ namespace DataReports
             float curPos_pm = 0;
 
             ProcessText_zm pHelper = new ProcessText_zm();
-            _Hfx_pm = new DocHelper(pHelper);
+            _docHelper_pm = new DocHelper(pHelper);
 
             _mLeft_pm = printBound_pm.Left;
             _mRight_pm = printBound_pm.Right;
@@ -559,7 +559,7 @@ namespace DataReports
                 control.ConvertToInch_zm();
             }
 
-            _Hfx_pm.SetPageRows(this, null, false);
+            _docHelper_pm.SetPageRows(this, null, false);
 
             // Without a page header, the content area is the whole space between the margins.
             // Otherwise it lies between the page header and the page footer; for example, a top
@@ -759,10 +759,10 @@ namespace DataReports
                 _printDocEx_pm.SetPrinter(true);
             }
 
-            if (null != _Hfx_pm)
+            if (null != _docHelper_pm)
             {
-                _Hfx_pm.Dispose();
-                _Hfx_pm = null;
+                _docHelper_pm.Dispose();
+                _docHelper_pm = null;
             }
 
             if (pHelper != null)
@@ -793,7 +793,7 @@ namespace DataReports
             {
                 PageBreaks pb_pm = new PageBreaks();
                 PageRow pr_pm = null;
-                pr_pm = _Hfx_pm.CreatePageRow(this._cRowIndex_pm, 0, ref pr_pm, ref mPageRow_pm, ref pb_pm, curPos_pm, false);
+                pr_pm = _docHelper_pm.CreatePageRow(this._cRowIndex_pm, 0, ref pr_pm, ref mPageRow_pm, ref pb_pm, curPos_pm, false);
                 if (pb_pm.Count > 0 && !this._Report_pm.UseRollPaper)
                 {
                     nPage_pm = PageBreak_pm(ref mPageRow_pm, ref pr_pm, ref pb_pm, ref nPage_pm, info_pm.KeepTogether, ref curPos_pm, false);
@@ -861,7 +861,7 @@ namespace DataReports
                 PageRow pr_pm = null;
                 if (visible_pm == true)
                 {
-                    pr_pm = _Hfx_pm.CreatePageRow(this._cRowIndex_pm, 0, ref pr_pm, ref mPageRow_pm, ref pb_pm, curPos_pm, true);
+                    pr_pm = _docHelper_pm.CreatePageRow(this._cRowIndex_pm, 0, ref pr_pm, ref mPageRow_pm, ref pb_pm, curPos_pm, true);
                 }
                 info_pm.GHInstance = pr_pm;
                 // AddPageRow_pm and the split paths overwrite this with the page where the row
@@ -969,7 +969,7 @@ namespace DataReports
                     if (prevRow_pm != null && prevRow_pm.IsSplit)//Probably, because of keep together, group became one full page and was split.
                     {
                         curPos_pm -= prevRow_pm.Height;
-                        this._Hfx_pm.AddSplitPageRow(ref prevRow_pm, ref mPageRow_pm);
+                        this._docHelper_pm.AddSplitPageRow(ref prevRow_pm, ref mPageRow_pm);
                         curPos_pm += prevRow_pm.Height;
                         index_pm++;
                     }
@@ -1083,7 +1083,7 @@ namespace DataReports
                 PageBreaks pb_pm = new PageBreaks();
                 if (detail_pm.Visible == true)
                 {
-                    pr_pm = _Hfx_pm.CreatePageRow(this._cRowIndex_pm, columnIndex_pm, ref pr_pm, ref mPageRow_pm, ref pb_pm, curPos_pm, true);
+                    pr_pm = _docHelper_pm.CreatePageRow(this._cRowIndex_pm, columnIndex_pm, ref pr_pm, ref mPageRow_pm, ref pb_pm, curPos_pm, true);
                 }
                 mPageRow_pm.IsFirstDetail = false;
                 if (detail_pm.Visible == true)
@@ -1171,7 +1171,7 @@ namespace DataReports
 
                 // Footer functions are computed over the data rows from the group's first row to
                 // the current one.
-                _Hfx_pm.RunFx(ref mPageRow_pm.FxTextFields, info_pm.DataRowIndex, _cRowIndex_pm);
+                _docHelper_pm.RunFx(ref mPageRow_pm.FxTextFields, info_pm.DataRowIndex, _cRowIndex_pm);
 
                 if (!info1_pm.GF.CallInitialize() && _sEngine_pm.IsNew)
                 {
@@ -1183,7 +1183,7 @@ namespace DataReports
                 {
                     PageBreaks pb_pm = new PageBreaks();
                     PageRow mPageRow1_pm = null;
-                    mPageRow1_pm = _Hfx_pm.CreatePageRow(_cRowIndex_pm, 0, ref mPageRow1_pm, ref mPageRow_pm, ref pb_pm, curPos_pm, false);
+                    mPageRow1_pm = _docHelper_pm.CreatePageRow(_cRowIndex_pm, 0, ref mPageRow1_pm, ref mPageRow_pm, ref pb_pm, curPos_pm, false);
                     if (pb_pm.Count > 0 && !useRoll_pm)
                     {
                         nPage_pm = PageBreak_pm(ref mPageRow_pm, ref mPageRow1_pm, ref pb_pm, ref nPage_pm, info1_pm.KeepTogether, ref curPos_pm, info1_pm.GF.PrintAtBottom);
@@ -1557,7 +1557,7 @@ namespace DataReports
             }
 
             // Report footer functions span every data row, from 0 to the last row.
-            _Hfx_pm.RunFx(ref mPageRow_pm.FxTextFields, 0, _cRowIndex_pm);
+            _docHelper_pm.RunFx(ref mPageRow_pm.FxTextFields, 0, _cRowIndex_pm);
 
             if (!info_pm.RF.CallInitialize() && _sEngine_pm.IsNew)
             {
@@ -1568,7 +1568,7 @@ namespace DataReports
             PageBreaks pb_pm = new PageBreaks();
             if (info_pm.RF.Visible == true)
             {
-                pageRow_pm = _Hfx_pm.CreatePageRow(_cRowIndex_pm, 0, ref pageRow_pm,
+                pageRow_pm = _docHelper_pm.CreatePageRow(_cRowIndex_pm, 0, ref pageRow_pm,
                     ref mPageRow_pm, ref pb_pm, curPos_pm, false);
                 if (pb_pm.Count > 0 && !useRoll_pm)
                 {
@@ -1612,7 +1612,7 @@ namespace DataReports
             {
                 length_pm = break_pm - top_pm;
                 top_pm = break_pm;
-                _Hfx_pm.SplitPageRow(ref mPageRow_pm, ref pr1_pm, out pr2_pm, startPoint_pm, length_pm + curPos_pm);
+                _docHelper_pm.SplitPageRow(ref mPageRow_pm, ref pr1_pm, out pr2_pm, startPoint_pm, length_pm + curPos_pm);
                 if (IsPrintAtBottom_pm)
                 {
                     oPage_pm = PrintAtBottom_pm(ref mPageRow_pm, ref curPos_pm, ref pr1_pm, ref oPage_pm, KeepTogether_pm);
@@ -1759,7 +1759,7 @@ namespace DataReports
             // the next one. The loop ends once the remaining piece fits from startPoint.
             while (!split)
             {
-                _Hfx_pm.SplitPageRow(ref mPageRow_pm, ref oPageRow_pm, out newPageRow, startPoint,
+                _docHelper_pm.SplitPageRow(ref mPageRow_pm, ref oPageRow_pm, out newPageRow, startPoint,
                     _PRBottom_pm);
 
                 oPage_pm.SetPageRow(oPageRow_pm);
