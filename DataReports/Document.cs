@@ -2506,30 +2506,30 @@ namespace DataReports
             }
             while (go_pm)
             {
-                PageField ipdrowitem = PdRow_pm.PFields[From_IDX_Field_pm];
+                PageField pageField_pm = PdRow_pm.PFields[From_IDX_Field_pm];
                 // Subreports are searched row by row. Rich text is never matched, and other field
                 // types give an empty string, which never matches.
-                if (ipdrowitem.Type == ControlType.SubReport)
+                if (pageField_pm.Type == ControlType.SubReport)
                 {
                     FindSRInfo inFSr_pm = new FindSRInfo(FSr_pm);
-                    inFSr_pm.PF = ipdrowitem;
+                    inFSr_pm.PF = pageField_pm;
                     inFSr_pm.IDX = From_IDX_Field_pm;
-                    inFSr_pm.Top = top_pm + (PdRow_pm.Top + ipdrowitem.Y) * 96;
-                    inFSr_pm.Left = left_pm + ipdrowitem.X * 96;
+                    inFSr_pm.Top = top_pm + (PdRow_pm.Top + pageField_pm.Y) * 96;
+                    inFSr_pm.Left = left_pm + pageField_pm.X * 96;
 
                     FIField_pm = FindSRField_pm(inFSr_pm, findInfo_pm, ref RectF_pm, false);
                     if (FIField_pm != null)
                         return FIField_pm;
                 }
-                else if (ipdrowitem.Type != ControlType.RichTextField)
+                else if (pageField_pm.Type != ControlType.RichTextField)
                 {
-                    if (ipdrowitem.Type == ControlType.Label)
+                    if (pageField_pm.Type == ControlType.Label)
                     {
-                        str_pm = Convert.ToString(((LabelField)ipdrowitem).Value);
+                        str_pm = Convert.ToString(((LabelField)pageField_pm).Value);
                     }
-                    else if (ipdrowitem.Type == ControlType.TextBox)
+                    else if (pageField_pm.Type == ControlType.TextBox)
                     {
-                        TextBoxField tField_pm = (TextBoxField)ipdrowitem;
+                        TextBoxField tField_pm = (TextBoxField)pageField_pm;
                         str_pm = TextBoxInfo.GetString(tField_pm.Value, tField_pm.Info.OutputFormat);
                     }
                     else
@@ -2538,7 +2538,7 @@ namespace DataReports
                     }
                     if (str_pm.Length > 0 && IsMatch_pm(str_pm, findInfo_pm))
                     {
-                        db_pm = ipdrowitem.bounddata;
+                        db_pm = pageField_pm.bounddata;
                         // Bounds are returned in pixels at 96 per inch.
                         RectF_pm = new RectangleF(
                             left_pm + db_pm.X * 96,
@@ -2548,7 +2548,7 @@ namespace DataReports
 
                         FIField_pm = new FindFieldInfo();
                         FIField_pm.IDX = From_IDX_Field_pm;
-                        FIField_pm.PF = ipdrowitem;
+                        FIField_pm.PF = pageField_pm;
                         return FIField_pm;
                     }
                 }
