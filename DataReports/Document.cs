@@ -1046,7 +1046,7 @@ namespace DataReports
                 // not yet used, so the next section does not fetch again.
                 _IsFetched_pm = false;
 
-                _cRowIndex_pm = (int)_dataManager_pm.RowIndex;
+                _cRowIndex_pm = _dataManager_pm.RowIndex;
                 // A row outside the current group ends the detail run. The row index is stepped
                 // back and MoveBack is set, so the group footers and headers process this row
                 // next.
