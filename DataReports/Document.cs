@@ -203,12 +203,6 @@ namespace DataReports
             if (!pagerow_pm.Visible || !s_pm.hasBookmark)
                 return;
 
-            RectangleF boundRow_pm = new RectangleF(
-                left_pm * (scaleXY_pm ? scaleDpi_pm : 1f),
-                top_pm * (scaleXY_pm ? scaleDpi_pm : 1f) + pagerow_pm.Top * 96 * scaleDpi_pm,
-                _ReportWidth_pm * 96 * scaleDpi_pm,
-                pagerow_pm.Height * 96 * scaleDpi_pm);
-
             List<Bookmark> bookmarks_pm = null;
             if (pagerow_pm.CrossSectionFields != null
                 && 0 < pagerow_pm.CrossSectionFields.Count)
