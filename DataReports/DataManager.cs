@@ -164,7 +164,7 @@ namespace DataReports {
 		internal static void SetNew(obtaDexReport report_pm, ScriptEngine scriptengine_pm) {
 			// Records whether any source branch built or kept a manager. If none did, NoData is
 			// raised below.
-			bool b_zm = false;
+			bool managerSet_zm = false;
 			if (report_pm.DataManager != null) {
 				// The old manager is reset before the initialize events run. For a reader manager
 				// this closes its reader.
@@ -184,13 +184,13 @@ namespace DataReports {
 				//判断DataAdapter指定的类型
 				if(report_pm.DataSource is DataSet) {//DataSet类型数据源
 					report_pm.DataManager = new DataTableManager(report_pm,scriptengine_pm,(DataSet)report_pm.DataSource);
-					b_zm = true;
+					managerSet_zm = true;
 				} else if(report_pm.DataSource is System.Data.DataTable) {//DataTable类型数据源
 					report_pm.DataManager = new DataTableManager(report_pm,scriptengine_pm,(DataTable)report_pm.DataSource);
-					b_zm = true;
+					managerSet_zm = true;
 				} else if(report_pm.DataSource is System.Data.DataView) {//DataView类型数据源
 					report_pm.DataManager = new DataViewManager(report_pm,scriptengine_pm,(DataView)report_pm.DataSource);
-					b_zm = true;
+					managerSet_zm = true;
 				} else if(report_pm.DataSource is IListDataSource) {//IList
 					// List, XML and external managers are kept when they report the same source.
 					// Such a manager was already reset above.
@@ -198,18 +198,18 @@ namespace DataReports {
 						|| !report_pm.DataManager.IsEqualSource(report_pm.DataSource)) {
 						report_pm.DataManager = new IListDataManager(report_pm,scriptengine_pm,(IListDataSource)report_pm.DataSource);
 					}
-					b_zm = true;
+					managerSet_zm = true;
 				} 
 				else if(report_pm.DataSource is XmlDataSource) {//Xml文件
 					if (report_pm.DataManager == null
 						|| !report_pm.DataManager.IsEqualSource(report_pm.DataSource)) {
 						report_pm.DataManager = new XmlDataManager(report_pm,scriptengine_pm,(XmlDataSource)report_pm.DataSource);
 					}
-					b_zm = true;
+					managerSet_zm = true;
 				}
 				else if(report_pm.DataSource is IDataReader) {//实现了IDataReader接口的对象
 					report_pm.DataManager = new IDataReaderManager(report_pm,scriptengine_pm,(IDataReader)report_pm.DataSource);
-					b_zm = true;
+					managerSet_zm = true;
 				} else if(report_pm.DataAdapter is DbDataAdapter) {
 					DbCommand cmd_zm = ((DbDataAdapter)report_pm.DataAdapter).SelectCommand;
 					if(cmd_zm != null && cmd_zm.Connection != null) {
@@ -223,11 +223,11 @@ namespace DataReports {
 						} else {
 							dr_zm = cmd_zm.ExecuteReader();
 						}
-						// With no select command or no connection, b_zm stays false and NoData
+						// With no select command or no connection, managerSet_zm stays false and NoData
 						// fires.
 						if(dr_zm != null) {
 							report_pm.DataManager = new IDataReaderManager(report_pm,scriptengine_pm,dr_zm);
-							b_zm = true;
+							managerSet_zm = true;
 						}
 					}
 				}
@@ -237,11 +237,11 @@ namespace DataReports {
 						|| !report_pm.DataManager.IsEqualSource(report_pm.DataSource)) {
 						report_pm.DataManager = new ExtDataManager(report_pm,scriptengine_pm,(ExternalDataSource)report_pm.DataSource);
 					}
-					b_zm = true;
+					managerSet_zm = true;
 				}
 			}
 			//如果无任何DataManager类型对象则触发NoData事件
-			if(!b_zm) {
+			if(!managerSet_zm) {
 				// The manager is cleared before NoData so that handlers see no data manager.
 				report_pm.DataManager = null;
 				report_pm.CallNoData();
