@@ -818,7 +818,6 @@ namespace DataReports
 
             _cRowIndex_pm = _dataManager_pm.RowIndex;
 
-            bool val_pm;
             bool useRoll = this._Report_pm.UseRollPaper;
 
             // The header is rendered only when the group value changes. While IsOfGroup holds, the
@@ -840,7 +839,7 @@ namespace DataReports
                 // At this point info_pm.GHInstance still holds the previous group's header row,
                 // because it is replaced only below. This checks whether the group that just ended
                 // should move whole onto the current page.
-                nPage_pm = DoGroupKeepTogether_pm(ref info_pm.GHInstance, ref nPage_pm, ref curPos_pm, out val_pm);
+                nPage_pm = DoGroupKeepTogether_pm(ref info_pm.GHInstance, ref nPage_pm, ref curPos_pm, out _);
                 //End New Page Break
 
                 info_pm.StartPoint = curPos_pm;
