@@ -263,7 +263,7 @@ namespace DataReports
 			{
 				// Each new item's top is derived from its position in the list, so items must be
 				// appended in page order.
-				float top = (float)(pageHeight * (_thumbnailList_pm.Count - 1));
+				float top = pageHeight * (_thumbnailList_pm.Count - 1);
 				Graphics g = obtaDexGraphics_zm.GetGraphics_zm();
 				GraphicsUnit gu = g.PageUnit;
 				// Text is measured in points; the previous unit is put back after the loop.
@@ -276,7 +276,7 @@ namespace DataReports
 				{
 					item = new PageThumbnailItem();
 					item.PageImage = _imageGenerator_pm.GetThumbnail(i);
-					rect = new RectangleF((float)_margin_pm.Left + _padding_pm, top + (float)_margin_pm.Top + _padding_pm, _imageGenerator_pm.ImageWidth, _imageGenerator_pm.ImageHeight);
+					rect = new RectangleF(_margin_pm.Left + _padding_pm, top + _margin_pm.Top + _padding_pm, _imageGenerator_pm.ImageWidth, _imageGenerator_pm.ImageHeight);
 					item.PageBound = rect;
 
 					// Measure the page number within the image width and three text lines of height.
@@ -284,15 +284,15 @@ namespace DataReports
 					txtWidth = 0;
           try
           {
-            txtWidth = (float)g.MeasureString(i.ToString(), _txtfont_pm, new SizeF(rect.Width, (float)_txtfont_pm.SizeInPoints * 3), _strFormat_pm).Width;
+            txtWidth = g.MeasureString(i.ToString(), _txtfont_pm, new SizeF(rect.Width, _txtfont_pm.SizeInPoints * 3), _strFormat_pm).Width;
           }
           catch
           {
             // If measuring fails, the font size in points stands in for the text width.
-            txtWidth = (float)_txtfont_pm.SizeInPoints;
+            txtWidth = _txtfont_pm.SizeInPoints;
           }
           // Points to pixels at 96 per inch, e.g. 30 pt becomes 40 px.
-          txtWidth = (float)txtWidth / 72f * 96f;
+          txtWidth = txtWidth / 72f * 96f;
 
           // Center the string.
           item.TextLocation = new PointF(rect.X + (rect.Width - txtWidth) / 2, rect.Bottom + _padding_pm + 1);
