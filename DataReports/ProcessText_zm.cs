@@ -67,7 +67,6 @@ namespace DataReports
             // The width of one space is measured once and reused for runs of plain spaces.
             _spaceSize_pm = GetCharRangeHeight_pm(ref space_pm, 0, 1, boundWidth_pm, rightToLeft);
             var lines = new TextLines();
-            int txtLen = txt.Length;
             int indexStartWord = 0;
             int index_zm = 0;
             int sIdx_zm = 0;
@@ -87,7 +86,6 @@ namespace DataReports
                 // height.
                 float txtHeightPerChar = GetCharRangeHeight_pm(ref dummyLine_pm, 0, dummyLine_pm.Length, _boundWidth_pm, rightToLeft).Height/dummyLine_pm.Length;
                 bool isStop_zm = false;
-                bool txtIsContainNewLine_zm = false;
                 bool isWin_zm = false;
 
                 while (index_zm < _txtLen_pm)
