@@ -397,7 +397,7 @@ namespace DataReports
         {
             try
             {
-                var shaping_zr = new ArabicShaping(8);
+                var shaping_zr = new ArabicShaping(ArabicShaping.LETTERS_SHAPE);
                 string ret_zl = shaping_zr.shape(text_pm);
                 if(!shaping_zr.Error)
                 {
