@@ -255,8 +255,6 @@ namespace DataReports
         /// </summary>
         internal static Image Render(Graphics g, RichTextField richField_pm, RectangleF bound_pm, bool useMetafile_pm, bool drawToInputGraphics)
         {
-            obtaDexRichText richText_zm = richField_pm.Info.RichText;
-
             var richTextBox = GetRichTextBox();
             richTextBox.Rtf = richField_pm.RTF;
             richTextBox.ForeColor = richField_pm.colordata.ForeColor;
