@@ -74,7 +74,7 @@ namespace DataReports
 			// Each column copy must be measured on its own, because its code text can differ.
 			bc2._measured_pm		= false;
 
-			if (propertieschanged.Bound == 0)
+			if (propertieschanged.Bound == PropertiesChanged.NoChange)
 				bc2.bounddata		= (colIdx_pm > 0) && (mPField.colBoundData != null) ? mPField.colBoundData[colIdx_pm] : bcfield.bounddata;
 			else
 			{
@@ -82,37 +82,37 @@ namespace DataReports
 					   bc.Top, bc.Width, bc.Height, true);
 			}
 
-			if (propertieschanged.Color == 0)
+			if (propertieschanged.Color == PropertiesChanged.NoChange)
 				bc2.colorData		= bcfield.colorData;
 			else
 				bc2.colorData		= new ColorData(bc.ForeColor, bc.BackColor);
 
-			if (propertieschanged.Bar == 0)
+			if (propertieschanged.Bar == PropertiesChanged.NoChange)
 				bc2.barData			= bcfield.barData;
 			else
 				bc2.barData			= new BarData(ref bc);
 
-			if (propertieschanged.BarBase == 0)
+			if (propertieschanged.BarBase == PropertiesChanged.NoChange)
 				bc2.barBaseData		= bcfield.barBaseData;
 			else
 				bc2.barBaseData		= new BarBaseData(ref bc);
 
-			if (propertieschanged.BarCap == 0)
+			if (propertieschanged.BarCap == PropertiesChanged.NoChange)
 				bc2.barCapData		= bcfield.barCapData;
 			else
 				bc2.barCapData		= new BarCapData(ref bc);
 
-			if (propertieschanged.BarText == 0)
+			if (propertieschanged.BarText == PropertiesChanged.NoChange)
 				bc2.barTextData		= bcfield.barTextData;
 			else
 				bc2.barTextData		= new BarTextData(ref bc);
 
-			if (propertieschanged.BarUPC == 0)
+			if (propertieschanged.BarUPC == PropertiesChanged.NoChange)
 				bc2.barUPCData		= bcfield.barUPCData;
 			else
 				bc2.barUPCData		= new BarUPCData(ref bc);
 
-			if (propertieschanged.Margin == 0)
+			if (propertieschanged.Margin == PropertiesChanged.NoChange)
 				bc2.marginData		= bcfield.marginData;
 			else
 				bc2.marginData		= new MarginData(bc.TopMargin, bc.BottomMargin, bc.RightMargin, bc.LeftMargin);

@@ -48,7 +48,7 @@ namespace DataReports
 			cbx2.border					= cbx.Border;
 			cbx2.Checked				= cbx.Checked;
 
-			if (propertieschanged.Bound == 0)
+			if (propertieschanged.Bound == PropertiesChanged.NoChange)
 				cbx2.bounddata			= (colIdx_pm > 0) && (mPField.colBoundData != null) ? mPField.colBoundData[colIdx_pm] : cbxfield.bounddata;
 			else
 			{
@@ -58,19 +58,19 @@ namespace DataReports
 					   cbx.Top, cbx.Width, cbx.Height, true);
 			}
 
-			if (propertieschanged.Color == 0)
+			if (propertieschanged.Color == PropertiesChanged.NoChange)
 				cbx2.colordata			= cbxfield.colordata;
 			else
 				cbx2.colordata			= new ColorData(cbx.ForeColor, cbx.BackColor);
 
-			if (propertieschanged.Text == 0)
+			if (propertieschanged.Text == PropertiesChanged.NoChange)
 				cbx2.textdata			= cbxfield.textdata;
 			else
 				cbx2.textdata			= new TextData(cbx.TextFont, 
 					cbx.CheckAlignment, true, 
 					cbx.RightToLeft, Angle.Angle0);
 			
-			if (propertieschanged.Check == 0)
+			if (propertieschanged.Check == PropertiesChanged.NoChange)
 				cbx2.checkdata			= cbxfield.checkdata;
 			else
 				cbx2.checkdata			= new CheckData(

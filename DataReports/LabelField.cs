@@ -63,7 +63,7 @@ namespace DataReports
 			else
 				lbl2.Value = lbl.Text;
 
-			if (propertieschanged.Bound == 0)
+			if (propertieschanged.Bound == PropertiesChanged.NoChange)
 				lbl2.bounddata = (colIdx_pm > 0) && (mPField.colBoundData != null) ? mPField.colBoundData[colIdx_pm] : lblfield.bounddata;
 			else
 			{
@@ -71,14 +71,14 @@ namespace DataReports
 					   lbl.Top, lbl.Width, lbl.Height, true);
 			}
 
-			if (propertieschanged.Text == 0)
+			if (propertieschanged.Text == PropertiesChanged.NoChange)
 				lbl2.textdata = lblfield.textdata;
 			else
 				lbl2.textdata = new TextData(lbl.TextFont, 
 					lbl.TextAlign, lbl.WordWrap, 
 					lbl.RightToLeft, lbl.Angle);
 
-			if (propertieschanged.Color == 0)
+			if (propertieschanged.Color == PropertiesChanged.NoChange)
 				lbl2.colordata = lblfield.colordata;
 			else
 				lbl2.colordata = new ColorData(lbl.ForeColor, lbl.BackColor);

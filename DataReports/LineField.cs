@@ -38,12 +38,12 @@ namespace DataReports
 			line2.visible = line.Visible;
 			line2.Info = linfield.Info;
 
-			if (propertieschanged.Line == 0)
+			if (propertieschanged.Line == PropertiesChanged.NoChange)
 				line2.linedata = linfield.linedata;
 			else
 				line2.linedata = new LineData(ref line);
 
-			if (propertieschanged.LineBase == 0)
+			if (propertieschanged.LineBase == PropertiesChanged.NoChange)
 				line2.linebasedata = (colIdx_pm > 0) && (mPField.colLineBaseData != null) ? mPField.colLineBaseData[colIdx_pm] : linfield.linebasedata;
 			else
 				line2.linebasedata = new LineBaseData(ref line, true);

@@ -49,12 +49,12 @@ namespace DataReports
 
 			// Changed bounds are rebuilt from the control; otherwise column copies share the
 			// per-column bound or the template bound.
-			if (propertieschanged.Bound == 0)
+			if (propertieschanged.Bound == PropertiesChanged.NoChange)
 				pic2.bounddata = (colIdx_pm > 0) && (mPField.colBoundData != null) ? mPField.colBoundData[colIdx_pm] : picfield.bounddata;
 			else
 				pic2.bounddata = new BoundData(pic.Left, pic.Top, pic.Width, pic.Height, true);
 
-			if (propertieschanged.Image == 0)
+			if (propertieschanged.Image == PropertiesChanged.NoChange)
 				pic2.imagedata = picfield.imagedata;
 			else
 				pic2.imagedata = new ImageData(pic.PictureAlignment, pic.SizeMode, pic.BackColor);
