@@ -39,8 +39,7 @@ namespace DataReports
             IListEditorDialog dialog;
             if (frmListEditor == null)
             {
-                IListEditorDialog newDialog = new frmUIListEditor();
-                dialog = newDialog;
+                dialog = new frmUIListEditor();
             }
             else
             {
