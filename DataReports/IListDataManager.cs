@@ -128,7 +128,7 @@ namespace DataReports {
 					this._currentObj_pm = list[this._rowIndex_zm];
 					//取每个field的value,赋值给field
 					foreach (obtaDexField field_zm in _fields_zm) {
-						((obtaDexField) field_zm).MoveNext();
+						field_zm.MoveNext();
 						//如果ColName是csFunctionField,csRunningSumField，TextFieldE,csGroupField
 						if(field_zm.IsDBValue) {
 							field_zm.CurrentDBValue =  this.GetDBValue(field_zm.Name);	

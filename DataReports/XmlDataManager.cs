@@ -39,7 +39,7 @@ namespace DataReports {
 				if (this._xmlDataSource_pm.SetCurrentNode(this._rowIndex_zm + 1)) {
 					_rowIndex_zm ++;	
 					foreach (obtaDexField field_zm in _fields_zm) {
-						((obtaDexField) field_zm).MoveNext();
+						field_zm.MoveNext();
 						if(field_zm.IsDBValue) {
 							field_zm.CurrentDBValue =  this._xmlDataSource_pm.GetNodeValue(field_zm.Name);	
 						}
