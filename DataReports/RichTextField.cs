@@ -175,12 +175,11 @@ namespace DataReports
 
             int charFrom_zr = richField_pm.charFrom;
             float height_zr = 0;
-            float overlongWidth_zr = 0;
 
             // SplitRTF moves charFrom_zr forward to the first character that does not fit, and
             // returns the height of the remainder. A negative result leaves the original's charTo
             // unchanged.
-            obtaDexGraphics_zm.SplitRTF(richTextBox.Handle, richTextBox.TextLength, ret_zr.bounddata.Width, ret_zr.bounddata.Height, splitHeight_pm, ref charFrom_zr, out height_zr, out overlongWidth_zr);
+            obtaDexGraphics_zm.SplitRTF(richTextBox.Handle, richTextBox.TextLength, ret_zr.bounddata.Width, ret_zr.bounddata.Height, splitHeight_pm, ref charFrom_zr, out height_zr, out _);
             richTextBox.Dispose();
             if (charFrom_zr > -1)
             {

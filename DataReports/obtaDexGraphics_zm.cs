@@ -682,8 +682,7 @@ namespace DataReports
             RichTextBox rtb = RichTextBoxOf_zm(hwnd);
             if (rtb == null || width <= 0)
                 return 0;
-            float overlong;
-            List<RtfLine_zm> lines = LayoutRtf_zm(rtb, 0, textLength, width * 72f, false, out overlong);
+            List<RtfLine_zm> lines = LayoutRtf_zm(rtb, 0, textLength, width * 72f, false, out _);
             if (lines.Count == 0)
                 return 0;
             RtfLine_zm last = lines[lines.Count - 1];
@@ -738,8 +737,7 @@ namespace DataReports
             if (rtb == null || widthIn <= 0 || heightIn <= 0)
                 return null;
 
-            float overlong;
-            List<RtfLine_zm> lines = LayoutRtf_zm(rtb, charFrom, Math.Min(charTo + 1, rtb.TextLength), widthIn * 72f, rtl, out overlong);
+            List<RtfLine_zm> lines = LayoutRtf_zm(rtb, charFrom, Math.Min(charTo + 1, rtb.TextLength), widthIn * 72f, rtl, out _);
             int first = lines.Count > 0 ? 0 : -1, last = lines.Count - 1;
 
             if (drawToInputGraphics && g != null)
