@@ -222,10 +222,10 @@ namespace DataReports
 				// For an empty range, the sum 0 is returned undivided.
 				if (IsAvg_pm)
 				{
-					decimal num2_pm = (endIndex_pm - index_pm) + 1;
-					if (num2_pm > Decimal.Zero)
+					decimal count_pm = (endIndex_pm - index_pm) + 1;
+					if (count_pm > Decimal.Zero)
 					{
-						sum_pm /= num2_pm;
+						sum_pm /= count_pm;
 					}
 				}
 				return sum_pm;
@@ -280,21 +280,21 @@ namespace DataReports
 			DecimalStorage decimalStorage_pm, int index_pm, int endIndex_pm, AggregateType summfx_pm)
 		{
 			// At least two values are needed; otherwise the result is null.
-			decimal num1_pm = (endIndex_pm - index_pm) + 1;
-			if (num1_pm > Decimal.One)
+			decimal nRecs_pm = (endIndex_pm - index_pm) + 1;
+			if (nRecs_pm > Decimal.One)
 			{
 				try
 				{
-					decimal num2_pm = new Decimal();
-					decimal num3_pm = new Decimal();
-					decimal num4_pm = new Decimal();
-					decimal num5_pm = new Decimal();
+					decimal data_pm = new Decimal();
+					decimal sumvalue2_pm = new Decimal();
+					decimal sumvalue_pm = new Decimal();
+					decimal stdvalue_pm = new Decimal();
 					decimal[] values_pm = decimalStorage_pm.Values;
 					for (int i = index_pm; i <= endIndex_pm; i++)
 					{
-						num2_pm = values_pm[i];
-						num3_pm += (num2_pm * num2_pm);
-						num4_pm += num2_pm;
+						data_pm = values_pm[i];
+						sumvalue2_pm += (data_pm * data_pm);
+						sumvalue_pm += data_pm;
 					}
 					// These use the one-pass formula (n·Σx² − (Σx)²) divided by n(n−1) for the
 					// sample forms and by n² for the population forms. For example, 2, 4 and 6
@@ -304,22 +304,22 @@ namespace DataReports
 					{
 						// The square root goes through double, so the decimal result carries
 						// double precision.
-						num5_pm = (decimal)Math.Sqrt(
-							(double)(((num1_pm * num3_pm) - (num4_pm * num4_pm)) / ((num1_pm * (num1_pm - 1)))));
+						stdvalue_pm = (decimal)Math.Sqrt(
+							(double)(((nRecs_pm * sumvalue2_pm) - (sumvalue_pm * sumvalue_pm)) / ((nRecs_pm * (nRecs_pm - 1)))));
 					}
 					else if (summfx_pm == AggregateType.StdDevP)
 					{
-						num5_pm = (decimal)Math.Sqrt((double)(((num1_pm * num3_pm) - (num4_pm * num4_pm)) / (num1_pm * num1_pm)));
+						stdvalue_pm = (decimal)Math.Sqrt((double)(((nRecs_pm * sumvalue2_pm) - (sumvalue_pm * sumvalue_pm)) / (nRecs_pm * nRecs_pm)));
 					}
 					else if (summfx_pm == AggregateType.Var)
 					{
-						num5_pm = ((num1_pm * num3_pm) - (num4_pm * num4_pm)) / (num1_pm * (num1_pm - 1));
+						stdvalue_pm = ((nRecs_pm * sumvalue2_pm) - (sumvalue_pm * sumvalue_pm)) / (nRecs_pm * (nRecs_pm - 1));
 					}
 					else
 					{
-						num5_pm = ((num1_pm * num3_pm) - (num4_pm * num4_pm)) / (num1_pm * num1_pm);
+						stdvalue_pm = ((nRecs_pm * sumvalue2_pm) - (sumvalue_pm * sumvalue_pm)) / (nRecs_pm * nRecs_pm);
 					}
-					return num5_pm;
+					return stdvalue_pm;
 				}
 				catch
 				{
@@ -480,10 +480,10 @@ namespace DataReports
 				}
 				if (IsAvg_pm)
 				{
-					double num2_pm = (endIndex_pm - index_pm) + 1;
-					if (num2_pm > 0)
+					double count_pm = (endIndex_pm - index_pm) + 1;
+					if (count_pm > 0)
 					{
-						sum_pm /= num2_pm;
+						sum_pm /= count_pm;
 					}
 				}
 				return sum_pm;
@@ -536,43 +536,43 @@ namespace DataReports
 		private static object Stat_pm(
 			DoubleStorage doubleStorage_pm, int index_pm, int endIndex_pm, AggregateType summfx_pm)
 		{
-			double num1_pm = (endIndex_pm - index_pm) + 1;
-			if (num1_pm > 1)
+			double nRecs_pm = (endIndex_pm - index_pm) + 1;
+			if (nRecs_pm > 1)
 			{
 				try
 				{
-					double num2_pm = 0;
-					double num3_pm = 0;
-					double num4_pm = 0;
-					double num5_pm = 0;
+					double data_pm = 0;
+					double sumvalue2_pm = 0;
+					double sumvalue_pm = 0;
+					double stdvalue_pm = 0;
 					double[] values_pm = doubleStorage_pm.Values;
 					for (int i = index_pm; i <= endIndex_pm; i++)
 					{
-						num2_pm = values_pm[i];
-						num3_pm += (num2_pm * num2_pm);
-						num4_pm += num2_pm;
+						data_pm = values_pm[i];
+						sumvalue2_pm += (data_pm * data_pm);
+						sumvalue_pm += data_pm;
 					}
 					// Math.Sqrt returns NaN rather than throwing if rounding makes the numerator
 					// negative.
 					if (summfx_pm == AggregateType.StdDev)
 					{
-						num5_pm = Math.Sqrt(
-							(num1_pm * num3_pm - num4_pm * num4_pm) / (num1_pm * (num1_pm - 1)));
+						stdvalue_pm = Math.Sqrt(
+							(nRecs_pm * sumvalue2_pm - sumvalue_pm * sumvalue_pm) / (nRecs_pm * (nRecs_pm - 1)));
 					}
 					else if (summfx_pm == AggregateType.StdDevP)
 					{
-						num5_pm = Math.Sqrt(
-							((num1_pm * num3_pm) - (num4_pm * num4_pm)) / (num1_pm * num1_pm));
+						stdvalue_pm = Math.Sqrt(
+							((nRecs_pm * sumvalue2_pm) - (sumvalue_pm * sumvalue_pm)) / (nRecs_pm * nRecs_pm));
 					}
 					else if (summfx_pm == AggregateType.Var)
 					{
-						num5_pm = ((num1_pm * num3_pm) - (num4_pm * num4_pm)) / (num1_pm * (num1_pm - 1));
+						stdvalue_pm = ((nRecs_pm * sumvalue2_pm) - (sumvalue_pm * sumvalue_pm)) / (nRecs_pm * (nRecs_pm - 1));
 					}
 					else
 					{
-						num5_pm = ((num1_pm * num3_pm) - (num4_pm * num4_pm)) / (num1_pm * num1_pm);
+						stdvalue_pm = ((nRecs_pm * sumvalue2_pm) - (sumvalue_pm * sumvalue_pm)) / (nRecs_pm * nRecs_pm);
 					}
-					return num5_pm;
+					return stdvalue_pm;
 				}
 				catch
 				{
