@@ -243,12 +243,12 @@ namespace DataReports
 				// Returns null when the range is empty or starts past the array.
 				if ((values != null) && (values.Length != 0) && ((index_pm < values.Length) && (index_pm <= endIndex_pm)))
 				{
-					decimal num = values[index_pm];
+					decimal max_pm = values[index_pm];
 					for (int i = index_pm + 1; i <= endIndex_pm; i++)
 					{
-						num = Math.Max(num, values[i]);
+						max_pm = Math.Max(max_pm, values[i]);
 					}
-					return num;
+					return max_pm;
 				}
 			}
 			catch
@@ -263,12 +263,12 @@ namespace DataReports
 				decimal[] values = decimalStorage_pm.Values;
 				if ((values != null) && (values.Length != 0) && ((index_pm < values.Length) && (index_pm <= endIndex_pm)))
 				{
-					decimal num = values[index_pm];
+					decimal min_pm = values[index_pm];
 					for (int i = index_pm + 1; i <= endIndex_pm; i++)
 					{
-						num = Math.Min(num, values[i]);
+						min_pm = Math.Min(min_pm, values[i]);
 					}
-					return num;
+					return min_pm;
 				}
 			}
 			catch
@@ -500,12 +500,12 @@ namespace DataReports
 				double[] values = doubleStorage_pm.Values;
 				if ((values != null) && (values.Length != 0) && ((index_pm < values.Length) && (index_pm <= endIndex_pm)))
 				{
-					double num = values[index_pm];
+					double max_pm = values[index_pm];
 					for (int i = index_pm + 1; i <= endIndex_pm; i++)
 					{
-						num = Math.Max(num, values[i]);
+						max_pm = Math.Max(max_pm, values[i]);
 					}
-					return num;
+					return max_pm;
 				}
 			}
 			catch
@@ -520,12 +520,12 @@ namespace DataReports
 				double[] values = doubleStorage_pm.Values;
 				if ((values != null) && (values.Length != 0) && ((index_pm < values.Length) && (index_pm <= endIndex_pm)))
 				{
-					double num = values[index_pm];
+					double min_pm = values[index_pm];
 					for (int i = index_pm + 1; i <= endIndex_pm; i++)
 					{
-						num = Math.Min(num, values[i]);
+						min_pm = Math.Min(min_pm, values[i]);
 					}
-					return num;
+					return min_pm;
 				}
 			}
 			catch
