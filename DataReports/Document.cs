@@ -23,7 +23,7 @@ namespace DataReports
 
         private Graphics g;
 
-        private DocHelper _Hfx_pm;
+        private DocHelper _docHelper_pm;
         internal SectionCollection Sections;
        
         internal bool IsPageBreakDetail;
@@ -202,12 +202,6 @@ namespace DataReports
             // Hidden rows and sections without bookmarks add no nodes.
             if (!pagerow_pm.Visible || !s_pm.hasBookmark)
                 return;
-
-            RectangleF boundRow_pm = new RectangleF(
-                left_pm * (scaleXY_pm ? scaleDpi_pm : 1f),
-                top_pm * (scaleXY_pm ? scaleDpi_pm : 1f) + pagerow_pm.Top * 96 * scaleDpi_pm,
-                _ReportWidth_pm * 96 * scaleDpi_pm,
-                pagerow_pm.Height * 96 * scaleDpi_pm);
 
             List<Bookmark> bookmarks_pm = null;
             if (pagerow_pm.CrossSectionFields != null
@@ -544,7 +538,7 @@ namespace DataReports
             float curPos_pm = 0;
 
             ProcessText_zm pHelper = new ProcessText_zm();
-            _Hfx_pm = new DocHelper(pHelper);
+            _docHelper_pm = new DocHelper(pHelper);
 
             _mLeft_pm = printBound_pm.Left;
             _mRight_pm = printBound_pm.Right;
@@ -559,7 +553,7 @@ namespace DataReports
                 control.ConvertToInch_zm();
             }
 
-            _Hfx_pm.SetPageRows(this, null, false);
+            _docHelper_pm.SetPageRows(this, null, false);
 
             // Without a page header, the content area is the whole space between the margins.
             // Otherwise it lies between the page header and the page footer; for example, a top
@@ -759,10 +753,10 @@ namespace DataReports
                 _printDocEx_pm.SetPrinter(true);
             }
 
-            if (null != _Hfx_pm)
+            if (null != _docHelper_pm)
             {
-                _Hfx_pm.Dispose();
-                _Hfx_pm = null;
+                _docHelper_pm.Dispose();
+                _docHelper_pm = null;
             }
 
             if (pHelper != null)
@@ -793,7 +787,7 @@ namespace DataReports
             {
                 PageBreaks pb_pm = new PageBreaks();
                 PageRow pr_pm = null;
-                pr_pm = _Hfx_pm.CreatePageRow(this._cRowIndex_pm, 0, ref pr_pm, ref mPageRow_pm, ref pb_pm, curPos_pm, false);
+                pr_pm = _docHelper_pm.CreatePageRow(this._cRowIndex_pm, 0, ref pr_pm, ref mPageRow_pm, ref pb_pm, curPos_pm, false);
                 if (pb_pm.Count > 0 && !this._Report_pm.UseRollPaper)
                 {
                     nPage_pm = PageBreak_pm(ref mPageRow_pm, ref pr_pm, ref pb_pm, ref nPage_pm, info_pm.KeepTogether, ref curPos_pm, false);
@@ -824,7 +818,6 @@ namespace DataReports
 
             _cRowIndex_pm = _dataManager_pm.RowIndex;
 
-            bool val_pm;
             bool useRoll = this._Report_pm.UseRollPaper;
 
             // The header is rendered only when the group value changes. While IsOfGroup holds, the
@@ -846,7 +839,7 @@ namespace DataReports
                 // At this point info_pm.GHInstance still holds the previous group's header row,
                 // because it is replaced only below. This checks whether the group that just ended
                 // should move whole onto the current page.
-                nPage_pm = DoGroupKeepTogether_pm(ref info_pm.GHInstance, ref nPage_pm, ref curPos_pm, out val_pm);
+                nPage_pm = DoGroupKeepTogether_pm(ref info_pm.GHInstance, ref nPage_pm, ref curPos_pm, out _);
                 //End New Page Break
 
                 info_pm.StartPoint = curPos_pm;
@@ -861,7 +854,7 @@ namespace DataReports
                 PageRow pr_pm = null;
                 if (visible_pm == true)
                 {
-                    pr_pm = _Hfx_pm.CreatePageRow(this._cRowIndex_pm, 0, ref pr_pm, ref mPageRow_pm, ref pb_pm, curPos_pm, true);
+                    pr_pm = _docHelper_pm.CreatePageRow(this._cRowIndex_pm, 0, ref pr_pm, ref mPageRow_pm, ref pb_pm, curPos_pm, true);
                 }
                 info_pm.GHInstance = pr_pm;
                 // AddPageRow_pm and the split paths overwrite this with the page where the row
@@ -910,7 +903,7 @@ namespace DataReports
             return nPage_pm;
         }
 
-        private Page DoGroupKeepTogether_pm(ref PageRow PRow_pm, ref Page nPage_pm, ref float curPos_pm, out bool flag_pm)
+        private Page DoGroupKeepTogether_pm(ref PageRow PRow_pm, ref Page nPage_pm, ref float curPos_pm, out bool moved_pm)
         {
             if (PRow_pm != null)
             {
@@ -935,13 +928,13 @@ namespace DataReports
                             <= this._PRBottom_pm - this._PRTop_pm)
                         {
                             nPage_pm = this.MoveGroupToNewPage_pm(ref curPos_pm, index_pm, ref oPage_pm, ref nPage_pm);
-                            flag_pm = true;
+                            moved_pm = true;
                             return nPage_pm;
                         }
                     }
                 }
             }
-            flag_pm = false;
+            moved_pm = false;
             return nPage_pm;
         }
 
@@ -969,7 +962,7 @@ namespace DataReports
                     if (prevRow_pm != null && prevRow_pm.IsSplit)//Probably, because of keep together, group became one full page and was split.
                     {
                         curPos_pm -= prevRow_pm.Height;
-                        this._Hfx_pm.AddSplitPageRow(ref prevRow_pm, ref mPageRow_pm);
+                        this._docHelper_pm.AddSplitPageRow(ref prevRow_pm, ref mPageRow_pm);
                         curPos_pm += prevRow_pm.Height;
                         index_pm++;
                     }
@@ -1027,7 +1020,7 @@ namespace DataReports
             int columnCount_pm = mPageRow_pm.ColCount;
             bool hasGroup_pm = (GroupFields != null && GroupFields.Length > 0);
             PageRow pr_pm = null;
-            bool flag_pm;
+            bool rowComplete_pm;
             bool useRoll_pm = this._Report_pm.UseRollPaper;
 
             while (!_dataManager_pm.EOF)
@@ -1046,7 +1039,7 @@ namespace DataReports
                 // not yet used, so the next section does not fetch again.
                 _IsFetched_pm = false;
 
-                _cRowIndex_pm = (int)_dataManager_pm.RowIndex;
+                _cRowIndex_pm = _dataManager_pm.RowIndex;
                 // A row outside the current group ends the detail run. The row index is stepped
                 // back and MoveBack is set, so the group footers and headers process this row
                 // next.
@@ -1083,12 +1076,12 @@ namespace DataReports
                 PageBreaks pb_pm = new PageBreaks();
                 if (detail_pm.Visible == true)
                 {
-                    pr_pm = _Hfx_pm.CreatePageRow(this._cRowIndex_pm, columnIndex_pm, ref pr_pm, ref mPageRow_pm, ref pb_pm, curPos_pm, true);
+                    pr_pm = _docHelper_pm.CreatePageRow(this._cRowIndex_pm, columnIndex_pm, ref pr_pm, ref mPageRow_pm, ref pb_pm, curPos_pm, true);
                 }
                 mPageRow_pm.IsFirstDetail = false;
                 if (detail_pm.Visible == true)
                 {
-                    flag_pm = false;
+                    rowComplete_pm = false;
                     // Columns fill left to right, and the page row is placed only once the last
                     // column is used. For example, with 3 columns, data rows 1 to 3 share one page
                     // row.
@@ -1096,11 +1089,11 @@ namespace DataReports
                     {
                         columnIndex_pm++;
                         if (columnIndex_pm >= columnCount_pm)
-                            flag_pm = true;
+                            rowComplete_pm = true;
                     }
                     else
-                        flag_pm = true;
-                    if (flag_pm)
+                        rowComplete_pm = true;
+                    if (rowComplete_pm)
                     {
                         if (pb_pm.Count > 0 && !useRoll_pm)
                         {
@@ -1171,7 +1164,7 @@ namespace DataReports
 
                 // Footer functions are computed over the data rows from the group's first row to
                 // the current one.
-                _Hfx_pm.RunFx(ref mPageRow_pm.FxTextFields, info_pm.DataRowIndex, _cRowIndex_pm);
+                _docHelper_pm.RunFx(ref mPageRow_pm.FxTextFields, info_pm.DataRowIndex, _cRowIndex_pm);
 
                 if (!info1_pm.GF.CallInitialize() && _sEngine_pm.IsNew)
                 {
@@ -1183,7 +1176,7 @@ namespace DataReports
                 {
                     PageBreaks pb_pm = new PageBreaks();
                     PageRow mPageRow1_pm = null;
-                    mPageRow1_pm = _Hfx_pm.CreatePageRow(_cRowIndex_pm, 0, ref mPageRow1_pm, ref mPageRow_pm, ref pb_pm, curPos_pm, false);
+                    mPageRow1_pm = _docHelper_pm.CreatePageRow(_cRowIndex_pm, 0, ref mPageRow1_pm, ref mPageRow_pm, ref pb_pm, curPos_pm, false);
                     if (pb_pm.Count > 0 && !useRoll_pm)
                     {
                         nPage_pm = PageBreak_pm(ref mPageRow_pm, ref mPageRow1_pm, ref pb_pm, ref nPage_pm, info1_pm.KeepTogether, ref curPos_pm, info1_pm.GF.PrintAtBottom);
@@ -1557,7 +1550,7 @@ namespace DataReports
             }
 
             // Report footer functions span every data row, from 0 to the last row.
-            _Hfx_pm.RunFx(ref mPageRow_pm.FxTextFields, 0, _cRowIndex_pm);
+            _docHelper_pm.RunFx(ref mPageRow_pm.FxTextFields, 0, _cRowIndex_pm);
 
             if (!info_pm.RF.CallInitialize() && _sEngine_pm.IsNew)
             {
@@ -1568,7 +1561,7 @@ namespace DataReports
             PageBreaks pb_pm = new PageBreaks();
             if (info_pm.RF.Visible == true)
             {
-                pageRow_pm = _Hfx_pm.CreatePageRow(_cRowIndex_pm, 0, ref pageRow_pm,
+                pageRow_pm = _docHelper_pm.CreatePageRow(_cRowIndex_pm, 0, ref pageRow_pm,
                     ref mPageRow_pm, ref pb_pm, curPos_pm, false);
                 if (pb_pm.Count > 0 && !useRoll_pm)
                 {
@@ -1612,7 +1605,7 @@ namespace DataReports
             {
                 length_pm = break_pm - top_pm;
                 top_pm = break_pm;
-                _Hfx_pm.SplitPageRow(ref mPageRow_pm, ref pr1_pm, out pr2_pm, startPoint_pm, length_pm + curPos_pm);
+                _docHelper_pm.SplitPageRow(ref mPageRow_pm, ref pr1_pm, out pr2_pm, startPoint_pm, length_pm + curPos_pm);
                 if (IsPrintAtBottom_pm)
                 {
                     oPage_pm = PrintAtBottom_pm(ref mPageRow_pm, ref curPos_pm, ref pr1_pm, ref oPage_pm, KeepTogether_pm);
@@ -1759,7 +1752,7 @@ namespace DataReports
             // the next one. The loop ends once the remaining piece fits from startPoint.
             while (!split)
             {
-                _Hfx_pm.SplitPageRow(ref mPageRow_pm, ref oPageRow_pm, out newPageRow, startPoint,
+                _docHelper_pm.SplitPageRow(ref mPageRow_pm, ref oPageRow_pm, out newPageRow, startPoint,
                     _PRBottom_pm);
 
                 oPage_pm.SetPageRow(oPageRow_pm);
@@ -2506,30 +2499,30 @@ namespace DataReports
             }
             while (go_pm)
             {
-                PageField ipdrowitem = PdRow_pm.PFields[From_IDX_Field_pm];
+                PageField pageField_pm = PdRow_pm.PFields[From_IDX_Field_pm];
                 // Subreports are searched row by row. Rich text is never matched, and other field
                 // types give an empty string, which never matches.
-                if (ipdrowitem.Type == ControlType.SubReport)
+                if (pageField_pm.Type == ControlType.SubReport)
                 {
                     FindSRInfo inFSr_pm = new FindSRInfo(FSr_pm);
-                    inFSr_pm.PF = ipdrowitem;
+                    inFSr_pm.PF = pageField_pm;
                     inFSr_pm.IDX = From_IDX_Field_pm;
-                    inFSr_pm.Top = top_pm + (PdRow_pm.Top + ipdrowitem.Y) * 96;
-                    inFSr_pm.Left = left_pm + ipdrowitem.X * 96;
+                    inFSr_pm.Top = top_pm + (PdRow_pm.Top + pageField_pm.Y) * 96;
+                    inFSr_pm.Left = left_pm + pageField_pm.X * 96;
 
                     FIField_pm = FindSRField_pm(inFSr_pm, findInfo_pm, ref RectF_pm, false);
                     if (FIField_pm != null)
                         return FIField_pm;
                 }
-                else if (ipdrowitem.Type != ControlType.RichTextField)
+                else if (pageField_pm.Type != ControlType.RichTextField)
                 {
-                    if (ipdrowitem.Type == ControlType.Label)
+                    if (pageField_pm.Type == ControlType.Label)
                     {
-                        str_pm = Convert.ToString(((LabelField)ipdrowitem).Value);
+                        str_pm = Convert.ToString(((LabelField)pageField_pm).Value);
                     }
-                    else if (ipdrowitem.Type == ControlType.TextBox)
+                    else if (pageField_pm.Type == ControlType.TextBox)
                     {
-                        TextBoxField tField_pm = (TextBoxField)ipdrowitem;
+                        TextBoxField tField_pm = (TextBoxField)pageField_pm;
                         str_pm = TextBoxInfo.GetString(tField_pm.Value, tField_pm.Info.OutputFormat);
                     }
                     else
@@ -2538,7 +2531,7 @@ namespace DataReports
                     }
                     if (str_pm.Length > 0 && IsMatch_pm(str_pm, findInfo_pm))
                     {
-                        db_pm = ipdrowitem.bounddata;
+                        db_pm = pageField_pm.bounddata;
                         // Bounds are returned in pixels at 96 per inch.
                         RectF_pm = new RectangleF(
                             left_pm + db_pm.X * 96,
@@ -2548,7 +2541,7 @@ namespace DataReports
 
                         FIField_pm = new FindFieldInfo();
                         FIField_pm.IDX = From_IDX_Field_pm;
-                        FIField_pm.PF = ipdrowitem;
+                        FIField_pm.PF = pageField_pm;
                         return FIField_pm;
                     }
                 }
