@@ -966,18 +966,10 @@ namespace DataReports.XLSExport
 						rowIndex += curRowIndex;
 						int colSpan = ctlTemplate.ColSpan;
 
-						// A line is widened by one cell in each spanned direction, so its end
+						// A line is widened by one cell in each direction it spans, so its end
 						// marker lands on the far boundary and not at the start of the last cell.
-						if (lineBaseData.X1 == lineBaseData.X2 || lineBaseData.Y1 == lineBaseData.Y2)
-						{
-							colSpan = colSpan > 0 || lineBaseData.X1 != lineBaseData.X2 ? ctlTemplate.ColSpan + 1 : 0;
-							rowSpan = rowSpan > 0 || lineBaseData.Y1 != lineBaseData.Y2 ? rowSpan + 1 : 0;
-						}
-						else
-						{
-							colSpan = ctlTemplate.ColSpan + 1;
-							rowSpan = rowSpan + 1;
-						}
+						colSpan = colSpan > 0 || lineBaseData.X1 != lineBaseData.X2 ? ctlTemplate.ColSpan + 1 : 0;
+						rowSpan = rowSpan > 0 || lineBaseData.Y1 != lineBaseData.Y2 ? rowSpan + 1 : 0;
 
 						AddXlsShapes_pm(ctlTemplate.ColIdx + 1, colSpan, rowIndex + 1, rowSpan, DocumentFormat.OpenXml.Drawing.ShapeTypeValues.Line, lineData.LineStyle, lineData.LineWeight, lineData.LineColor,
 							(lineBaseData.X2 - lineBaseData.X1) * (lineBaseData.Y2 - lineBaseData.Y1) < 0);
