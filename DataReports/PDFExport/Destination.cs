@@ -325,29 +325,29 @@ namespace DataReports.PDFExport
 			// is written as the "n 0 R" reference.
 			float invertTop = _page_pm.InvertY(_top_pm);
 			if (_destType_pm == PdfDestinationType.XYZ) 
-				return string.Format(System.Globalization.CultureInfo.InvariantCulture, "[ {0} 0 R /XYZ {1} {2} {3} ]",
+				return string.Format(Helper_gm.InvariantCulture, "[ {0} 0 R /XYZ {1} {2} {3} ]",
 					_page_pm.objIndex_gm, _left_pm, invertTop, _zoom_pm/100);
 			else if (_destType_pm == PdfDestinationType.Fit)
 				return string.Format("[ {0} 0 R /Fit ]",
 					_page_pm.objIndex_gm);
 			else if (_destType_pm == PdfDestinationType.FitH)
-				return string.Format(System.Globalization.CultureInfo.InvariantCulture, "[ {0} 0 R /FitH {1}]",
+				return string.Format(Helper_gm.InvariantCulture, "[ {0} 0 R /FitH {1}]",
 					_page_pm.objIndex_gm, invertTop);
 			else if (_destType_pm == PdfDestinationType.FitV)
-				return string.Format(System.Globalization.CultureInfo.InvariantCulture, "[ {0} 0 R /FitV {1}]",
+				return string.Format(Helper_gm.InvariantCulture, "[ {0} 0 R /FitV {1}]",
 					_page_pm.objIndex_gm, _left_pm);
 			else if (_destType_pm == PdfDestinationType.FitR)
-				return string.Format(System.Globalization.CultureInfo.InvariantCulture, "[ {0} 0 R /FitR {1} {2} {3} {4}]",
+				return string.Format(Helper_gm.InvariantCulture, "[ {0} 0 R /FitR {1} {2} {3} {4}]",
 					_page_pm.objIndex_gm, _left_pm, _page_pm.InvertY(_bottom_pm),
 					_right_pm, invertTop);
 			else if (_destType_pm == PdfDestinationType.FitB)
 				return string.Format("[ {0} 0 R /FitB]", 
 					_page_pm.objIndex_gm);
 			else if (_destType_pm == PdfDestinationType.FitBH)
-				return string.Format(System.Globalization.CultureInfo.InvariantCulture, "[ {0} 0 R /FitBH {1}]",
+				return string.Format(Helper_gm.InvariantCulture, "[ {0} 0 R /FitBH {1}]",
 					_page_pm.objIndex_gm, invertTop);
 			else if (_destType_pm == PdfDestinationType.FitBV)
-				return string.Format(System.Globalization.CultureInfo.InvariantCulture, "[ {0} 0 R /FitBV {1}]",
+				return string.Format(Helper_gm.InvariantCulture, "[ {0} 0 R /FitBV {1}]",
 					_page_pm.objIndex_gm, _left_pm);
 			// A type not listed here yields an empty string, not "[]".
 			return string.Empty;
