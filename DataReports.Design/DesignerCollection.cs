@@ -115,7 +115,6 @@ namespace DataReports.Design
 			// Clear raises Removed_zm for each designer, last first, so listeners can mirror the removals.
 			for(int i = _al_pm.Count - 1; i >= 0; i--)
 				RemoveAt(i);
-			_al_pm.Clear();
 		}
 		public IEnumerator GetEnumerator()
 		{

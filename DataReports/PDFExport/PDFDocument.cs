@@ -43,8 +43,6 @@ namespace DataReports.PDFExport
             defaultFontR = new PDFFont(StandardFonts.Helvetica, System.Drawing.FontStyle.Regular);
             defaultFontB = new PDFFont(StandardFonts.Helvetica, System.Drawing.FontStyle.Bold);
             defaultFontI = new PDFFont(StandardFonts.Helvetica, System.Drawing.FontStyle.Italic);
-            // This is the combined Bold and Italic style, so defaultFontBI differs from
-            // defaultFontR.
             defaultFontBI = new PDFFont(StandardFonts.Helvetica, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic);
 		}
 
