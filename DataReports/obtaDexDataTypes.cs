@@ -66,7 +66,7 @@ namespace DataReports
 	internal class DecimalStorage : DataStorage
 	{
 		//Member variables_pm
-		private decimal[] _values_pm;
+		protected decimal[] _values_pm;
 
 		#region Constructor
 		internal DecimalStorage()
@@ -101,7 +101,7 @@ namespace DataReports
 				rowidx_pm = 0;
 			Insert_pm(rowidx_pm, data_pm);
 		}
-		private void Insert_pm(int index_pm, object data_pm)
+		protected virtual void Insert_pm(int index_pm, object data_pm)
 		{
 			// Null, DBNull and values that cannot be parsed or converted are stored as 0, so every
 			// row holds a number.
@@ -587,9 +587,10 @@ namespace DataReports
 
 	#region UInt64
 	/// <summary>
-	/// Only the conversion differs; storage and aggregation come from SingleStorage.
+	/// Only the conversion differs; storage and aggregation come from DecimalStorage, which holds
+	/// every 64-bit value exactly.
 	/// </summary>
-	internal class UInt64Storage : SingleStorage
+	internal class UInt64Storage : DecimalStorage
 	{
 		#region Constructor
 		internal UInt64Storage()
@@ -602,16 +603,16 @@ namespace DataReports
 		#endregion
 
 		#region UInt64Storage - Methods_pm
-		protected override void Insert(int index_pm, object data_pm)
+		protected override void Insert_pm(int index_pm, object data_pm)
 		{
 			if ((data_pm == null) || (data_pm == System.DBNull.Value))
 			{
-				_values[index_pm] = 0;
+				_values_pm[index_pm] = 0;
 				return;
 			}
 			if ((data_pm is ulong))
 			{
-				_values.SetValue(data_pm, index_pm);
+				_values_pm[index_pm] = (ulong)data_pm;
 				return;
 			}
 			ulong temp_pm;
@@ -621,11 +622,11 @@ namespace DataReports
 				{
 					// Negative, too large or malformed text throws here and is stored as 0.
 					temp_pm = ulong.Parse((string)data_pm);
-					_values[index_pm] = temp_pm;
+					_values_pm[index_pm] = temp_pm;
 				}
 				catch
 				{
-					_values[index_pm] = 0;
+					_values_pm[index_pm] = 0;
 				}
 				return;
 			}
@@ -633,11 +634,11 @@ namespace DataReports
 			{
 				// Negative or out-of-range numbers make Convert throw, so they are stored as 0.
 				temp_pm = System.Convert.ToUInt64(data_pm);
-				_values[index_pm] = temp_pm;
+				_values_pm[index_pm] = temp_pm;
 			}
 			catch
 			{
-				_values[index_pm] = 0;
+				_values_pm[index_pm] = 0;
 			}
 		}
 		#endregion

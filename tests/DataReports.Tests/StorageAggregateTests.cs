@@ -50,8 +50,7 @@ public class StorageAggregateTests
     }
 
     // Statistics of ordinary amounts: the sums of squares leave the range of an int (the int
-    // stores) or the precision of a float (the float stores, e.g. Int64 columns) long before
-    // the results do. Values start, start + step, ... (count of them).
+    // stores) or the precision of a float long before the results do. Values start, start + step, ... (count of them).
     [Theory]
     [InlineData(TypeCode.Int32, 0, 1000, 100, 841666666, 29011, 833250000, 28866)]
     [InlineData(TypeCode.Int64, 10000, 1, 3, 1, 1, 0.6666667, 0.8164966)]
@@ -97,7 +96,7 @@ public class StorageAggregateTests
     }
 
     // Values of another type are converted on the way in; text that does not parse or does not
-    // fit the column type is stored as 0.
+    // fit the column type is stored as 0. 64-bit and unsigned 32-bit values keep every digit.
     [Theory]
     [InlineData(TypeCode.Int32, 2.5, 2.0)]
     [InlineData(TypeCode.Int32, "12", 12.0)]
@@ -107,9 +106,12 @@ public class StorageAggregateTests
     [InlineData(TypeCode.UInt16, (ushort)7, 7.0)]
     [InlineData(TypeCode.UInt16, -3, 0.0)]
     [InlineData(TypeCode.Int64, 7L, 7.0)]
+    [InlineData(TypeCode.Int64, 16777217L, 16777217.0)]
     [InlineData(TypeCode.UInt32, 7u, 7.0)]
+    [InlineData(TypeCode.UInt32, 16777217u, 16777217.0)]
     [InlineData(TypeCode.UInt32, "-1", 0.0)]
     [InlineData(TypeCode.UInt64, 7ul, 7.0)]
+    [InlineData(TypeCode.UInt64, 16777217ul, 16777217.0)]
     [InlineData(TypeCode.UInt64, -7, 0.0)]
     [InlineData(TypeCode.Single, "-3", -3.0)]
     [InlineData(TypeCode.Double, 7, 7.0)]
