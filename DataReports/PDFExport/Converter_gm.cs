@@ -322,10 +322,10 @@ namespace DataReports.PDFExport
                 {
                     one_pixel / 75,     // GraphicsUnit.Display
                     one_pixel / 300,    // GraphicsUnit.Document
-                    one_pixel,          // GraphicsUnit.Pixel
+                    1.0F,               // GraphicsUnit.Pixel
                     one_pixel / 25.4F,  // GraphicsUnit.Millimeter
                     one_pixel / 2.54F,  // GraphicsUnit.Centimeter
-                    1.0F,               // GraphicsUnit.Inch
+                    one_pixel,          // GraphicsUnit.Inch
                     one_pixel / 72      // GraphicsUnit.Point
                 };
             }
