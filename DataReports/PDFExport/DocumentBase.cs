@@ -886,6 +886,7 @@ namespace DataReports.PDFExport
         internal XRef_gm(int offset_pm, int genNum_pm)
         {
             this._byteOffset_pm = offset_pm;
+            this.newByteOffset_gm = (-1);
             this._genNumber_pm = genNum_pm;
             this.parentIdx_gm = -1;
             this.isXRefStream_gm = false;
