@@ -55,8 +55,8 @@ namespace DataReports.ImageExport
             }
             finally
             {
-                image_pm.Dispose();
                 g.Dispose();
+                image_pm.Dispose();
             }
         }
 
