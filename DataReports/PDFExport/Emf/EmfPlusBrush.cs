@@ -53,8 +53,8 @@ namespace DataReports.PDFExport.Emf
 				case 1u:
 				{
 					HatchStyle hatchStyle = (HatchStyle)metaInput_gm.ReadUInt32_gm();
-					Color backColor_gm = metaInput_gm.readEmfPlusARGBColor();
 					Color foreColor_gm = metaInput_gm.readEmfPlusARGBColor();
+					Color backColor_gm = metaInput_gm.readEmfPlusARGBColor();
 					emfPlusBrush_gm = new EmfPlusBrushHatchFill_gm(objID, hatchStyle, backColor_gm, foreColor_gm);
 					break;
 				}
