@@ -45,14 +45,14 @@ namespace DataReports
         {
             this.Name = name;
             this.Size = new Size(24, 24);
-            this.BackColor = backColor;
             Initialize_pm();
+            this.BackColor = backColor;
             ToolTipText = strToolTip;
         }
 
         /// <summary>
-        /// The constructors set Size and Name before this call. BackColor is forced to Transparent
-        /// here, which overrides the backColor given to the second constructor.
+        /// The constructors set Size and Name before this call. BackColor is set to Transparent
+        /// here; the second constructor sets its backColor after this call.
         /// </summary>
         private void Initialize_pm()
         {
