@@ -159,6 +159,10 @@ namespace DataReports
 			Single repWidth = doc.ReportWidth;
 
 			_mainDocPart_pm = wordDocument.AddMainDocumentPart();
+			// Image parts belong to the package they were added to, so a new package starts without them.
+			imageParts_pm.Clear();
+			_checkImgPart_pm = null;
+			_noCheckImgPart_pm = null;
 			_mainDocPart_pm.Document = new DocumentFormat.OpenXml.Wordprocessing.Document();
 
 			DocumentFormat.OpenXml.Wordprocessing.Body body = _mainDocPart_pm.Document.AppendChild(new DocumentFormat.OpenXml.Wordprocessing.Body());
@@ -1300,7 +1304,7 @@ namespace DataReports
 		/// <summary>
 		/// This draws a check box as a fixed 13x13 image, checked or unchecked, followed by the
 		/// caption. For right-to-left text the caption is placed before the image. Both images are
-		/// built and embedded once per exporter instance and then reused.
+		/// built and embedded once per exported document and then reused.
 		/// </summary>
 		private void DrawCheckBox_pm(System.Drawing.RectangleF boundField_pm, CheckBoxField cbxField_pm, ref DocumentFormat.OpenXml.Wordprocessing.Paragraph para)
 		{

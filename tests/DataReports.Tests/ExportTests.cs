@@ -5,6 +5,7 @@ using System.Drawing.Imaging;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading;
 using DataReports;
 using DataReports.ImageExport;
@@ -77,7 +78,10 @@ namespace DataReports.Tests
             var doc = EveryKind();
             string x = Save("all.xlsx"), w = Save("all.docx");
             new XLSDocument().Export(doc, x);
-            new MSWordDocument().Export(doc, w);
+            // the same exporter writes a second file, whose pictures and check box need parts of their own
+            var word = new MSWordDocument();
+            word.Export(doc, Save("first.docx"));
+            word.Export(doc, w);
             using (var s = SpreadsheetDocument.Open(x, false))
             {
                 AssertValid(s);
@@ -89,6 +93,10 @@ namespace DataReports.Tests
             {
                 AssertValid(d);
                 Assert.Contains("Beta", d.MainDocumentPart.Document.InnerText);
+                var parts = d.MainDocumentPart.Parts.Select(p => p.RelationshipId).ToList();
+                var embeds = Regex.Matches(d.MainDocumentPart.Document.OuterXml, "r:embed=\"(\\w+)\"").Cast<Match>().Select(m => m.Groups[1].Value).ToList();
+                Assert.NotEmpty(embeds);
+                Assert.All(embeds, id => Assert.Contains(id, parts));
             }
         }
 
