@@ -1377,7 +1377,7 @@ namespace DataReports
               {
                 // Only the field's reference identity counts: the footer aggregate is tied to the
                 // detail text box bound to the same data field object.
-                dtField_lm = mf2_lm.tbxField.Info.Field.dbField;
+                dtField_lm = (mf2_lm.cType == ControlType.TextBox && mf2_lm.tbxField.Info.Field != null) ? mf2_lm.tbxField.Info.Field.dbField : null;
                 if (mf2_lm.cType == ControlType.TextBox
                   && (object)field_lm == (object)dtField_lm)
                 {

@@ -447,6 +447,7 @@ namespace DataReports.Tests
             var sum = Box("psum", "Qty", 300);
             sum.SummaryFunc = AggregateType.Sum;
             Get(r, SectionType.PageFooter).Controls.Add(sum);
+            Get(r, SectionType.Detail).Controls.Insert(0, new obtaDexLabel("each") { Text = "each", Location = new PointF(520, 0), Size = new SizeF(60, 24) });
             var seen = new HashSet<int>();
             foreach (Page p in Pages(r))
             {
