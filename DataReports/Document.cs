@@ -476,6 +476,9 @@ namespace DataReports
         internal void Generate()
         {
             this._Pages_pm.Clear();
+            // A second run starts from the first record again.
+            _IsFetched_pm = false;
+            _cRowIndex_pm = 0;
 
             ReportInitilaize_pm();
 
@@ -2725,6 +2728,7 @@ namespace DataReports
             // object is released.
             GroupFields = null;
             if (null != g) g.Dispose();
+            g = null;
         }
     }
 }

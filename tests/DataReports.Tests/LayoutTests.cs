@@ -132,6 +132,11 @@ namespace DataReports.Tests
                 Assert.Equal(pages.Count, again.Count);
                 for (int i = 0; i < pages.Count; i++)
                     Assert.True(pages[i].SequenceEqual(again[i]), "page " + (i + 1) + " differs");
+                // saved once more, the same report generates again
+                Xml(r);
+                again = Pages(r);
+                Assert.Equal(pages.Count, again.Count);
+                Assert.True(pages.Last().SequenceEqual(again.Last()), "last page differs");
                 if (file && password != null)
                 {
                     Assert.DoesNotContain("obtaDexTextBox", System.Text.Encoding.UTF8.GetString(File.ReadAllBytes(path)));
