@@ -1217,7 +1217,6 @@ namespace DataReports
 
             TextBoxInfo tbInfo_pm;
             obtaDexTextBox tb_pm;
-            obtaDexField field_pm;
             AggregateType aType_pm;
             object val_pm;
 
@@ -1266,7 +1265,6 @@ namespace DataReports
                     curFxTextPF_pm = fxTextFieldPFs_pm[j];
                     tbInfo_pm = curFxTextPF_pm.tbxField.Info;
                     tb_pm = tbInfo_pm.TextBox;
-                    field_pm = tbInfo_pm.Field;
                     SummaryRunning sRunning_pm = tb_pm.SummaryRunning;
                     aType_pm = tb_pm.SummaryFunc;
 
@@ -1297,25 +1295,29 @@ namespace DataReports
                             (aType_pm == AggregateType.Sum || aType_pm == AggregateType.Count))
                     {
                         object objMem_pm = tbInfo_pm.memValue;
-                        if (!bFirst_pm)
+                        // A page without detail rows shows and carries the total so far.
+                        if (!bFirst_pm && val_pm == null)
+                            val_pm = objMem_pm;
+                        else if (!bFirst_pm)
                         {
-                            // If a cast fails, for example when a page had no detail rows, the
-                            // value stays this page's result alone.
+                            // The sum takes the type of the page's result (a count is an int); if
+                            // the carried total has another type, the value stays this page's
+                            // result alone.
                             try
                             {
-                                if (field_pm.Typecode == TypeCode.Int32)
+                                if (val_pm is int)
                                 {
                                     val_pm = (int)objMem_pm + (int)val_pm;
                                 }
-                                else if (field_pm.Typecode == TypeCode.Single)
+                                else if (val_pm is float)
                                 {
                                     val_pm = (float)objMem_pm + (float)val_pm;
                                 }
-                                else if (field_pm.Typecode == TypeCode.Decimal)
+                                else if (val_pm is decimal)
                                 {
                                     val_pm = (decimal)objMem_pm + (decimal)val_pm;
                                 }
-                                else if (field_pm.Typecode == TypeCode.Double)
+                                else if (val_pm is double)
                                 {
                                     val_pm = (double)objMem_pm + (double)val_pm;
                                 }

@@ -457,6 +457,21 @@ namespace DataReports.Tests
             }
         }
 
+        [Theory]
+        [InlineData(AggregateType.Sum, "Qty", "3 15 36 36")]
+        [InlineData(AggregateType.Count, "Item", "3 6 9 9")]
+        public void Page_footer_running_total_goes_on_over_every_page(AggregateType fx, string field, string perPage)
+        {
+            var r = Grouped(Table(9, 3));
+            ((GroupFooter)Get(r, SectionType.GroupFooter)).NewPage = NewPage.After;
+            ((ReportFooter)Get(r, SectionType.ReportFooter)).NewPage = NewPage.Before;   // a last page without details
+            var run = Box("prun", field, 300);
+            run.SummaryFunc = fx;
+            run.SummaryRunning = SummaryRunning.All;
+            Get(r, SectionType.PageFooter).Controls.Add(run);
+            Assert.Equal(perPage, string.Join(" ", Pages(r).Select(p => Text(p.PageFooterRow.PFields.Cast<PageField>().Single(f => f.control == run)))));
+        }
+
         static List<bool> QtyShown(obtaDexReport r)
         {
             return Pages(r).SelectMany(Rows).Where(x => x.Type == SectionType.Detail)
