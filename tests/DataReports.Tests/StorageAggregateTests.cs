@@ -50,7 +50,8 @@ public class StorageAggregateTests
     }
 
     // Statistics of ordinary amounts: the sums of squares leave the range of an int (the int
-    // stores) or the precision of a float long before the results do. Values start, start + step, ... (count of them).
+    // stores) or the precision of a float long before the results do. Values start,
+    // start + step, ... (count of them).
     [Theory]
     [InlineData(TypeCode.Int32, 0, 1000, 100, 841666666, 29011, 833250000, 28866)]
     [InlineData(TypeCode.Int64, 10000, 1, 3, 1, 1, 0.6666667, 0.8164966)]
